@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with only an empty constructor.
+/// </summary>
+public class CoreSystem : MonoBehaviour {
+  public CoreSystem(){
+  }
+}

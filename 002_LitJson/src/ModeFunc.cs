@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback with no arguments and no return value.
+/// </summary>
+public delegate void ModeFunc();
