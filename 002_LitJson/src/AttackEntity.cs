@@ -425,14 +425,14 @@ public class AttackEntity : MonoBehaviour
             attackResult = battleCharacter.ApplyDamage(this);
             switch (attackResult.hitResult)
             {
-                case (int)AttackResult.INVALID:
+                case BattleAttackResult.INVULNERABLE:
 
                     break;
-                case (int)AttackResult.JUST_EVADE:
+                case BattleAttackResult.JUSTEVADE:
 
                     AttackEntityJustEvadeOnHit(battleCharacter);
                     break;
-                case (int)AttackResult.CRITICAL:
+                case BattleAttackResult.CRITICAL:
                     // 生成座標
                     Vector3 createPoint = GetHitEffectCreatePoint(battleCharacter);
 
@@ -448,7 +448,7 @@ public class AttackEntity : MonoBehaviour
                         system.AttackHit(owner, battleCharacter);
                     }
                     break;
-                case (int)AttackResult.EVADE:
+                case BattleAttackResult.MISS:
                     // 生成座標
                     Vector3 createPoint2 = GetHitEffectCreatePoint(battleCharacter);
 

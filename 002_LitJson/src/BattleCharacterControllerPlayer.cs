@@ -120,7 +120,7 @@ public class BattleCharacterControllerPlayer : BaseBattleCharacterController
 			autoMatedAttackAgent.Action();
 		}
 
-		if( isInputLock || this.superSkillStagingState != SuperSkillStagingStateEnum.NONE ) return;
+		if( isInputLock || this.superSkillStagingState != SUPERSKILL_STAGING_STATE.NONE ) return;
 
 		if(useMouseOperation)
 		{

@@ -1377,7 +1377,7 @@ public class BattleCharacterCore : MonoBehaviour
 
         if (aInvulenrableCheck)
         {
-            aResult.hitResult = (int)HitResult.INVULNERABLE;
+            aResult.hitResult = BattleAttackResult.INVULNERABLE;
             return aResult;
         }
 
@@ -1385,7 +1385,7 @@ public class BattleCharacterCore : MonoBehaviour
         // as JUST_EVADE.
         if (justEvadeEnable)
         {
-            aResult.hitResult = (int)HitResult.JUST_EVADE;
+            aResult.hitResult = BattleAttackResult.JUSTEVADE;
             return aResult;
         }
 
@@ -1409,7 +1409,7 @@ public class BattleCharacterCore : MonoBehaviour
             {
                 if (aCritical)
                 {
-                    aResult.hitResult = (int)HitResult.CRITICAL;
+                    aResult.hitResult = BattleAttackResult.CRITICAL;
                     aResult.damage = hitObj.damage;
                     // When the base damage is at or below MIN_DAMAGE the rate step is skipped and
                     // the floor below raises it to MIN_DAMAGE.
@@ -1433,7 +1433,7 @@ public class BattleCharacterCore : MonoBehaviour
                 }
                 else
                 {
-                    aResult.hitResult = (int)HitResult.HIT;
+                    aResult.hitResult = BattleAttackResult.HIT;
                     // damageReduction is subtracted before scaling on hits and misses but not on
                     // criticals.
                     aResult.damage = hitObj.damage - damageReduction;
@@ -1456,7 +1456,7 @@ public class BattleCharacterCore : MonoBehaviour
             }
             else
             {
-                aResult.hitResult = (int)HitResult.MISS;
+                aResult.hitResult = BattleAttackResult.MISS;
                 aResult.damage = hitObj.damage - damageReduction;
                 if (aResult.damage > MIN_DAMAGE)
                 {
@@ -1518,7 +1518,7 @@ public class BattleCharacterCore : MonoBehaviour
             // energy changes below.
             if (!immortal) {
                 // 必ずHP1以上になる
-                if (aResult.hitResult == (int)HitResult.MISS && aResult.damage > currentLife - MIN_DAMAGE)
+                if (aResult.hitResult == BattleAttackResult.MISS && aResult.damage > currentLife - MIN_DAMAGE)
                 {
                     aResult.damage = currentLife - MIN_DAMAGE;
                 }
@@ -1539,7 +1539,7 @@ public class BattleCharacterCore : MonoBehaviour
         if (currentLife > 0)
         {
             // Misses and hits on a downed character never cause knockback.
-            if (aResult.hitResult != (int)HitResult.MISS && _characterAnimator.currentMotionTag != CharacterMotionTag.DOWN)
+            if (aResult.hitResult != BattleAttackResult.MISS && _characterAnimator.currentMotionTag != CharacterMotionTag.DOWN)
             {
                 // 最大値はノックバックするごとに減らすので、最大値が変わる可能性のある今回の処理開始時に、念のためベースの値でクランプしておく。
                 // ちなみに、バフ・デバフの状態異常の付与によって最大値が変わる可能性をゼロにしてはいけない。
@@ -1554,19 +1554,19 @@ public class BattleCharacterCore : MonoBehaviour
                 // threshold to full.
                 if (currentKnockbackTolerance <= 0)
                 {
-                    aResult.knockbackResult = (int)KnockbackResult.ABSOLUTE;
+                    aResult.knockbackResult = BattleAttackResult.DOWN;
                     currentKnockbackTolerance = aRevise.knockbackTolerance;
                     staggerKnockback = KNOCKBACK_STAGGER_COUNT * KNOCKBACK_STAGGER_VALUE;
                 }
                 else if (hitObj.forceStagger)
                 {
-                    aResult.knockbackResult = (int)KnockbackResult.STAGGER;
+                    aResult.knockbackResult = BattleAttackResult.STAGGER;
                     forceStaggerPushVelocity = FORCE_STAGGER_PUSH_STRENGTH;
                     forceStaggerPushDirection = -transform.forward;
                 }
                 else if (currentKnockbackTolerance <= staggerKnockback)
                 {
-                    aResult.knockbackResult = (int)KnockbackResult.STAGGER;
+                    aResult.knockbackResult = BattleAttackResult.STAGGER;
                     staggerKnockback -= KNOCKBACK_STAGGER_VALUE;
                 }
             }
@@ -1585,7 +1585,7 @@ public class BattleCharacterCore : MonoBehaviour
         }
         else
         {
-            aResult.knockbackResult = (int)KnockbackResult.KILL;
+            aResult.knockbackResult = BattleAttackResult.DEAD;
             BattleEvaluation.SetFinishWeapon(hitObj.owner.isPlayerCharacter, hitObj.ownerWeapon.weaponSlot);
         }
 
@@ -1599,8 +1599,8 @@ public class BattleCharacterCore : MonoBehaviour
         currentEnergy += hitObj.energyAddVictim;
         switch (aResult.hitResult)
         {
-            case (int)HitResult.HIT:
-            case (int)HitResult.CRITICAL:
+            case BattleAttackResult.HIT:
+            case BattleAttackResult.CRITICAL:
                 hitObj.owner.currentEnergy += hitObj.energyAddAggressor;
                 break;
         }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Data2;
 
 /// <summary>
 /// バトルシーン処理
@@ -1330,7 +1329,7 @@ public class BattleScene : PainSys
                 foreach (BasePassiveEffect e in m_Player.passiveEffects)
                 {
                     // 毒
-                    if (e.badStatusType == (int)MoveDefine.BAD_STATUS_DATA_BADSTATUS_ID.POISON_DAMAGE
+                    if (e.badStatusType == (int)BadStatusType.POISON
                     && 0f < e.duration)
                     {
                         // The duration goes down by 1 each frame, not per second. The status
@@ -1346,7 +1345,7 @@ public class BattleScene : PainSys
                     }
 
                     // 麻痺
-                    if (e.badStatusType == (int)MoveDefine.BAD_STATUS_DATA_BADSTATUS_ID.PARALYSIS_DAMAGE
+                    if (e.badStatusType == (int)BadStatusType.PARALYSIS
                     && 0f < e.duration)
                     {
                         e.duration -= 1.0f;
@@ -1361,7 +1360,7 @@ public class BattleScene : PainSys
                     }
 
                     // 沈黙
-                    if (e.badStatusType == (int)MoveDefine.BAD_STATUS_DATA_BADSTATUS_ID.SILENCE 
+                    if (e.badStatusType == (int)BadStatusType.NOTSKILL 
                     && 0f < e.duration)
                     {
                         e.duration -= 1.0f;
@@ -2227,8 +2226,8 @@ public class BattleScene : PainSys
         if (rcvData != null)
         {
             // Item Already Owedの場合も
-            if (rcvData.rslt == (int)eErrorCode.SUCCESS
-            || rcvData.rslt == (int)eErrorCode.PAIDRESTORE_COMSUMED)
+            if (rcvData.rslt == (int)PAIN_ERR.RESULT.OK
+            || rcvData.rslt == (int)PAIN_ERR.RESULT.ERRCODE_PAYMENT_RECEIPT_STATUS_ALREADY_DONE)
             {
                 // 購入時に取ってきたIDはのちのリストアで使うので消費する対象アイテム
                 removeList.Add(productId);
@@ -2298,7 +2297,7 @@ public class BattleScene : PainSys
         shopBuyStoneResponse rcvData = m_Requester.GetData<shopBuyStoneResponse>();
 
         bool result = false;
-        if (rcvData != null && rcvData.rslt == (int)eErrorCode.SUCCESS)
+        if (rcvData != null && rcvData.rslt == (int)PAIN_ERR.RESULT.OK)
         {
             result = true;
 

@@ -24,6 +24,13 @@ public class CommonWindow : WindowBaseUI
     MAX
   };
 
+  // The button number a two-button dialog passes to its callback (OnClickButton).
+  public enum SELECTION
+  {
+    NG = 1,     // objButton_yes
+    CANCEL = 2, // objButton_no
+  };
+
   //-----------------------------------------------------------------------------------------
   //! 表示クラス
   //! BGと文字クラス

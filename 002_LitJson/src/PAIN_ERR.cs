@@ -187,5 +187,7 @@ public class PAIN_ERR
         ERRCODE_PAYMENT_ANDROID_INSERT_VERIFIEDRECEIPTDATA_FAILURE = 112204,
         ERRCODE_TITLE = 113001,
         ERRCODE_EVENT_NOT_FOUND = 114001,
+        // The server asks for new download files: PainResultCheck goes back to the Install scene.
+        NEED_UPDATE_DOWNLOAD_FILE = 4,
     }
 }

@@ -137,7 +137,7 @@ public class PainCharacterSelectWindow : WindowBaseUI
 		m_costText = groupObj.GetComponent<UILabel>();
 	}
 		
-	public void SetFunc( Func<int,int,bool, bool> funcOK, Func<bool> funcCancel, Func<painUnitData, bool> funcSelect , Func<int, bool> funcDetailOK)
+	public void SetFunc( Func<int,int,bool, bool> funcOK, Func<bool> funcCancel, Func<painUnitData, bool> funcSelect , Func<int, bool> funcDetailOK = null)
 	{		
 		m_ClickOKFunc = funcOK;
 		m_ClickCancelFunc = funcCancel;

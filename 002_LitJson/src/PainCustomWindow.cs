@@ -1,7 +1,5 @@
 using UnityEngine;
-using PowerUI;
 using System.Collections;
-using State;
 
 /// <summary>
 /// Customize screen for the lead unit: shows totals with equipped parts, and routes equip, remove
@@ -373,7 +371,7 @@ public class PainCustomWindow : WindowBaseUI
 		m.m_AutomatonWindow.Open();
 		m.SetCharacterMove(PainMainAutomaton.DEFAULT_POS_CHARA, 1f);
 
-		m_Base.SetPlayerControlView( PlayerCtrl.Automaton );
+		m_Base.SetPlayerControlView( (int)CommonDefine.PLAYER_CONTROL_VIEW_TYPE.MAIN_WINDOW );
 	}
 
 	// 先頭キャラ選択処理.

@@ -154,7 +154,7 @@ public class PainEventPrizeWindow : WindowBaseUI
 		{
 			// Only a CARD entry in the UNIT category uses the unit panel; every other special
 			// reward goes to the item panel, and the other panel is hidden so only one shows.
-			if (unitData.dataType == (int)painUnitData.DATA_TYPE.CARD && unitData.category == (int)painUnitData.CATEGORY.UNIT)
+			if (unitData.dataType == (int)painUnitData.DATA_TYPE.UNIT && unitData.category == (int)PainSys.CATEGORY.UNIT)
 			{
 				CreatePrizeSpecialUnitWindow(unitData);
 				// スペシャルアイテムウィンドウは非アクティブにしておく

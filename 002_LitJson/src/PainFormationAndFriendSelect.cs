@@ -47,7 +47,7 @@ public class PainFormationAndFriendSelect : PainSys
 		yield return StartCoroutine( AfterStart() );
 
 		//　生成に数フレーム必要になるため、遅延して生成の必要あり
-		if (GetTutorialNo() == TUTORIAL_NO_350) {
+		if (GetTutorialNo() == (int)TUTORIAL_NO.FRIEND_SELECT) {
 		string[] aTextures = null;
 		string[] aMessages = GetMessage(m_tutorialCount, out aTextures);	// メッセージを受取ります。
         CreateTutorialWindow(aMessages, aTextures, OnClickTutorial1);	// チュートリアルウィンドウを作成
@@ -79,7 +79,7 @@ public class PainFormationAndFriendSelect : PainSys
 	{
 		// Only the tutorial fetches fresh stage data; otherwise r_battleData must already be set
 		// by an earlier screen, or the line after the fetch throws on null.
-		if (GetTutorialNo() == TUTORIAL_NO_350) {		//チュートリアル用
+		if (GetTutorialNo() == (int)TUTORIAL_NO.FRIEND_SELECT) {		//チュートリアル用
 			yield return StartCoroutine( ReceiveInitData2());
 			}
 		battleData = r_battleData;

@@ -45,7 +45,7 @@ public class PainFormationAndOpponentSelect : PainSys
 		
 		yield return StartCoroutine( AfterStart() );
 		
-		if (GetTutorialNo() == TUTORIAL_NO_350) {
+		if (GetTutorialNo() == (int)TUTORIAL_NO.FRIEND_SELECT) {
 			string[] aTextures = null;
 			string[] aMessages = GetMessage(m_tutorialCount, out aTextures);	// メッセージを受取ります。
 			CreateTutorialWindow(aMessages, aTextures, OnClickTutorial1);	// チュートリアルウィンドウを作成
@@ -72,7 +72,7 @@ public class PainFormationAndOpponentSelect : PainSys
 	///////////////////
 	public IEnumerator ReceiveInitData()
 	{
-		if (GetTutorialNo() == TUTORIAL_NO_350) {		//チュートリアル用
+		if (GetTutorialNo() == (int)TUTORIAL_NO.FRIEND_SELECT) {		//チュートリアル用
 			yield return StartCoroutine( ReceiveInitData2());
 		}
 		

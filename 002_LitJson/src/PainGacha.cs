@@ -163,7 +163,7 @@ public class PainFriendResultWindow : WindowBaseUI
 
 			if (rcvData.friendWating == 1)
 			{
-				m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, PainSys.GetText("Friend", 150290));
+				m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, PainSys.GetText("Friend", 150290), CommonWindow.BTN_TYPE.ONE);
 			}
 		}
 		isAction = false;

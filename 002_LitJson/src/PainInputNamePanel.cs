@@ -134,7 +134,7 @@ public class PainInputNamePanel : WindowBaseUI
 
 		// Take the data.
 		var getData = m_Requester.GetData<painNewUserEntry_GetData>();
-		if ( getData != null && getData.rslt == (int)PainResponceCode.OK )
+		if ( getData != null && getData.rslt == (int)PAIN_ERR.RESULT.OK )
 		{
 			user_id			= getData.user_id;
 			friend_code		= getData.friendCode;

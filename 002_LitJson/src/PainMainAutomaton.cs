@@ -111,7 +111,7 @@ public class PainMainAutomaton : PainSys {
 			yield return StartCoroutine(m_Characters[0].CreateCharacter(m_AutomatonData.formationDatas[formationSelectNo].units[leaderNo].modelID,
                 true, m_AutomatonData.GetVisualAccessories(formationSelectNo, leaderNo),
                 m_AutomatonData.formationDatas[formationSelectNo].units[leaderNo].voiceID, 
-                (int)CommonDefine.CharacterPartsSlot.HEAD_ITEM));
+                (int)PainSys.PART.HEAD));
 			m_CharacterData = m_AutomatonData.formationDatas[formationSelectNo].units[leaderNo];
 		}
 		if (m_Characters[1] != null)
@@ -172,7 +172,7 @@ public class PainMainAutomaton : PainSys {
 		m_AutomatonData.rslt = formData.rslt;
 		// All fields are copied only on this result; any other result leaves the data from earlier
 		// calls in place.
-		if (formData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if (formData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
             m_AutomatonData.tutorialNo = formData.tutorialNo;
             m_AutomatonData.itemDatas = CommonUtil.Copy<painItemData[]>(formData.itemDatas);
@@ -230,7 +230,7 @@ public class PainMainAutomaton : PainSys {
 
 		painUnitList_GetData unitData = m_Requester.GetData<painUnitList_GetData>();
 		m_AutomatonData.rslt = unitData.rslt;
-		if (unitData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if (unitData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
             m_AutomatonData.units = CommonUtil.Copy<painUnitData[]>(unitData.units);
 		}
@@ -245,7 +245,7 @@ public class PainMainAutomaton : PainSys {
 
 		painUnitList_GetData unitData = m_Requester.GetData<painUnitList_GetData>();
 		m_AutomatonData.rslt = unitData.rslt;
-		if (unitData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if (unitData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
 			m_AutomatonData.units = CommonUtil.Copy<painUnitData[]>(unitData.units);
 		}
@@ -266,7 +266,7 @@ public class PainMainAutomaton : PainSys {
 		// Set whatever the result, unlike units, which change only on success.
 		m_AutomatonData.isCompleteTask = getData.isCompleteTask;
 
-		if(getData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if(getData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
 			m_AutomatonData.units = CommonUtil.Copy<painUnitData[]>(getData.units);
 		}
@@ -319,7 +319,7 @@ public class PainMainAutomaton : PainSys {
 		}
 
 		painSetFormation_GetData rcvData = m_Requester.GetData<painSetFormation_GetData>();
-		if (rcvData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if (rcvData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
 			// Only the edited line-up is replaced; the others keep their local copies.
 			m_AutomatonData.formationDatas[formationNo] = CommonUtil.Copy<painFormationData>(rcvData.formationData);
@@ -363,7 +363,7 @@ public class PainMainAutomaton : PainSys {
 		m_AutomatonData.rslt = getData.rslt;
 		// Both the result code and the success flag must hold before the sound plays and local
 		// line-ups are patched.
-		if (getData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE && getData.success)
+		if (getData.rslt == (int)PAIN_ERR.RESULT.OK && getData.success)
 		{
 			CommonSys.PlaySE(PLAY_SE_NO_EQUIP);
 			m_AutomatonData.unitOnes = CommonUtil.Copy<painUnitData[]>(getData.units);
@@ -383,7 +383,7 @@ public class PainMainAutomaton : PainSys {
 
 		painUnit_GetData getData = m_Requester.GetData<painUnit_GetData>();
 		m_AutomatonData.rslt = getData.rslt;
-		if (getData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE && getData.units != null)
+		if (getData.rslt == (int)PAIN_ERR.RESULT.OK && getData.units != null)
 		{
             m_AutomatonData.unitOnes = CommonUtil.Copy<painUnitData[]>(getData.units);
 			m_AutomatonData.success = getData.success;
@@ -412,7 +412,7 @@ public class PainMainAutomaton : PainSys {
 		{
 			Debug.Log("Mix Result: " + mixData.successMode);
 		}
-		if (mixData.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+		if (mixData.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
 			m_AutomatonData.mixResult = CommonUtil.Copy<painMix_GetData>(mixData);
         }
@@ -446,7 +446,7 @@ public class PainMainAutomaton : PainSys {
         {
 			m_AutomatonData.rslt = m_AutomatonData.lockerResponse.rslt;
 
-			if (m_AutomatonData.lockerResponse.rslt == (int)CommonDefine.RSLT_TYPE.RSLT_SUCCESS_WITH_MESSAGE)
+			if (m_AutomatonData.lockerResponse.rslt == (int)PAIN_ERR.RESULT.OK)
 			{
 				m_AutomatonData.maxUnitNum = m_AutomatonData.lockerResponse.lockerNumLimitAfter;
 				// The response reports the currency balance after payment, and that value replaces
@@ -729,9 +729,9 @@ public class PainMainAutomaton : PainSys {
 		{
 			foreach (painUnitData data in GetAutomatonData().units)
 			{
-                if (data.category == (int)CommonDefine.UnitCategory.ITEM)
+                if (data.category == (int)PainSys.CATEGORY.ACCESSORY)
                 {
-					if ( partsType == (int)CommonDefine.PartsType.NONE || data.partsSlotNo == (int)CommonDefine.PartsType.NONE || partsType == data.partsSlotNo)
+					if ( partsType == (int)PainSys.PART.NONE || data.partsSlotNo == (int)PainSys.PART.NONE || partsType == data.partsSlotNo)
 					{
 						bool	flag = true;
 
@@ -783,7 +783,7 @@ public class PainMainAutomaton : PainSys {
 						}
 					}
 				}
-				if (data.category == (int)CommonDefine.UnitCategory.CHARA && flag)
+				if (data.category == (int)PainSys.CATEGORY.UNIT && flag)
 				{
 					aList.Add(data);
 				}
@@ -801,7 +801,7 @@ public class PainMainAutomaton : PainSys {
 		{
 			foreach (painUnitData data in GetAutomatonData().units)
 			{
-				if (data.category == (int)CommonDefine.UnitCategory.VISUAL_VALTS)
+				if (data.category == (int)PainSys.CATEGORY.VISUAL)
 				{
 					// Writes itemID into ID on the shared unit objects, so the change persists in
 					// m_AutomatonData.units after this call.
@@ -877,7 +877,7 @@ public class PainMainAutomaton : PainSys {
 		{
 			if (m_Characters[1] != null)
 			{
-				yield return StartCoroutine(m_Characters[1].CreateCharacter(unitData.modelID, true, iVisualParts, unitData.voiceID, (int)CommonDefine.CharacterPartsSlot.HEAD_ITEM));
+				yield return StartCoroutine(m_Characters[1].CreateCharacter(unitData.modelID, true, iVisualParts, unitData.voiceID, (int)PainSys.PART.HEAD));
 			}
 			// The swap happens even when the holder is missing, so m_Character may become null.
 			m_Character = m_Characters[1];
@@ -886,7 +886,7 @@ public class PainMainAutomaton : PainSys {
 		{
 			if (m_Characters[0] != null)
 			{
-				yield return StartCoroutine(m_Characters[0].CreateCharacter(unitData.modelID, true, iVisualParts, unitData.voiceID, (int)CommonDefine.CharacterPartsSlot.HEAD_ITEM));
+				yield return StartCoroutine(m_Characters[0].CreateCharacter(unitData.modelID, true, iVisualParts, unitData.voiceID, (int)PainSys.PART.HEAD));
 			}
 			m_Character = m_Characters[0];
 		}

@@ -562,7 +562,7 @@ public class PainMainGacha : PainSys
 
 		// On a failed init the screen changes scene and then parks this coroutine forever. Create
 		// never goes on to use the null or failed data.
-		if( m_GachaData == null || m_GachaData.rslt != (int)CommonDefine.MsgCode.SUCCESS ) {
+		if( m_GachaData == null || m_GachaData.rslt != (int)PAIN_ERR.RESULT.OK ) {
 			bool	loop = true;
 			yield return 1;
 			CommonSys.GetSystem().ChangeScene(SCENE_MYPAGE, null, false, false);
@@ -624,7 +624,7 @@ public class PainMainGacha : PainSys
 		yield return StartCoroutine( m_Requester.PostRequest( "gacha/Lot", sendData, false ) );
 
 		painGachaResult_GetData resultData = m_Requester.GetData<painGachaResult_GetData>();
-		if( resultData != null && resultData.rslt == (int)CommonDefine.MsgCode.SUCCESS ) {
+		if( resultData != null && resultData.rslt == (int)PAIN_ERR.RESULT.OK ) {
 			m_GachaResultData = resultData;
 		} else {
 			// On failure an empty result object is stored instead of null, so GetGachaResult never

@@ -50,7 +50,7 @@ public class PainMainHistory : PainSys
 
 		// On a failed request the scene changes to My Page, and this coroutine then waits forever
 		// so Create never builds the list.
-		if (rcvData == null || rcvData.rslt != (int)PainResponceCode.OK)
+		if (rcvData == null || rcvData.rslt != (int)PAIN_ERR.RESULT.OK)
 		{
 			bool  loop = true;
 			yield return 1;

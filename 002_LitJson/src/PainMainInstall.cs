@@ -248,7 +248,7 @@ public class PainMainInstall : PainSys
 		{
 			return false;
 		}
-		if(m_Requester.GetErrorNo() != Http.Request.ERROR.NONE)
+		if(m_Requester.GetErrorNo() != cmnSerializer.ERR_CODE.ERR_NON)
 		{
 			m_Mode	= MODE.SERVER_ERR;
 			return false;
@@ -861,7 +861,7 @@ public class PainMainInstall : PainSys
 		//UILabelの変更
 		m_ProgressBarWindow.SetData(m_UpdateFileNum + 1, m_UpdateFileMax, 1.0f);
 
-		if(m_Requester.GetErrorNo() != Http.Request.ERROR.NONE)
+		if(m_Requester.GetErrorNo() != cmnSerializer.ERR_CODE.ERR_NON)
 		{
 			Debug.Log("!Error read asset file : "+m_ActiveReadFileName);
 			m_CommonWindow	= CommonUtil.CreateErrorWindow(m_CommonWindow, transform.parent, 
@@ -894,7 +894,7 @@ public class PainMainInstall : PainSys
 		m_ProgressBarWindow.SetData(m_UpdateFileNum + 1, m_UpdateFileMax, 1.0f);
 
 		// エラーチェックをしよう
-		if(m_Requester.GetErrorNo() != Http.Request.ERROR.NONE)
+		if(m_Requester.GetErrorNo() != cmnSerializer.ERR_CODE.ERR_NON)
 		{
 			Debug.Log("!Error read file : "+m_ActiveReadFileName);
 			m_CommonWindow	= CommonUtil.CreateErrorWindow(m_CommonWindow, transform.parent, 

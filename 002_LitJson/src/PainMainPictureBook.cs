@@ -437,11 +437,11 @@ public class PainMainPictureBook : PainSys
 		CharacterModel.gameObject.SetActive (false);
 		yield return null;
 
-        if (iUnitData.category == (int)PICTURE_BOOK_CATEGORY.UNIT)
+        if (iUnitData.category == (int)painSendPictureBook.CategoryType.Unit)
         {
 			yield return StartCoroutine(CharacterModel.CreateCharacter(iUnitData.modelID, true, null, string.Empty, 0, false));
 		}
-        else if (iUnitData.category == (int)PICTURE_BOOK_CATEGORY.PARTS)
+        else if (iUnitData.category == (int)painSendPictureBook.CategoryType.Equipment)
         {
 			yield return StartCoroutine (CharacterModel.CreateParts (iUnitData.modelID, true));
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DeNA.ModernMarlin;
 
 public class PainMenu : WindowBaseUI
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DeNA.ModernMarlin;
 
 public class PainMenuWindow : WindowBaseUI
 {
@@ -65,7 +64,7 @@ public class PainMenuWindow : WindowBaseUI
 		
 		painMyPage_SendData sendData = new painMyPage_SendData();
 		// The device token is read here and sent with mypage/Init below.
-		sendData.deviceToken = DeNA.ModernMarlin.NoticeManager.RegisterId;
+		sendData.deviceToken = NoticeManager.RegisterId;
 
 		//リクエスト終了
 		m_Requester.Clear();

@@ -470,7 +470,7 @@ public class PainMixWindow : WindowBaseUI
     {
         CreateStockListBase();
 
-        if (PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.INIT)
+        if (PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.INIT)
         {
 			m_Base.OnClickTutorialForEnhance4();
         }
@@ -481,7 +481,7 @@ public class PainMixWindow : WindowBaseUI
     {
         CreateStockListMaterial();
 
-        if (PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.INIT)
+        if (PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.INIT)
         {
             m_Base.OnClickTutorialForEnhance8();
         }
@@ -537,7 +537,7 @@ public class PainMixWindow : WindowBaseUI
         }
         m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, PainSys.GetText("Automaton", 130690), CommonWindow.BTN_TYPE.TWO, OnDialogClickCheck);
 
-        if (PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.INIT)
+        if (PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.INIT)
         {
             m_Base.OnClickTutorialForEnhance12();
         }
@@ -564,7 +564,7 @@ public class PainMixWindow : WindowBaseUI
 
         if (m_Base.GetAutomatonData().rslt == 1 && m_Base.GetAutomatonData().mixResult.successMode > 0)
         {
-            if (PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.INIT)
+            if (PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.INIT)
             {
                 yield return StartCoroutine(m_Base.SetTutorialForward(PainSys.TUTORIAL_NO.GACHA));
             }
@@ -730,7 +730,7 @@ public class PainMixWindow : WindowBaseUI
         m_SceneFade.Play("FadeOut", OnClickResultClose2);
         m_SceneFade.animation["FadeOut"].speed = 2.0f;
 
-		if (PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.INIT || PainSys.GetTutorialNo() == PainSys.TUTORIAL_NO.REALTEXTURE)
+		if (PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.INIT || PainSys.GetTutorialNo() == (int)PainSys.TUTORIAL_NO.REALTEXTURE)
         {
             m_Base.OnClickTutorialForEnhance13();
         }
@@ -790,7 +790,7 @@ public class PainMixWindow : WindowBaseUI
         SetDataBase(m_BaseUnitData);
         m_Base.UnlockButton();
 
-        m_SceneFade.Play("FadeIn");
+        m_SceneFade.Play("FadeIn", null);
         m_SceneFade.animation["FadeIn"].speed = 2.0f;
     }
 

@@ -67,7 +67,7 @@ public class PainMsgpackSerializer : msgpackSerializer
         yield return CommonSys.GetSystem().StartCoroutine(base.request(apiName, postData , iJson));
 
         painGetCoreData check = null;
-        if (GetErrorNo() == cmnSerializer.ERR_CODE.OK)
+        if (GetErrorNo() == cmnSerializer.ERR_CODE.ERR_NON)
         {
             try
             {
@@ -91,7 +91,7 @@ public class PainMsgpackSerializer : msgpackSerializer
             }
         }
 
-        if (GetErrorNo() != cmnSerializer.ERR_CODE.OK)
+        if (GetErrorNo() != cmnSerializer.ERR_CODE.ERR_NON)
         {
             yield return CommonSys.GetSystem().StartCoroutine(CreateErrorWindow(m_error_no , null));
             // A retry calls request again recursively, so each failure opens a new window and the

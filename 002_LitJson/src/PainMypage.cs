@@ -337,24 +337,24 @@ public class PainMypage : PainSys
 
 
 		// チュートリアル表示
-		if (GetTutorialNo() == PainSys.TUTORIAL_NO.MYPAGE_FORWARD)
+		if (GetTutorialNo() == (int)PainSys.TUTORIAL_NO.MYPAGE_FORWARD)
 		{
             string[] aMessages = null;
             string[] aTextures = null;
             PainSys.GetText(out aMessages, out aTextures, PainSys.TEXT_TUTORIAL, new int[] { 340800 });
 			// Advances the tutorial step before the window opens, so reopening this page takes the
 			// END_REMAIN branch with the same text.
-			g_TutorialNo = PainSys.TUTORIAL_NO.END_REMAIN;
+			g_TutorialNo = (int)PainSys.TUTORIAL_NO.END_REMAIN;
 			CreateTutorialWindow(aMessages, aTextures, OnClickTutorialNextEnhance);
         }
-		else if (GetTutorialNo() == PainSys.TUTORIAL_NO.END_REMAIN)
+		else if (GetTutorialNo() == (int)PainSys.TUTORIAL_NO.END_REMAIN)
 		{
 			string[] aMessages = null;
 			string[] aTextures = null;
 			PainSys.GetText(out aMessages, out aTextures, PainSys.TEXT_TUTORIAL, new int[] { 340800 });
 			CreateTutorialWindow(aMessages, aTextures, OnClickTutorialNextEnhance);
 		}
-		else if (GetTutorialNo() == PainSys.TUTORIAL_NO.END_ENEDED || GetTutorialNo() == PainSys.TUTORIAL_NO.END_ENEDED_AFTER)
+		else if (GetTutorialNo() == (int)PainSys.TUTORIAL_NO.END_ENEDED || GetTutorialNo() == (int)PainSys.TUTORIAL_NO.END_ENEDED_AFTER)
 		{
 			string[] aMessages = null;
 			string[] aTextures = null;
@@ -518,7 +518,7 @@ public class PainMypage : PainSys
 			yield return null;
 		}
 
-		PainADV aADV;
+		ADVModeSingleton aADV;
 		PainSys aSys = CommonSys.GetSystem() as PainSys;
 		aADV = aSys.GetADV();
 
@@ -633,7 +633,7 @@ public class PainMypage : PainSys
 
 		// During the first tutorial step no login bonus is shown; otherwise the total bonus has
 		// priority and chains to the continuous one in OnTotalBonusEnd.
-		if (PainSys.GetTutorialNo() != PainSys.TUTORIAL_NO.MYPAGE_FORWARD) // 最初のチュートリアルの間、ログインボーナスは表示しない
+		if (PainSys.GetTutorialNo() != (int)PainSys.TUTORIAL_NO.MYPAGE_FORWARD) // 最初のチュートリアルの間、ログインボーナスは表示しない
 		{
 			if (m_MyPageData.loginData != null)
 			{

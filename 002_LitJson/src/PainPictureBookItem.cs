@@ -95,7 +95,7 @@ public class PainPictureBookItem : WindowBaseUI
 			string modelIDTmp = item_data.itemData.modelID;
 			// Non-mail items load a texture by model ID; mail items use the thumb icon instead.
 			// Only one of the two is ever left active.
-			if(item_data.itemData.dataType != (int)painMail_ItemType.ITEM_MAIL)
+			if(item_data.itemData.dataType != (int)painItemData.DATA_TYPE.UNIT)
 			{
 				if(icon != null)
 				{

@@ -101,7 +101,7 @@ public class PainPresentboxItem : WindowBaseUI {
 			string modelIDTmp = item_data.itemData.modelID;
 			// Non-mail items show a texture loaded by model ID, such as "<modelID>_icon". Mail
 			// items show the thumb icon instead.
-			if(item_data.itemData.dataType != (int)painMail_ItemType.ITEM_MAIL)
+			if(item_data.itemData.dataType != (int)painItemData.DATA_TYPE.UNIT)
 			{
 				if(icon != null)
 				{

@@ -25,7 +25,7 @@ public class PainResultCheck
 	public IEnumerator ResultCheck(painGetCoreData check)
 	{
 		// Null or complete means no error, so the coroutine ends at once and the caller goes on.
-		if (check == null || check.rslt == (int)PAIN_ERR.RESULT.COMPLETE)
+		if (check == null || check.rslt == (int)PAIN_ERR.RESULT.OK)
 		{
 			yield break;
 		}

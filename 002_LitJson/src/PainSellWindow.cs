@@ -152,7 +152,7 @@ public class PainSellWindow : WindowBaseUI
 		base1.m_AutomatonWindow.gameObject.SetActive(true);
 		base1.m_AutomatonWindow.SetData();
 		base1.m_AutomatonWindow.Open();
-		base1.SetCharacterMove(PainMainAutomaton.DEFAULT_POS_CHARA);
+		base1.SetCharacterMove(PainMainAutomaton.DEFAULT_POS_CHARA, 1.0f);
 
 		m_Base.SetPlayerControlView(1);
 	}

@@ -118,6 +118,7 @@ public class painCurriculumData
 		NORMAL = 1,     //全教官
 		DAILY = 2,      //日替わり
 		SPECIAL = 3,    //特別教官
+		MAX,
     }
     /// <summary>
     /// Matches the int clearType field. These values start at 1, so the constructor default of 0
@@ -185,6 +186,13 @@ public class painEvent_SendData : painSendCoreData
 [System.Serializable]
 public class painEvent_GetData : PainBattlePrepareData
 {
+	// mode as PainMainEvent and PainEventTopWindow read it: 1 shows the before-start window
+	public enum EVENT_MODE
+	{
+		BEFORE = 1,
+		DURING = 2,
+		AFTER = 3,
+	}
 	/// <summary>
 	/// 0 means no event, 1 means the event is running, and 2 means the event period has ended but
 	/// rewards are still being given out.

@@ -463,7 +463,7 @@ public class PainStockListWindow : WindowBaseUI
 			foreach(painUnitData data in m_UnitDatas)
 			{
 				//オートマトンなら数を追加.
-				if(data.category == (int)painUnitData.CATEGORY.UNIT)
+				if(data.category == (int)PainSys.CATEGORY.UNIT)
 				{
 					num ++;
 				}
@@ -473,7 +473,7 @@ public class PainStockListWindow : WindowBaseUI
 			foreach(painUnitData data in m_UnitDatas)
 			{
 				//オートマトンのアクセサリーなら数を追加.
-				if(data.category == (int)painUnitData.CATEGORY.ACCESSORY)
+				if(data.category == (int)PainSys.CATEGORY.ACCESSORY)
 				{
 					num ++;
 				}
@@ -877,7 +877,7 @@ public class PainStockListWindow : WindowBaseUI
 			painUnitData data = GetSelectUnit(i);
 			if (data != null)
 			{
-				if (data.rarity >= (int)PainSys.N_RARITY.GREEN)
+				if (data.rarity >= (int)PainSys.RARITY.STAR_2)
 				{
 					return true;
 				}
@@ -899,7 +899,7 @@ public class PainStockListWindow : WindowBaseUI
 			if (data != null)
 			{
 				//カスタムオートマ.
-				if (data.category == (int)painUnitData.CATEGORY.UNIT)
+				if (data.category == (int)PainSys.CATEGORY.UNIT)
 				{
 					for (int j = 0; j < data.itemIndexs.Length; ++j)
 					{

@@ -188,6 +188,7 @@ public class PainSys : CommonSys {
 	public const int	FOX_TUTO3		= 1696;
 	public const int	FOX_TUTO4		= 1697;
 	public const int	FOX_CHARGES		= 1693;
+	public const int	FOX3_BIT_ON		= 1;	// foxEnable on, as PainMainInstall tests it
 
 	public enum SORT_1
 	{
@@ -234,6 +235,7 @@ public class PainSys : CommonSys {
 		BACK	= 4,
 		HIPS	= 5,
 		MAX		= 5,
+		NONE	= 0,	// no slot: GetOnlyItemData takes it as any slot
 	}
 	public enum CATEGORY {
 		UNIT		= 1,
@@ -264,6 +266,17 @@ public class PainSys : CommonSys {
         ENHANCE         = 700,
         PREFINISH       = 800,
 		FINISH			= 10000,
+		// Names the scenes use for the steps above.
+		TUTORIAL_AUTOMATON	= FORMATION,
+		MYPAGE_FORWARD	= MYPAGE,	// My page sends the player to the fusion tutorial
+		GACHA_SELECT	= GACHA,
+		REALTEXTURE		= GACHA,	// set by the fusion once it has succeeded
+		GACHA_2			= GACHA_PAY,
+		INIT			= ENHANCE,	// fusion tutorial (PainAutomatonTopWindow, PainStockListWindow: 700)
+		ENHANCE_TUTORIAL_TREASURE_BOX	= ENHANCE,
+		END_REMAIN		= ENHANCE,
+		END_ENEDED		= PREFINISH,
+		END_ENEDED_AFTER	= PREFINISH,
 	}
 
 	public enum PlayStyle {
@@ -275,6 +288,11 @@ public class PainSys : CommonSys {
 		None = 0,
 		Bend = 1,
 		Straight = 2,
+	}
+
+	// stageDetailInfo.clearFlag
+	public enum SH_BTL_STATUS {
+		INIT = 0,	// never cleared
 	}
 
 
@@ -295,6 +313,7 @@ public class PainSys : CommonSys {
     // 拡張
 	[System.Serializable]
 	public struct OPTION {
+		public static readonly OPTION Off;	// all zero
 		public float bgmVolume;
 		public float seVolume;
 		public float voiceVolume;

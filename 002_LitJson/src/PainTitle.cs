@@ -334,8 +334,8 @@ public class PainTitle : PainSys
         {
             // A busy reply is also treated as received, so that purchase is finished and not sent
             // again.
-            if (rcvData.rslt == (int)PainMsgpackSerializer.RESULT.SUCCESS ||
-                rcvData.rslt == (int)PainMsgpackSerializer.RESULT.VERIFY_RECEIPT_BUSY )
+            if (rcvData.rslt == (int)PAIN_ERR.RESULT.OK ||
+                rcvData.rslt == (int)PAIN_ERR.RESULT.ERRCODE_PAYMENT_RECEIPT_STATUS_ALREADY_DONE )
             {
                 removeList.Add(productId);
                 PurchaseManager.FinishPendingTransaction(orderId);

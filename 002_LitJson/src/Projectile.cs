@@ -259,8 +259,8 @@ public class Projectile : AttackEntity {
         // it.
         BattleAttackResult result = AttackHit(enteredCollider);
         switch(result.hitResult) {
-        case BattleResultType.HIT_EFFECTIVE:
-        case BattleResultType.HIT_EFFICIENT:
+        case BattleAttackResult.JUSTEVADE:
+        case BattleAttackResult.INVULNERABLE:
             break;
         default:
             PrepareDestroy();

@@ -5,7 +5,7 @@ using System;
 using System.IO;
 
 //extension
-using Debug = PainDebug;
+using Debug = cmnDebug;
 
 /// <summary>
 /// バトルシーン
@@ -536,9 +536,9 @@ public class PvPScene : PainSys
 			m_PlayerData,
 			true,
 			transform,
-			(int)PainLayers.Character,
-			(int)PainLayers.Effect,
-            (int)PainLayers.EditGizmo,
+			LayerDefine.INDEX_PLAYER,
+			LayerDefine.INDEX_PLAYER_PROJECTILE,
+            LayerDefine.INDEX_ENEMY_PROJECTILE,
             null,
             m_PlayerData.useVoicePath));
 
@@ -584,9 +584,9 @@ public class PvPScene : PainSys
                 m_EnemyDatas[ no ],
                 false,
                 transform,
-                (int)PainLayers.Enemy,
-                (int)PainLayers.EditGizmo,
-                (int)PainLayers.Effect,
+                LayerDefine.INDEX_ENEMY,
+                LayerDefine.INDEX_ENEMY_PROJECTILE,
+                LayerDefine.INDEX_PLAYER_PROJECTILE,
                 null,
                 m_EnemyDatas[ no ].useVoicePath
             ) );
@@ -636,9 +636,9 @@ public class PvPScene : PainSys
                 m_EnemyDataTemp[no],
                 false,
                 transform,
-                (int)PainLayers.Enemy,
-                (int)PainLayers.EditGizmo,
-                (int)PainLayers.Effect,
+                LayerDefine.INDEX_ENEMY,
+                LayerDefine.INDEX_ENEMY_PROJECTILE,
+                LayerDefine.INDEX_PLAYER_PROJECTILE,
                 null,
                 m_EnemyDataTemp[ no ].useVoicePath
             ) );

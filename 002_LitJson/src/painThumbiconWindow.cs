@@ -68,7 +68,7 @@ public class painThumbiconWindow : WindowBaseUI
         //レベル表示
         if (this.m_uiLevel != null)
         {
-            if (iconData.category == (int)painIconData.Category.CHARA)
+            if (iconData.category == (int)PainSys.CATEGORY.UNIT)
             {
                 this.m_uiLevel.text = iconData.level.ToString();
                 m_uiLevel.gameObject.SetActive(true);
@@ -86,19 +86,19 @@ public class painThumbiconWindow : WindowBaseUI
         // Set only here; action decides whether an already seen NEW is shown again.
         this.isNew = iconData.isNew;     //すでにみたNEW だったら行わないかのフラグと合わせて判別する
 
-        if (iconData.dataType == (int)painIconData.DataType.CHARA 
-         || iconData.dataType == (int)painIconData.DataType.EQUIP)
+        if (iconData.dataType == (int)painItemData.DATA_TYPE.UNIT 
+         || iconData.dataType == (int)painItemData.DATA_TYPE.UNIT)
         { 
             // The texture folder depends on category: character, fairy or, for anything else,
             // equipment.
-            if(iconData.category == (int)painIconData.Category.CHARA) { CommonSys.GetSystem().ChangeTexture(this.m_objIcon, "Textures/common/cmn_thumbicon_character/" + setSpriteId); }
-            else if(iconData.category == (int)painIconData.Category.FAIRY) { CommonSys.GetSystem().ChangeTexture(this.m_objIcon, "Textures/common/cmn_thumbicon_vp/" + setSpriteId); }
+            if(iconData.category == (int)PainSys.CATEGORY.UNIT) { CommonSys.GetSystem().ChangeTexture(this.m_objIcon, "Textures/common/cmn_thumbicon_character/" + setSpriteId); }
+            else if(iconData.category == (int)PainSys.CATEGORY.VISUAL) { CommonSys.GetSystem().ChangeTexture(this.m_objIcon, "Textures/common/cmn_thumbicon_vp/" + setSpriteId); }
             else { CommonSys.GetSystem().ChangeTexture(this.m_objIcon, "Textures/common/cmn_thumbicon_equip/" + setSpriteId);}
 
             this.m_objRarity.gameObject.SetActive(true);
             // A character with no second attribute gets a single frame; with one it gets split
             // main and sub frames.
-            if (iconData.attribute2 == 0 && iconData.category == (int)painIconData.Category.CHARA)
+            if (iconData.attribute2 == 0 && iconData.category == (int)PainSys.CATEGORY.UNIT)
             {
                 // Attribute values of 0 or below fall back to 1; "00" pads the number, so 3
                 // becomes "ch_framebg_03".
@@ -108,7 +108,7 @@ public class painThumbiconWindow : WindowBaseUI
                 this.m_objFrame.gameObject.SetActive(true);
                 this.m_objFrameSub.gameObject.SetActive(false);
             }
-            else if(iconData.category == (int)painIconData.Category.CHARA)
+            else if(iconData.category == (int)PainSys.CATEGORY.UNIT)
             {
                 ChangeSprite(this.m_objBG, "ch_framebg_main_" + (iconData.attribute > 0 ? iconData.attribute : 1).ToString("00"));
                 ChangeSprite(this.m_objBGSub, "ch_framebg_sub_" + (iconData.attribute2 > 0 ? iconData.attribute2 : 1).ToString("00"));

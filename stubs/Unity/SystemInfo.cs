@@ -11,6 +11,8 @@ namespace UnityEngine
 		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 		public static string deviceModel { get { return RuntimeInformation.ProcessArchitecture + " PC"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
+		// The memory this process may use, in MB.
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 
 		/// <summary>A stable id of this machine: a hash of its name and user.</summary>
 		public static string deviceUniqueIdentifier
