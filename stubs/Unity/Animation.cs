@@ -65,7 +65,16 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+		// On a blank object (a placeholder prefab) a clip that the run does not have is a blank one, of length 0.
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState state = states.Find(s => s.name == name);
+				if (state == null && gameObject != null && gameObject.blank) AddClip(new AnimationClip { name = name }, name);
+				return states.Find(s => s.name == name);
+			}
+		}
 		public bool isPlaying { get { Pump(); return states.Exists(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 

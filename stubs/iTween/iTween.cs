@@ -69,7 +69,7 @@ public class iTween : MonoBehaviour
 	{
 		if (kind != Kind.Value) {
 			foreach (iTween old in target.GetComponentsInChildren<iTween>(true)) {
-				if (old.gameObject == target && old.kind == kind) Destroy(old);
+				if (old.gameObject == target && old.kind == kind) DestroyImmediate(old);
 			}
 		}
 		iTween t = target.AddComponent<iTween>();

@@ -1,0 +1,128 @@
+// The program's start: the host's part (the Unity player's), and no more. It builds the first
+// scene, Install, as the scene would, tells the engine stand-in which system class each scene's
+// prefab carries at its root, runs the frame loop, loads a level when the game asks, and
+// delivers the player's taps read from standard input:
+//   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
+//   wait <seconds>       lets frames pass
+//   quit
+// Usage: HTTP_PROXY=http://127.0.0.1:8091 dotnet run --project Start < taps.txt
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+
+public static class GameStart
+{
+	/// <summary>Scene name (PainSys.SCENE_* and the names ChangeScene is called with) to the system at its prefab's root.</summary>
+	public static readonly Dictionary<string, Type> SceneSystems = new Dictionary<string, Type>
+	{
+		{ PainSys.SCENE_ADV, typeof(ADV) },
+		{ PainSys.SCENE_AUTOMATON, typeof(PainMainAutomaton) },
+		{ PainSys.SCENE_BATTLE_MAIN, typeof(BattleScene) },
+		{ PainSys.SCENE_FRIEND, typeof(PainFriend) },
+		{ PainSys.SCENE_FRIEND_LIST, typeof(PainFormationAndFriendSelect) },
+		{ PainSys.SCENE_OPPONENTSELECT, typeof(PainFormationAndOpponentSelect) },
+		{ PainSys.SCENE_GACHA, typeof(PainMainGacha) },
+		{ PainSys.SCENE_INPUT_NAME, typeof(PainInputName) },
+		{ PainSys.SCENE_ITEM_LIST, typeof(PainItemList) },
+		{ PainSys.SCENE_PRESENTBOX, typeof(PainPresentbox) },
+		{ PainSys.SCENE_MYPAGE, typeof(PainMypage) },
+		{ PainSys.SCENE_SHOP, typeof(PainShop) },
+		{ PainSys.SCENE_STAGE_SELECT, typeof(PainMainStageSelect) },
+		{ PainSys.SCENE_EVENT, typeof(PainMainEvent) },
+		{ PainSys.SCENE_CURRICULUM, typeof(PainMainCurriculum) },
+		{ "History", typeof(PainMainHistory) },
+		{ "PictureBook", typeof(PainMainPictureBook) },
+	};
+
+	/// <summary>Registers the scene table and opens the first scene.</summary>
+	public static void Boot()
+	{
+		foreach (KeyValuePair<string, Type> scene in SceneSystems)
+		{
+			Resources.prefabRoots[scene.Key] = scene.Value;
+		}
+		LoadLevel(PainSys.SCENE_TOP);
+	}
+
+	/// <summary>Opens a level as the player would: only Install is ever opened with LoadLevel.</summary>
+	static void LoadLevel(string name)
+	{
+		EngineHost.LoadLevel(name, false);
+		if (name != PainSys.SCENE_INSTALL)
+		{
+			Debug.LogWarning("GameStart: no scene named " + name);
+			return;
+		}
+		// Install: a root holding CoreSystem, with the children PainMainInstall (its UI under
+		// "UI Root (2D)", whose cameras the code looks up) and painCamera. Built inactive so that every Awake sees it whole.
+		GameObject root = new GameObject("Install");
+		root.SetActive(false);
+		root.AddComponent<CoreSystem>();
+		GameObject install = Child(root, "PainMainInstall");
+		GameObject ui = Child(install, "UI Root (2D)");
+		Child(Child(ui, "UICamera"), "Anchor");
+		Child(ui, "TopCamera");
+		Child(root, "painCamera").AddComponent<Camera>();
+		install.AddComponent<PainMainInstall>();
+		root.SetActive(true);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	/// <summary>Runs one frame (of the given length, else of the real time passed), then a level the game asked for.</summary>
+	public static void Frame(float deltaTime = 0f)
+	{
+		if (deltaTime > 0f) EngineHost.Frame(deltaTime); else EngineHost.Frame();
+		string level = EngineHost.pendingLevel;
+		if (level != null)
+		{
+			LoadLevel(level);
+		}
+	}
+
+	/// <summary>Delivers a tap: the message that a button on the named object (a name or a /path) would send.</summary>
+	public static bool Tap(string objectName, string message)
+	{
+		GameObject target = GameObject.Find(objectName);
+		if (target == null)
+		{
+			Debug.LogWarning("GameStart: no object " + objectName);
+			return false;
+		}
+		Debug.Log("GameStart: tap " + objectName + " " + message);
+		target.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	static void Wait(float seconds)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (DateTime.UtcNow < end && !EngineHost.quitRequested)
+		{
+			Frame();
+			Thread.Sleep(1000 / 60);
+		}
+	}
+
+	static void Main()
+	{
+		Boot();
+		Wait(1f);
+		string line;
+		while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) continue;
+			if (words[0] == "quit") break;
+			if (words[0] == "wait" && words.Length == 2) Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+			else if (words.Length == 2) { Tap(words[0], words[1]); Wait(0.1f); }
+			else Debug.LogWarning("GameStart: expected '<object> <message>' or 'wait <seconds>': " + line);
+		}
+	}
+}

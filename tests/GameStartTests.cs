@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class GameStartTests
+{
+	static readonly GameServerOptions options = new GameServerOptions();
+	static GameServer.GameServer server;
+
+	// The game's hosts are reached through the server stand-in as HTTP proxy; .NET reads the
+	// setting once, so it is set before any test runs.
+	[ModuleInitializer]
+	internal static void StartServer()
+	{
+		server = new GameServer.GameServer(0, options);
+		Environment.SetEnvironmentVariable("HTTP_PROXY", server.Url);
+		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1");
+	}
+
+	static void Boot(string filelistVer, int rslt)
+	{
+		options.FilelistVer = filelistVer;
+		options.Rslt = rslt;
+		TestEnv.NewDataPath();
+		EngineHost.Reset();
+		GameStart.Boot();
+	}
+
+	static bool RunUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 20)
+		{
+			GameStart.Frame(1f / 30f);
+		}
+		return done();
+	}
+
+	static string WindowText()
+	{
+		GameObject window = GameObject.Find("Panel_cmn_system");
+		return window == null ? null : window.GetComponent<CommonWindow>().m_uiText.text;
+	}
+
+	[Fact]
+	public void NewUserGoesFromTheStartMenuToThePrologue()
+	{
+		Boot(null, 1);
+		Assert.True(RunUntil(() => GameObject.Find("Panel_startbutton_box02") != null));
+		Assert.Contains("filelist/FilelistAndroid", server.Requests);
+		Assert.True(GameStart.Tap("Panel_startbutton_box02", "OnClickStart"));
+		Assert.True(RunUntil(() => GameObject.Find("Panel_transfer") != null));
+		// no code to carry over: a new user
+		Assert.True(GameStart.Tap("Panel_transfer", "OnClickCancel"));
+		Assert.True(RunUntil(() => GameObject.Find("ADV") != null));
+		Assert.NotNull(GameObject.Find("ADV").GetComponent<ADV>());
+		ADVModeSingleton story = GameObject.Find("Singleton").GetComponent<ADVModeSingleton>();
+		Assert.Equal("ADV/script_ADV_0_1", story.Filename);
+		Assert.Equal(PainSys.SCENE_INPUT_NAME, story.ReturnScene);
+	}
+
+	[Fact]
+	public void NewerFileListVersionOpensTheVersionUpWindow()
+	{
+		Boot("9.99.9999", 1);
+		Assert.True(RunUntil(() => WindowText() != null));
+		Assert.Equal(PainSys.GetText("Install", 250120), WindowText());
+		Assert.Null(GameObject.Find("Panel_startbutton_box02"));
+	}
+
+	[Fact]
+	public void FileListNotOkOpensTheMaintenanceWindow()
+	{
+		Boot(null, 2);
+		Assert.True(RunUntil(() => WindowText() != null));
+		Assert.Equal(PainSys.GetText("Install", 250110), WindowText());
+	}
+}
