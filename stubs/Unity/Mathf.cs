@@ -11,7 +11,6 @@ namespace UnityEngine
 		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }

@@ -37,7 +37,6 @@ namespace UnityEngine
 				else { ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z)); ez = 0f; }
 				return new Vector3(Deg(ex), Deg(ey), Deg(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Deg(float r) { float d = r * Mathf.Rad2Deg % 360f; return d < 0f ? d + 360f : d; }
 
