@@ -13,8 +13,6 @@ namespace UnityEngine
 		void Note(string what, string name) { Debug.Log("AndroidJavaObject " + className + "." + name + " (" + what + "): no Java on this platform"); }
 		public void Call(string methodName, params object[] args) { Note("Call", methodName); }
 		public T Call<T>(string methodName, params object[] args) { Note("Call", methodName); return Blank<T>(methodName); }
-		public void CallStatic(string methodName, params object[] args) { Note("CallStatic", methodName); }
-		public T CallStatic<T>(string methodName, params object[] args) { Note("CallStatic", methodName); return Blank<T>(methodName); }
 		public T GetStatic<T>(string fieldName) { Note("GetStatic", fieldName); return Blank<T>(fieldName); }
 		T Blank<T>(string name) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + name) : default(T); }
 		public void Dispose() { }

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 
 		// Objects have no tags here: the first enabled camera on an active object.
 		public static Camera main

@@ -28,7 +28,7 @@ namespace UnityEngine
 			return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 		}
 		// Unity prints vectors with one decimal.
-		internal static string F1(float f, string format = "F1") { return f.ToString(format, CultureInfo.InvariantCulture); }
+		internal static string Str(float f, string format = "F1") { return f.ToString(format, CultureInfo.InvariantCulture); }
 	}
 
 	public static class Random

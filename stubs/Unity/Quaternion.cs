@@ -81,6 +81,6 @@ namespace UnityEngine
 		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-		public override string ToString() { return "(" + Mathf.F1(x) + ", " + Mathf.F1(y) + ", " + Mathf.F1(z) + ", " + Mathf.F1(w) + ")"; }
+		public override string ToString() { return "(" + Mathf.Str(x) + ", " + Mathf.Str(y) + ", " + Mathf.Str(z) + ", " + Mathf.Str(w) + ")"; }
 	}
 }

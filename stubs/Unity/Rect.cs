@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Rect, Color and Matrix4x4 (Unity is a host and is not rebuilt): plain values.
-using System;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -13,7 +11,6 @@ namespace UnityEngine
 		public float yMin { get { return y; } set { height += y - value; y = value; } }
 		public float xMax { get { return x + width; } set { width = value - x; } }
 		public float yMax { get { return y + height; } set { height = value - y; } }
-		public override string ToString() { return "(x:" + Mathf.F1(x) + ", y:" + Mathf.F1(y) + ", width:" + Mathf.F1(width) + ", height:" + Mathf.F1(height) + ")"; }
 	}
 
 	public struct Color
@@ -25,14 +22,7 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
-		public override bool Equals(object o) { return o is Color c && this == c; }
-		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-		public override string ToString()
-		{
-			return "RGBA(" + Mathf.F1(r, "F3") + ", " + Mathf.F1(g, "F3") + ", " + Mathf.F1(b, "F3") + ", " + Mathf.F1(a, "F3") + ")";
-		}
+		public override string ToString() { return "RGBA(" + Mathf.Str(r, "F3") + ", " + Mathf.Str(g, "F3") + ", " + Mathf.Str(b, "F3") + ", " + Mathf.Str(a, "F3") + ")"; }
 	}
 
 	public struct Matrix4x4

@@ -13,7 +13,7 @@ namespace UnityEngine
 
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public override string ToString() { return "(" + Mathf.F1(x) + ", " + Mathf.F1(y) + ")"; }
+		public override string ToString() { return "(" + Mathf.Str(x) + ", " + Mathf.Str(y) + ")"; }
 	}
 
 	public struct Vector4
