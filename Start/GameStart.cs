@@ -5,7 +5,9 @@
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
 //   wait <seconds>       lets frames pass
 //   quit
-// Usage: HTTP_PROXY=http://127.0.0.1:8091 dotnet run --project Start < taps.txt
+// The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
+// game server stand-in on 127.0.0.1:8091.
+// Usage: dotnet run --project Start < Start/new-user.txt
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -112,6 +114,10 @@ public static class GameStart
 
 	static void Main()
 	{
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("HTTP_PROXY")))
+		{
+			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:8091");
+		}
 		Boot();
 		Wait(1f);
 		string line;
