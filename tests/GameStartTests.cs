@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using GameServer;
 using UnityEngine;
@@ -77,5 +78,18 @@ public class GameStartTests
 		Boot(null, 2);
 		Assert.True(RunUntil(() => WindowText() != null));
 		Assert.Equal(PainSys.GetText("Install", 250110), WindowText());
+	}
+
+	[Fact]
+	public void RestoredPurchaseStaysWhenTheServerRefusesItsReceipt()
+	{
+		Boot(null, 1);
+		Assert.True(RunUntil(() => GameObject.Find("Panel_startbutton_box02") != null));
+		SaveDataAccessor<SDPurchase>.Data.restore["stone_10"] = "1";
+		PurchaseManager.SetPendingForTest(new GooglePurchase { productId = "stone_10", originalJson = "{\"orderId\":\"GPA.1\"}", signature = "s" });
+		var restore = new GameObject("AndroidPurchaseInitialize").AddComponent<AndroidPurchaseInitialize>();
+		// the restore sends the receipt to the server, then stops billing
+		Assert.True(RunUntil(() => server.Requests.Contains("payment/VerifyReceipt") && restore.GetComponent<PurchaseManager>() == null));
+		Assert.Equal("1", SaveDataAccessor<SDPurchase>.Data.restore["stone_10"]);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server (not rebuilt): an HTTP proxy on 127.0.0.1 that forwards nothing and
 // answers everything itself. POST .../pain/?controller=<api> gets a MessagePack reply of the class the
-// game unpacks for that api (rslt 1, empty arrays/strings, class fields filled, request fields echoed);
+// game unpacks for that api (rslt 1, empty arrays/strings, class fields filled, request fields echoed;
+// payment/VerifyReceipt always refuses the receipt);
 // any other request is answered from a folder, or 404.
 // Usage: dotnet run --project stubs/GameServer [port] [--filelist-ver X] [--rslt N] [--res-folder DIR]   (port 8091)
 // The game reaches it with HTTP_PROXY=http://127.0.0.1:8091.
@@ -250,7 +251,9 @@ namespace GameServer
 				Echo(reply, body);
 				if (name == "painFileList_GetData") FileList(reply, api, log);
 				FieldInfo rslt = t.GetField("rslt");
-				if (rslt != null) rslt.SetValue(reply, Convert.ChangeType(opt.Rslt, rslt.FieldType));
+				// No store signs a receipt here: the receipt check always refuses, so nothing bought is credited.
+				int code = api == "payment/VerifyReceipt" ? (int)Enum.Parse(Game.GetType("PAIN_ERR+RESULT"), "ERRCODE_PAYMENT_ANDROID_SIGNATURE_CHECK_ERROR") : opt.Rslt;
+				if (rslt != null) rslt.SetValue(reply, Convert.ChangeType(code, rslt.FieldType));
 				packed = packer.Pack(reply);
 				if (rslt == null) packed = WithRslt(packed, opt.Rslt);
 				log.Append("\n  -> " + name);
