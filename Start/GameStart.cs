@@ -47,10 +47,10 @@ public static class GameStart
 		LoadLevel(PainSys.SCENE_TOP);
 	}
 
-	/// <summary>Opens a level as the player would: only Install is ever opened with LoadLevel.</summary>
-	static void LoadLevel(string name)
+	/// <summary>Opens a level as the player would: Install is the only scene; other levels (a battle's map, added) are not written.</summary>
+	static void LoadLevel(string name, bool additive = false)
 	{
-		EngineHost.LoadLevel(name, false);
+		EngineHost.LoadLevel(name, additive);
 		if (name != PainSys.SCENE_INSTALL)
 		{
 			Debug.LogWarning("GameStart: no scene named " + name);
@@ -84,7 +84,7 @@ public static class GameStart
 		string level = EngineHost.pendingLevel;
 		if (level != null)
 		{
-			LoadLevel(level);
+			LoadLevel(level, EngineHost.pendingAdditive);
 		}
 	}
 
@@ -98,7 +98,7 @@ public static class GameStart
 			return false;
 		}
 		Debug.Log("GameStart: tap " + objectName + " " + message);
-		target.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage(message, target, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

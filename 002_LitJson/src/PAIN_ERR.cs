@@ -22,6 +22,8 @@ public class PAIN_ERR
         /// returns to the caller.
         /// </summary>
         MAINTENANCE = 3,
+        // The server asks for new download files: PainResultCheck goes back to the Install scene.
+        NEED_UPDATE_DOWNLOAD_FILE = 4,
         /// <summary>
         /// Codes 101 to 103 carry no further meaning in these enum names, so any handling depends
         /// on the result check alone.
@@ -187,7 +189,5 @@ public class PAIN_ERR
         ERRCODE_PAYMENT_ANDROID_INSERT_VERIFIEDRECEIPTDATA_FAILURE = 112204,
         ERRCODE_TITLE = 113001,
         ERRCODE_EVENT_NOT_FOUND = 114001,
-        // The server asks for new download files: PainResultCheck goes back to the Install scene.
-        NEED_UPDATE_DOWNLOAD_FILE = 4,
     }
 }

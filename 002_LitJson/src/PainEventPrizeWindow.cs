@@ -152,7 +152,7 @@ public class PainEventPrizeWindow : WindowBaseUI
 		painUnitData unitData = SearchRewardUnitData(m_Type);
 		if (unitData != null)
 		{
-			// Only a CARD entry in the UNIT category uses the unit panel; every other special
+			// Only a UNIT entry in the UNIT category uses the unit panel; every other special
 			// reward goes to the item panel, and the other panel is hidden so only one shows.
 			if (unitData.dataType == (int)painUnitData.DATA_TYPE.UNIT && unitData.category == (int)PainSys.CATEGORY.UNIT)
 			{

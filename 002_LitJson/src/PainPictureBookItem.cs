@@ -93,7 +93,7 @@ public class PainPictureBookItem : WindowBaseUI
 				timeBefore.text = item_data.timeBefore;
 			}
 			string modelIDTmp = item_data.itemData.modelID;
-			// Non-mail items load a texture by model ID; mail items use the thumb icon instead.
+			// Non-unit items load a texture by model ID; units use the thumb icon instead.
 			// Only one of the two is ever left active.
 			if(item_data.itemData.dataType != (int)painItemData.DATA_TYPE.UNIT)
 			{

@@ -99,8 +99,8 @@ public class PainPresentboxItem : WindowBaseUI {
 				timeBefore.text = item_data.timeBefore;
 			}
 			string modelIDTmp = item_data.itemData.modelID;
-			// Non-mail items show a texture loaded by model ID, such as "<modelID>_icon". Mail
-			// items show the thumb icon instead.
+			// Non-unit items show a texture loaded by model ID, such as "<modelID>_icon". Units
+			// show the thumb icon instead.
 			if(item_data.itemData.dataType != (int)painItemData.DATA_TYPE.UNIT)
 			{
 				if(icon != null)

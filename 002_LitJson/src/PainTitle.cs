@@ -332,8 +332,8 @@ public class PainTitle : PainSys
 
         if (rcvData != null)
         {
-            // A busy reply is also treated as received, so that purchase is finished and not sent
-            // again.
+            // A receipt already done is also treated as received, so that purchase is finished and
+            // not sent again.
             if (rcvData.rslt == (int)PAIN_ERR.RESULT.OK ||
                 rcvData.rslt == (int)PAIN_ERR.RESULT.ERRCODE_PAYMENT_RECEIPT_STATUS_ALREADY_DONE )
             {

@@ -255,8 +255,8 @@ public class Projectile : AttackEntity {
             }
         }
 
-        // Only effective and efficient hits let the projectile carry on; every other result ends
-        // it.
+        // Only a just-evaded or invulnerable target lets the projectile carry on; every other result
+        // ends it.
         BattleAttackResult result = AttackHit(enteredCollider);
         switch(result.hitResult) {
         case BattleAttackResult.JUSTEVADE:

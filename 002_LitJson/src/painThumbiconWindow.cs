@@ -86,8 +86,7 @@ public class painThumbiconWindow : WindowBaseUI
         // Set only here; action decides whether an already seen NEW is shown again.
         this.isNew = iconData.isNew;     //すでにみたNEW だったら行わないかのフラグと合わせて判別する
 
-        if (iconData.dataType == (int)painItemData.DATA_TYPE.UNIT 
-         || iconData.dataType == (int)painItemData.DATA_TYPE.UNIT)
+        if (iconData.dataType == (int)painItemData.DATA_TYPE.UNIT)
         { 
             // The texture folder depends on category: character, fairy or, for anything else,
             // equipment.

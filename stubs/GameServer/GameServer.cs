@@ -75,7 +75,7 @@ namespace GameServer
 			"painNewUserEntry_GetData login/Entry",
 		};
 		public static readonly Dictionary<string, string> Table = new Dictionary<string, string>();
-		static readonly Assembly Game;
+		static readonly Assembly Game = typeof(PainSys).Assembly;
 		static readonly MethodInfo UnpackMethod = typeof(ObjectPacker).GetMethod("Unpack");
 
 		static GameServer()
@@ -85,7 +85,6 @@ namespace GameServer
 				string[] words = line.Split(' ');
 				for (int i = 1; i < words.Length; i++) Table[words[i]] = words[0];
 			}
-			try { Game = Assembly.Load("Game"); } catch (Exception) { }
 		}
 
 		readonly TcpListener listener;
@@ -238,11 +237,11 @@ namespace GameServer
 			try { log.Append(MessagePackSerializer.ConvertToJson(body)); }
 			catch (Exception) { log.Append("(not MessagePack) " + Convert.ToHexString(body)); }
 			Table.TryGetValue(api, out string name);
-			Type t = name == null || Game == null ? null : Game.GetType(name);
+			Type t = name == null ? null : Game.GetType(name);
 			byte[] packed;
 			if (t == null)
 			{
-				log.Append("\n  warning: " + (name == null ? "no reply class known for this api" : "class " + name + " is not in the Game assembly") + "; answering a map with rslt only");
+				log.Append("\n  warning: " + "no reply class known for this api" + "; answering a map with rslt only");
 				packed = WithRslt(new byte[] { 0x80 }, opt.Rslt);
 			}
 			else
@@ -252,7 +251,7 @@ namespace GameServer
 				if (name == "painFileList_GetData") FileList(reply, api, log);
 				FieldInfo rslt = t.GetField("rslt");
 				// No store signs a receipt here: the receipt check always refuses, so nothing bought is credited.
-				int code = api == "payment/VerifyReceipt" ? (int)Enum.Parse(Game.GetType("PAIN_ERR+RESULT"), "ERRCODE_PAYMENT_ANDROID_SIGNATURE_CHECK_ERROR") : opt.Rslt;
+				int code = api == "payment/VerifyReceipt" ? (int)PAIN_ERR.RESULT.ERRCODE_PAYMENT_ANDROID_SIGNATURE_CHECK_ERROR : opt.Rslt;
 				if (rslt != null) rslt.SetValue(reply, Convert.ChangeType(code, rslt.FieldType));
 				packed = packer.Pack(reply);
 				if (rslt == null) packed = WithRslt(packed, opt.Rslt);
@@ -308,18 +307,11 @@ namespace GameServer
 		// fileList: the FILE_LIST_DATA JSON that PainMainInstall reads, with no files.
 		void FileList(object reply, string api, StringBuilder log)
 		{
-			Type t = Game.GetType("FILE_LIST_DATA");
-			string ver = opt.FilelistVer ?? Game.GetType("PainSys")?.GetField("PAIN_VER")?.GetValue(null) as string;
-			if (t == null || ver == null)
-			{
-				log.Append("\n  warning: FILE_LIST_DATA or PainSys.PAIN_VER is not in the Game assembly; fileList left empty");
-				return;
-			}
-			object list = Fill(t, new HashSet<Type>());
-			t.GetField("ver").SetValue(list, ver);
-			t.GetField("type").SetValue(list, api.EndsWith("iPhone") ? "iPhone" : "Android");
-			t.GetField("folder").SetValue(list, "1");
-			t.GetField("diskSize").SetValue(list, "0");
+			var list = (FILE_LIST_DATA)Fill(typeof(FILE_LIST_DATA), new HashSet<Type>());
+			list.ver = opt.FilelistVer ?? PainSys.PAIN_VER;
+			list.type = api.EndsWith("iPhone") ? "iPhone" : "Android";
+			list.folder = "1";
+			list.diskSize = "0";
 			reply.GetType().GetField("fileList").SetValue(reply, LitJson.JsonMapper.ToJson(list));
 			reply.GetType().GetField("foxEnable").SetValue(reply, 0);
 		}

@@ -71,8 +71,12 @@ namespace UnityEngine
 			get
 			{
 				AnimationState state = states.Find(s => s.name == name);
-				if (state == null && gameObject != null && gameObject.blank) AddClip(new AnimationClip { name = name }, name);
-				return states.Find(s => s.name == name);
+				if (state == null && gameObject != null && gameObject.blank)
+				{
+					state = new AnimationState(this, new AnimationClip { name = name }, name);
+					states.Add(state);
+				}
+				return state;
 			}
 		}
 		public bool isPlaying { get { Pump(); return states.Exists(s => s.enabled); } }

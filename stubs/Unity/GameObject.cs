@@ -182,7 +182,7 @@ namespace UnityEngine
 				if (m == null) continue;
 				any = true;
 				try { m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value }); }
-				catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+				catch (TargetInvocationException e) { EngineHost.Report(e.InnerException); }
 			}
 			return any;
 		}

@@ -33,9 +33,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random rng = new System.Random();
-		static int s;
-		public static int seed { get { return s; } set { s = value; rng = new System.Random(value); } }
+		static readonly System.Random rng = new System.Random();
 
 		// [0, 1], both ends included.
 		public static float value { get { return (float)(rng.Next(0x1000001) / (double)0x1000000); } }

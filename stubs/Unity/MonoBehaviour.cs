@@ -30,13 +30,13 @@ namespace UnityEngine
 			catch (Exception e) { EngineHost.Report(e); return null; }
 		}
 
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		// The instance method of that name (the most derived first) taking no argument or one that value fits.
 		internal static MethodInfo MethodOf(Type type, string name, object value)
 		{
 			MethodInfo[] found;
-			var key = new KeyValuePair<Type, string>(type, name);
+			var key = (type, name);
 			if (!methods.TryGetValue(key, out found))
 			{
 				var list = new List<MethodInfo>();
