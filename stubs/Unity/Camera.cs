@@ -1,15 +1,11 @@
 // Stand-in for UnityEngine.Camera (Unity is a host and is not rebuilt): draws nothing; keeps its settings and
 // does the projection maths of a camera covering the whole screen.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		static readonly List<Camera> cameras = new List<Camera>();
-		public Camera() { cameras.Add(this); }
-
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -18,11 +14,7 @@ namespace UnityEngine
 		// Objects have no tags here: the first enabled camera on an active object.
 		public static Camera main
 		{
-			get
-			{
-				cameras.RemoveAll(c => c == null);
-				return cameras.Find(c => c.enabled && c.gameObject.activeInHierarchy);
-			}
+			get { return Array.Find(FindObjectsOfType<Camera>(), c => c.enabled); }
 		}
 
 		// The ray from the near plane through a screen point (in pixels, origin at the bottom left).

@@ -41,12 +41,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
 		public string text
 		{
-			get
-			{
-				byte[] b = bytes;
-				int bom = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, bom, b.Length - bom);
-			}
+			get { return TextAsset.Decode(bytes); }
 		}
 		public float progress { get { return done ? 1f : length > 0 ? (float)Interlocked.Read(ref received) / length : 0f; } }
 
