@@ -1,8 +1,10 @@
 // The program's start: the host's part (the Unity player's), and no more. It builds the first
 // scene, Install, as the scene would, tells the engine stand-in which system class each scene's
 // prefab carries at its root, runs the frame loop, loads a level when the game asks, and
-// delivers the player's taps read from standard input:
+// delivers the player's input read from standard input (an object is a name or a /path, spaces allowed):
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
+//   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
+//   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
 //   wait <seconds>       lets frames pass
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
@@ -91,15 +93,52 @@ public static class GameStart
 	/// <summary>Delivers a tap: the message that a button on the named object (a name or a /path) would send.</summary>
 	public static bool Tap(string objectName, string message)
 	{
-		GameObject target = GameObject.Find(objectName);
-		if (target == null)
-		{
-			Debug.LogWarning("GameStart: no object " + objectName);
-			return false;
-		}
+		GameObject target = Named(objectName);
+		if (target == null) return false;
 		Debug.Log("GameStart: tap " + objectName + " " + message);
 		target.SendMessage(message, target, SendMessageOptions.DontRequireReceiver);
 		return true;
+	}
+
+	/// <summary>A touch on the named object's collider: NGUI's camera sends it OnClick.</summary>
+	public static bool Click(string objectName)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		Debug.Log("GameStart: click " + objectName);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>Text typed on the device's keyboard into the named UIInput, then its Done key (which submits).</summary>
+	public static bool TypeText(string objectName, string text)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		Debug.Log("GameStart: type " + objectName + " = " + text);
+		target.SendMessage("OnInput", text + "\n", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	static GameObject Named(string objectName)
+	{
+		GameObject target = GameObject.Find(objectName);
+		if (target == null) Debug.LogWarning("GameStart: no object " + objectName);
+		return target;
+	}
+
+	/// <summary>One line of the player's input (see the top of this file).</summary>
+	public static void Line(string line)
+	{
+		line = line.Trim();
+		int space = line.IndexOf(' '), last = line.LastIndexOf(' ');
+		string first = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return;
+		if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+		else if (first == "click") { Click(rest); Wait(0.1f); }
+		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
+		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
+		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>' or 'wait <seconds>': " + line);
 	}
 
 	static void Wait(float seconds)
@@ -121,14 +160,9 @@ public static class GameStart
 		Boot();
 		Wait(1f);
 		string line;
-		while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)
+		while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
 		{
-			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words[0].StartsWith("#")) continue;
-			if (words[0] == "quit") break;
-			if (words[0] == "wait" && words.Length == 2) Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
-			else if (words.Length == 2) { Tap(words[0], words[1]); Wait(0.1f); }
-			else Debug.LogWarning("GameStart: expected '<object> <message>' or 'wait <seconds>': " + line);
+			Line(line);
 		}
 	}
 }

@@ -1,44 +1,13 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
 public class GameStartTests
 {
-	static readonly GameServerOptions options = new GameServerOptions();
-	static GameServer.GameServer server;
+	static void Boot(string filelistVer, int rslt) { GameRun.Boot(null, filelistVer, rslt); }
 
-	// The game's hosts are reached through the server stand-in as HTTP proxy; .NET reads the
-	// setting once, so it is set before any test runs.
-	[ModuleInitializer]
-	internal static void StartServer()
-	{
-		server = new GameServer.GameServer(0, options);
-		Environment.SetEnvironmentVariable("HTTP_PROXY", server.Url);
-		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1");
-	}
-
-	static void Boot(string filelistVer, int rslt)
-	{
-		options.FilelistVer = filelistVer;
-		options.Rslt = rslt;
-		TestEnv.NewDataPath();
-		EngineHost.Reset();
-		GameStart.Boot();
-	}
-
-	static bool RunUntil(Func<bool> done)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 20)
-		{
-			GameStart.Frame(1f / 30f);
-		}
-		return done();
-	}
+	static bool RunUntil(Func<bool> done) { return GameRun.RunUntil(done); }
 
 	static string WindowText()
 	{
@@ -51,7 +20,7 @@ public class GameStartTests
 	{
 		Boot(null, 1);
 		Assert.True(RunUntil(() => GameObject.Find("Panel_startbutton_box02") != null));
-		Assert.Contains("filelist/FilelistAndroid", server.Requests);
+		Assert.Contains("filelist/FilelistAndroid", GameRun.Server.Requests);
 		Assert.True(GameStart.Tap("Panel_startbutton_box02", "OnClickStart"));
 		Assert.True(RunUntil(() => GameObject.Find("Panel_transfer") != null));
 		// no code to carry over: a new user
@@ -88,8 +57,11 @@ public class GameStartTests
 		SaveDataAccessor<SDPurchase>.Data.restore["stone_10"] = "1";
 		PurchaseManager.SetPendingForTest(new GooglePurchase { productId = "stone_10", originalJson = "{\"orderId\":\"GPA.1\"}", signature = "s" });
 		var restore = new GameObject("AndroidPurchaseInitialize").AddComponent<AndroidPurchaseInitialize>();
-		// the restore sends the receipt to the server, then stops billing
-		Assert.True(RunUntil(() => server.Requests.Contains("payment/VerifyReceipt") && restore.GetComponent<PurchaseManager>() == null));
+		// the restore sends the receipt to the server, shows the refusal, then stops billing
+		Assert.True(RunUntil(() => WindowText() != null));
+		Assert.Contains("payment/VerifyReceipt", GameRun.Server.Requests);
+		Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
+		Assert.True(RunUntil(() => restore.GetComponent<PurchaseManager>() == null));
 		Assert.Equal("1", SaveDataAccessor<SDPurchase>.Data.restore["stone_10"]);
 	}
 }

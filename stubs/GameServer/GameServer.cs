@@ -3,7 +3,8 @@
 // game unpacks for that api (rslt 1, empty arrays/strings, class fields filled, request fields echoed;
 // payment/VerifyReceipt always refuses the receipt);
 // any other request is answered from a folder, or 404.
-// Usage: dotnet run --project stubs/GameServer [port] [--filelist-ver X] [--rslt N] [--res-folder DIR]   (port 8091)
+// A run's input (--input DIR) answers an api's fields from DIR/<api>.json (e.g. DIR/mypage/Init.json).
+// Usage: dotnet run --project stubs/GameServer [port] [--filelist-ver X] [--rslt N] [--res-folder DIR] [--input DIR]   (port 8091)
 // The game reaches it with HTTP_PROXY=http://127.0.0.1:8091.
 using System;
 using System.Buffers;
@@ -28,6 +29,8 @@ namespace GameServer
 		public int Rslt = 1;
 		/// <summary>Folder the resource requests are answered from.</summary>
 		public string ResFolder;
+		/// <summary>The run's input: a folder of <api>.json files whose fields are answered.</summary>
+		public string Input;
 	}
 
 	public class GameServer : IDisposable
@@ -246,13 +249,15 @@ namespace GameServer
 			}
 			else
 			{
-				object reply = Fill(t, new HashSet<Type>());
+				object reply = Activator.CreateInstance(t, true);
 				Echo(reply, body);
 				if (name == "painFileList_GetData") FileList(reply, api, log);
 				FieldInfo rslt = t.GetField("rslt");
+				if (rslt != null) rslt.SetValue(reply, Convert.ChangeType(opt.Rslt, rslt.FieldType));
+				Input(reply, api, log);
+				Fill(reply, new HashSet<Type>());
 				// No store signs a receipt here: the receipt check always refuses, so nothing bought is credited.
-				int code = api == "payment/VerifyReceipt" ? (int)PAIN_ERR.RESULT.ERRCODE_PAYMENT_ANDROID_SIGNATURE_CHECK_ERROR : opt.Rslt;
-				if (rslt != null) rslt.SetValue(reply, Convert.ChangeType(code, rslt.FieldType));
+				if (api == "payment/VerifyReceipt") rslt.SetValue(reply, Convert.ChangeType(PAIN_ERR.RESULT.ERRCODE_PAYMENT_ANDROID_SIGNATURE_CHECK_ERROR, rslt.FieldType));
 				packed = packer.Pack(reply);
 				if (rslt == null) packed = WithRslt(packed, opt.Rslt);
 				log.Append("\n  -> " + name);
@@ -261,17 +266,30 @@ namespace GameServer
 			return packed;
 		}
 
-		// A new instance whose null fields are filled: strings "", arrays empty, the game's classes
-		// filled the same way (a class already being filled further up stays null), generic collections empty.
+		// A new instance whose null fields are filled (see the other Fill).
 		static object Fill(Type t, HashSet<Type> open)
 		{
-			object o = Activator.CreateInstance(t, true);
+			return Fill(Activator.CreateInstance(t, true), open);
+		}
+
+		// The null fields of o filled: strings "", arrays empty, the game's classes filled the same way (a class
+		// already being filled further up stays null), generic collections empty; the game's objects already in
+		// its fields and arrays (a run's input) filled in turn.
+		static object Fill(object o, HashSet<Type> open)
+		{
+			Type t = o.GetType();
 			open.Add(t);
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
 				Type ft = f.FieldType;
-				if (f.IsInitOnly || ft.IsValueType || f.GetValue(o) != null) continue;
-				if (ft == typeof(string)) f.SetValue(o, "");
+				object v = f.GetValue(o);
+				if (f.IsInitOnly || ft.IsValueType) continue;
+				if (v is Array && ft.GetElementType().Assembly == Game && !ft.GetElementType().IsValueType)
+				{
+					foreach (object e in (Array)v) if (e != null) Fill(e, open);
+				}
+				else if (v != null) { if (ft.Assembly == Game) Fill(v, open); }
+				else if (ft == typeof(string)) f.SetValue(o, "");
 				else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), new int[ft.GetArrayRank()]));
 				else if (ft.IsAbstract || ft.IsInterface || ft.ContainsGenericParameters) continue;
 				else if (ft.Assembly == Game && !open.Contains(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Fill(ft, open));
@@ -281,13 +299,25 @@ namespace GameServer
 			return o;
 		}
 
-		// Each top-level field of the request map that the reply has, of a type it unpacks as, is copied over.
-		void Echo(object reply, byte[] body)
+		// The run's input for an api (<input folder>/<api>.json, e.g. mypage/Init.json): its fields answered.
+		void Input(object reply, string api, StringBuilder log)
 		{
+			string file = opt.Input == null ? null : Path.Combine(opt.Input, api + ".json");
+			if (file == null || !File.Exists(file)) return;
+			foreach (string bad in Echo(reply, MessagePackSerializer.ConvertFromJson(File.ReadAllText(file))))
+				log.Append("\n  warning: " + file + ": field " + bad + " does not fit the reply");
+			log.Append("\n  input: " + file);
+		}
+
+		// Each top-level field of the map (the request, or a run's input) that the reply has, of a type it unpacks as, is
+		// copied over; the keys that the reply has but could not take are returned.
+		List<string> Echo(object reply, byte[] body)
+		{
+			var bad = new List<string>();
 			try
 			{
 				var r = new MessagePackReader(body);
-				if (r.NextMessagePackType != MessagePackType.Map) return;
+				if (r.NextMessagePackType != MessagePackType.Map) return bad;
 				int n = r.ReadMapHeader();
 				for (int i = 0; i < n; i++)
 				{
@@ -298,10 +328,11 @@ namespace GameServer
 					FieldInfo f = key == null || raw[0] == MessagePackCode.Nil ? null : reply.GetType().GetField(key, BindingFlags.Public | BindingFlags.Instance);
 					if (f == null || f.IsInitOnly) continue;
 					try { f.SetValue(reply, UnpackMethod.MakeGenericMethod(f.FieldType).Invoke(packer, new object[] { raw })); }
-					catch (Exception) { }
+					catch (Exception) { bad.Add(key); }
 				}
 			}
 			catch (Exception) { }
+			return bad;
 		}
 
 		// fileList: the FILE_LIST_DATA JSON that PainMainInstall reads, with no files.
@@ -347,6 +378,7 @@ namespace GameServer
 					case "--filelist-ver": options.FilelistVer = args[++i]; break;
 					case "--rslt": options.Rslt = int.Parse(args[++i]); break;
 					case "--res-folder": options.ResFolder = args[++i]; break;
+					case "--input": options.Input = args[++i]; break;
 					default: port = int.Parse(args[i]); break;
 				}
 			}

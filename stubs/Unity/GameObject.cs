@@ -101,7 +101,7 @@ namespace UnityEngine
 		public Component GetComponent(string type) { Type t = TypeNamed(type); return t == null ? null : GetComponent(t); }
 
 		static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
-		static Type TypeNamed(string name)
+		internal static Type TypeNamed(string name)
 		{
 			Type t;
 			if (typesByName.TryGetValue(name, out t)) return t;

@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A run of the game from its start against the server stand-in, as the README's runs do.</summary>
+static class GameRun
+{
+	public static readonly GameServerOptions Options = new GameServerOptions();
+	public static GameServer.GameServer Server;
+
+	// The game's hosts are reached through the server stand-in as HTTP proxy; .NET reads the
+	// setting once, so it is set before any test runs.
+	[ModuleInitializer]
+	internal static void StartServer()
+	{
+		Server = new GameServer.GameServer(0, Options);
+		Environment.SetEnvironmentVariable("HTTP_PROXY", Server.Url);
+		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1");
+	}
+
+	/// <summary>The folder of a run beside the start (Start/runs/NAME), found above the test's folder.</summary>
+	public static string RunFolder(string name)
+	{
+		for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+		{
+			string p = Path.Combine(d.FullName, "Start", "runs", name);
+			if (Directory.Exists(p)) return p;
+		}
+		throw new DirectoryNotFoundException("Start/runs/" + name);
+	}
+
+	/// <summary>A new start: fresh save data (or the given folder's), the server answering the run's input.</summary>
+	public static void Boot(string input = null, string filelistVer = null, int rslt = 1, string dataPath = null)
+	{
+		Options.FilelistVer = filelistVer;
+		Options.Rslt = rslt;
+		Options.Input = input == null ? null : Path.Combine(RunFolder(input), "server");
+		if (dataPath == null) TestEnv.NewDataPath(); else Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
+		EngineHost.Reset();
+		GameStart.Boot();
+	}
+
+	/// <summary>Runs frames until done (20 s at most); fails on an exception that the engine logged on the way.</summary>
+	public static bool RunUntil(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 20 && EngineHost.errorCount == 0)
+		{
+			GameStart.Frame(1f / 30f);
+		}
+		Assert.True(EngineHost.errorCount == 0, "logged: " + EngineHost.lastError);
+		return done();
+	}
+
+	/// <summary>Runs frames until an object of that name is active, and returns it.</summary>
+	public static GameObject Until(string name)
+	{
+		Assert.True(RunUntil(() => GameObject.Find(name) != null), "no " + name);
+		return GameObject.Find(name);
+	}
+
+	/// <summary>Whether the server has taken a request for the api.</summary>
+	public static bool Sent(string api)
+	{
+		return Server.Requests.Contains(api);
+	}
+}
