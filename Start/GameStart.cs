@@ -46,13 +46,24 @@ public static class GameStart
 		{
 			Resources.prefabRoots[scene.Key] = scene.Value;
 		}
+		// The project's layer collision matrix: a side's attacks (LayerDefine's projectile layers) meet the other side's characters only.
+		for (int layer = 0; layer < 32; layer++)
+		{
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_PLAYER_PROJECTILE, layer, layer != LayerDefine.INDEX_ENEMY);
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_ENEMY_PROJECTILE, layer, layer != LayerDefine.INDEX_PLAYER);
+		}
 		LoadLevel(PainSys.SCENE_TOP);
 	}
 
-	/// <summary>Opens a level as the player would: Install is the only scene; other levels (a battle's map, added) are not written.</summary>
+	/// <summary>Opens a level as the player would: Install is the only scene written; a level added (a battle's map) is its blank root.</summary>
 	static void LoadLevel(string name, bool additive = false)
 	{
 		EngineHost.LoadLevel(name, additive);
+		if (additive)
+		{
+			new GameObject(name);
+			return;
+		}
 		if (name != PainSys.SCENE_INSTALL)
 		{
 			Debug.LogWarning("GameStart: no scene named " + name);

@@ -46,7 +46,7 @@ namespace UnityEngine
 			Frame(dt);
 		}
 
-		// One frame of deltaTime seconds: Start, FixedUpdate (every 0.02 s of game time), Update, coroutines,
+		// One frame of deltaTime seconds: Start, FixedUpdate and the physics step (every 0.02 s of game time), Update, coroutines,
 		// LateUpdate, OnGUI, then the destruction of what Destroy was asked for.
 		public static void Frame(float deltaTime)
 		{
@@ -64,7 +64,11 @@ namespace UnityEngine
 			MonoBehaviour[] list = behaviours.ToArray();
 			float dt = Time.deltaTime;
 			fixedTime = Math.Min(fixedTime + dt, 1f / 3f);
-			for (Time.deltaTime = FixedStep; fixedTime >= FixedStep; fixedTime -= FixedStep) Send(list, "FixedUpdate");
+			for (Time.deltaTime = FixedStep; fixedTime >= FixedStep; fixedTime -= FixedStep)
+			{
+				Send(list, "FixedUpdate");
+				Physics.Step();
+			}
 			Time.deltaTime = dt;
 			Send(list, "Update");
 			foreach (Coroutine c in coroutines.ToArray())
@@ -112,6 +116,7 @@ namespace UnityEngine
 			behaviours.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
+			Physics.Reset();
 			Resources.loaded.Clear();
 			Time.frameCount = 0;
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0f;
