@@ -5,6 +5,7 @@
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
+//   look <object>        logs the text of each label shown under the object (what the player reads)
 //   wait <seconds>       lets frames pass
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
@@ -105,7 +106,8 @@ public static class GameStart
 	{
 		GameObject target = Named(objectName);
 		if (target == null) return false;
-		Debug.Log("GameStart: click " + objectName);
+		UIButton[] button = target.GetComponentsInChildren<UIButton>(true);
+		Debug.Log("GameStart: click " + objectName + (button.Length > 0 && !button[0].isEnabled ? " (the button is off)" : ""));
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
@@ -117,6 +119,16 @@ public static class GameStart
 		if (target == null) return false;
 		Debug.Log("GameStart: type " + objectName + " = " + text);
 		target.SendMessage("OnInput", text + "\n", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
+	public static bool Look(string objectName)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
+			Debug.Log("GameStart: look " + label.name + ": " + label.text);
 		return true;
 	}
 
@@ -136,9 +148,10 @@ public static class GameStart
 		if (line.Length == 0 || line.StartsWith("#")) return;
 		if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
+		else if (first == "look") Look(rest);
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
-		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>' or 'wait <seconds>': " + line);
+		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>', 'look <object>' or 'wait <seconds>': " + line);
 	}
 
 	static void Wait(float seconds)

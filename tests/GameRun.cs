@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -41,15 +43,37 @@ static class GameRun
 		Options.Rslt = rslt;
 		Options.Input = input == null ? null : Path.Combine(RunFolder(input), "server");
 		if (dataPath == null) TestEnv.NewDataPath(); else Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
+		Server.Requests.Clear();
+		Server.LastBody.Clear();
+		FreshStatics();
 		EngineHost.Reset();
 		GameStart.Boot();
 	}
 
+	static Dictionary<FieldInfo, object> fresh;
+
+	// A new start is a new process: the game's static fields go back to the values they had before the first start.
+	static void FreshStatics()
+	{
+		if (fresh == null)
+		{
+			fresh = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(PainSys).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters) continue;
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) fresh[f] = f.GetValue(null);
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> f in fresh) f.Key.SetValue(null, f.Value);
+	}
+
 	/// <summary>Runs frames until done (20 s at most); fails on an exception that the engine logged on the way.</summary>
-	public static bool RunUntil(Func<bool> done)
+	public static bool RunUntil(Func<bool> done, double seconds = 20)
 	{
 		var clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 20 && EngineHost.errorCount == 0)
+		while (!done() && clock.Elapsed.TotalSeconds < seconds && EngineHost.errorCount == 0)
 		{
 			GameStart.Frame(1f / 30f);
 		}

@@ -15,21 +15,42 @@ public class GameStartTests
 		return window == null ? null : window.GetComponent<CommonWindow>().m_uiText.text;
 	}
 
-	[Fact]
-	public void NewUserGoesFromTheStartMenuToThePrologue()
+	// The text of the story's label once its page is shown whole.
+	static string StoryPage()
 	{
-		Boot(null, 1);
-		Assert.True(RunUntil(() => GameObject.Find("Panel_startbutton_box02") != null));
+		Assert.True(RunUntil(() => GameObject.Find("ADV") != null && GameObject.Find("Label").GetComponent<LabelLayer>().m_State == LabelLayer.State.Wait));
+		return GameObject.Find("Label").GetComponent<LabelLayer>().nextLabelObject.GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void NewUserReadsThePrologueEntersANameAndReachesStageSelect()
+	{
+		GameRun.Boot("new-user");
+		GameRun.Until("Panel_startbutton_box02");
 		Assert.Contains("filelist/FilelistAndroid", GameRun.Server.Requests);
 		Assert.True(GameStart.Tap("Panel_startbutton_box02", "OnClickStart"));
-		Assert.True(RunUntil(() => GameObject.Find("Panel_transfer") != null));
-		// no code to carry over: a new user
-		Assert.True(GameStart.Tap("Panel_transfer", "OnClickCancel"));
-		Assert.True(RunUntil(() => GameObject.Find("ADV") != null));
-		Assert.NotNull(GameObject.Find("ADV").GetComponent<ADV>());
-		ADVModeSingleton story = GameObject.Find("Singleton").GetComponent<ADVModeSingleton>();
-		Assert.Equal("ADV/script_ADV_0_1", story.Filename);
-		Assert.Equal(PainSys.SCENE_INPUT_NAME, story.ReturnScene);
+		// no code to carry over: a new user, whose prologue is read page by page
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_transfer").name, "OnClickCancel"));
+		Assert.StartsWith("The prologue begins", StoryPage());
+		GameStart.Click("Label");
+		Assert.StartsWith("A second page", StoryPage());
+		GameStart.Click("Label");
+		// an empty name turns the decide button off and sends nothing
+		GameRun.Until("Panel_inputname");
+		GameStart.TypeText("Input", "");
+		GameStart.Click("Button_type1");
+		Assert.False(GameRun.RunUntil(() => GameRun.Sent("login/Entry"), 1));
+		Assert.False(GameObject.Find("Button_type1").GetComponent<UIButton>().isEnabled);
+		GameStart.TypeText("Input", "Taro");
+		GameStart.Click("Button_type1");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("login/Entry")));
+		Assert.Contains("\"userName\":\"Taro\"", GameRun.Server.LastBody["login/Entry"]);
+		Assert.StartsWith("Welcome, Taro.", StoryPage());
+		GameStart.Click("Label");
+		StoryPage();
+		GameStart.Click("Label");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/StageSelectGetStageList")));
+		Assert.NotNull(GameObject.Find("Stageselect").GetComponent<PainMainStageSelect>());
 	}
 
 	[Fact]

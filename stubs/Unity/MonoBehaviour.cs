@@ -85,7 +85,7 @@ namespace UnityEngine
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in EngineHost.coroutines)
-				if (c.owner == this) c.done = true;
+				if (c.owner == this) c.done = c.stopped = true;
 		}
 	}
 
@@ -112,6 +112,8 @@ namespace UnityEngine
 		internal float until;
 		internal int frame;
 		internal bool done;
+		// Stopped before its end (its owner stopped or left): as in Unity, a coroutine that waits for it never goes on.
+		internal bool stopped;
 
 		internal bool Ready
 		{
@@ -119,7 +121,7 @@ namespace UnityEngine
 			{
 				if (Time.frameCount <= frame) return false;
 				if (wait is WaitForSeconds) return Time.time >= until;
-				if (wait is Coroutine) return ((Coroutine)wait).done;
+				if (wait is Coroutine) return ((Coroutine)wait).done && !((Coroutine)wait).stopped;
 				if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
 				return !(wait is WWW) || ((WWW)wait).isDone;
 			}
