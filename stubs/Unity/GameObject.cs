@@ -13,6 +13,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool selfActive = true, asset, blank, keepOnLoad;
+		// A view's binds of this object's fields (Resources): applied to each component added to it.
+		internal List<string[]> binds;
 
 		public Transform transform { get; internal set; }
 		public int layer { get; set; }
@@ -94,7 +96,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
-			if (c == null && blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = Add(type, true);
+			// A link point (the project's CommonPrefabObject, which makes another prefab in its place) is not assumed.
+			if (c == null && blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Name != "CommonPrefabObject") c = Add(type, true);
 			return c;
 		}
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
@@ -205,7 +208,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
-			GameObject g = new GameObject(src.name, true) { layer = src.layer, selfActive = src.selfActive, blank = src.blank };
+			GameObject g = new GameObject(src.name, true) { layer = src.layer, selfActive = src.selfActive, blank = src.blank, binds = src.binds };
 			Transform t = g.transform, s = src.transform;
 			t.localPosition = s.localPosition;
 			t.localRotation = s.localRotation;
