@@ -29,7 +29,13 @@ public class BattleTests
 			Assert.True(GameStart.Tap("List_box_area_01", "OnClick"));
 			GameRun.Until("List_box_stage_01");
 			Assert.True(GameStart.Tap("List_box_stage_01", "OnClick"));
-			GameRun.Until("FriendList");
+			GameRun.Until("List_box_unit_01");
+			Assert.True(GameStart.Click("List_box_unit_01/Button"));
+			GameRun.Until("List_box__02");
+			Assert.True(GameStart.Click("List_box__02/Button"));
+			GameRun.Until("Panel_cmn_dialogue");
+			Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Start")));
 			GameRun.RunUntil(() => false);
 		}
 		finally { Dump(); }
