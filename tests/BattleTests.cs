@@ -36,6 +36,11 @@ public class BattleTests
 			GameRun.Until("Panel_cmn_dialogue");
 			Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
 			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Start")));
+			GameRun.Until("UIBattle/pauseButton");
+			Assert.True(GameStart.Click("UIBattle/pauseButton"));
+			Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
+			Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
+			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result")));
 			GameRun.RunUntil(() => false);
 		}
 		finally { Dump(); }
