@@ -41,6 +41,10 @@ public class BattleTests
 			Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
 			Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
 			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result")));
+			GameRun.Until("Panel_btl_result");
+			Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+			Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+			GameRun.Until("Stageselect");
 			GameRun.RunUntil(() => false);
 		}
 		finally { Dump(); }
