@@ -13,6 +13,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool selfActive = true, asset, blank, keepOnLoad;
+		// A view's binds of the prefab root's fields (Resources), applied to each component added to it.
+		internal List<string[]> binds;
 
 		public Transform transform { get; internal set; }
 		public int layer { get; set; }
@@ -205,7 +207,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
-			GameObject g = new GameObject(src.name, true) { layer = src.layer, selfActive = src.selfActive, blank = src.blank };
+			GameObject g = new GameObject(src.name, true) { layer = src.layer, selfActive = src.selfActive, blank = src.blank, binds = src.binds };
 			Transform t = g.transform, s = src.transform;
 			t.localPosition = s.localPosition;
 			t.localRotation = s.localRotation;
