@@ -1,52 +1,97 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Stage select, the formation and helper pick, the battle and its result, and the physics its hits rest on.</summary>
 public class BattleTests
 {
-	static void Dump()
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	// A returning player (carried over with a transfer code) goes from Mypage's global menu to stage select.
+	static void ToStageSelect(string run)
 	{
-		var sb = new StringBuilder();
-		void Walk(Transform t, int d) { sb.Append(new string(' ', d * 2)).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (off)").Append(" : ").Append(string.Join(",", t.gameObject.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == t.gameObject).Select(c => c.GetType().Name))).Append('\n'); foreach (Transform c in t) Walk(c, d + 1); }
-		foreach (var g in UnityEngine.Object.FindObjectsOfType<Transform>().Where(x => x.parent == null)) Walk(g, 0);
-		foreach (var l in UnityEngine.Object.FindObjectsOfType<PainListScroll>()) sb.Append(l.name + " createListNum=" + l.createListNum + " data=" + l.dataMaxNum + " max=" + typeof(ScrollPrepare).GetField("createListMax", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(l) + "\n");
-		File.WriteAllText("/tmp/i11/tree.txt", sb.ToString());
+		GameRun.Boot(run);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		GameRun.Until("banner_half_right");
+		Assert.True(GameStart.Tap(GameRun.Until("UIGlobalMenu").name, "OnClickBattleStart"));
+		GameRun.Until("List_box_area_01");
+	}
+
+	// The first area's first stage, the first formation and the second helper, confirmed.
+	static void ToBattle(string run)
+	{
+		ToStageSelect(run);
+		Assert.True(GameStart.Click("List_box_area_01/button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box_stage_01").name + "/button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box_unit_01").name + "/Button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box__02").name + "/Button"));
+		GameRun.Until("Panel_cmn_dialogue");
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		GameRun.Until("UIBattle/pauseButton");
 	}
 
 	[Fact]
-	public void Dev()
+	public void StageSelectListsTheAreasAndTheStagesOfThePickedArea()
 	{
-		GameRun.Boot("battle-win");
-		try
-		{
-			GameRun.Until("Panel_startbutton_box02");
-			CommonSys.GetSystem().ChangeScene(PainSys.SCENE_STAGE_SELECT);
-			Assert.True(GameRun.RunUntil(() => GameRun.Sent("stageSelect/GetStageList") && GameObject.Find("Stageselect") != null));
-			GameRun.Until("List_box_area_01");
-			Assert.True(GameStart.Tap("List_box_area_01", "OnClick"));
-			GameRun.Until("List_box_stage_01");
-			Assert.True(GameStart.Tap("List_box_stage_01", "OnClick"));
-			GameRun.Until("List_box_unit_01");
-			Assert.True(GameStart.Click("List_box_unit_01/Button"));
-			GameRun.Until("List_box__02");
-			Assert.True(GameStart.Click("List_box__02/Button"));
-			GameRun.Until("Panel_cmn_dialogue");
-			Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
-			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Start")));
-			GameRun.Until("UIBattle/pauseButton");
-			Assert.True(GameStart.Click("UIBattle/pauseButton"));
-			Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
-			Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
-			Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result")));
-			GameRun.Until("Panel_btl_result");
-			Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
-			Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
-			GameRun.Until("Stageselect");
-			GameRun.RunUntil(() => false);
-		}
-		finally { Dump(); }
+		ToStageSelect("battle-win");
+		Assert.Equal("Area 1", Label("List_box_area_01/areaName"));
+		Assert.Equal("Area 2", Label("List_box_area_02/areaName"));
+		Assert.Equal("10", Label("Panel_bp/objLabel_bp_now"));
+		Assert.True(GameStart.Click("List_box_area_01/button"));
+		GameRun.Until("List_box_stage_02");
+		Assert.Equal("Stage 1-1", Label("List_box_stage_01/stageName"));
+		Assert.Equal("3", Label("List_box_stage_02/battlePoint"));
+		Assert.True(GameStart.Click("List_box_stage_02/button"));
+		GameRun.Until("FriendList");
+		Assert.Equal(102, PainSys.r_battleData.selectStageId);
+	}
+
+	[Fact]
+	public void HelperPickSendsBattleStartWithTheStageFormationAndHelper()
+	{
+		ToBattle("battle-win");
+		Assert.Equal("{\"selectStageId\":101,\"selectFormationId\":1,\"takeUserId\":502}", GameRun.Server.LastBody["battle/Start"]);
+		Assert.Equal(7001UL, PainSys.g_BattleID);
+	}
+
+	[Fact]
+	public void BattleWonInAutoModeSendsItsResultAndShowsTheReply()
+	{
+		ToBattle("battle-win");
+		// the pause menu's auto play: the player's automaton fights on its own
+		Assert.True(GameStart.Click("UIBattle/pauseButton"));
+		Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
+		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
+		BattleCharacterCore enemy = GameObject.Find("Enemy").GetComponent<BattleCharacterCore>();
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.Equal(0f, enemy.currentLife);
+		Assert.StartsWith("{\"result\":[1],", GameRun.Server.LastBody["battle/Result"]);
+		GameObject result = GameRun.Until("Panel_btl_result");
+		Assert.Equal("300", result.GetComponent<PainBattleResult>().m_MoneyLabel.text);
+		Assert.Equal(PainSys.GetText("Battle", 140510).Replace("@MCR=1@", "2"), result.GetComponent<PainBattleResult>().m_ItemGetTitle.text);
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		GameRun.Until("Stageselect");
+	}
+
+	[Fact]
+	public void BattleLostOffersAContinueThatThePurchaseRefuses()
+	{
+		ToBattle("battle-lose");
+		// no input from the player: the enemy wins
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.StartsWith("{\"result\":[2],", GameRun.Server.LastBody["battle/Result"]);
+		Func<string> window = () => GameObject.Find("Panel_cmn_dialogue")?.GetComponent<CommonWindow>().m_uiText.text;
+		Assert.True(GameRun.RunUntil(() => window() != null, 30));
+		Assert.Equal("Use 1 Continue Gem to continue?\n(You have 0.)", window());
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?"));
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640)));
+		Assert.False(GameRun.Sent("battle/Continue"));
 	}
 }
