@@ -93,5 +93,39 @@ public class BattleTests
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
 		Assert.True(GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640)));
 		Assert.False(GameRun.Sent("battle/Continue"));
+		// back to the continue offer; giving up returns to stage select
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_cmn_dialogue").name + "/objWindow/Button_type2/objButton_no"));
+		GameRun.Until("Stageselect");
+	}
+
+	// Trigger messages that reach an attack through its collider's TriggerColliderMessageUpward.
+	class Contacts : MonoBehaviour
+	{
+		public readonly System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
+		void OnTriggerEnter(Collider c) { seen.Add("enter " + c.name); }
+		void OnTriggerStay(Collider c) { if (!seen.Contains("stay " + c.name)) seen.Add("stay " + c.name); }
+		void OnTriggerExit(Collider c) { seen.Add("exit " + c.name); }
+	}
+
+	[Fact]
+	public void PlayersAttackEntersTheEnemyOnceAndPassesThroughThePlayer()
+	{
+		GameRun.Boot();
+		GameObject player = new GameObject("Player") { layer = LayerDefine.INDEX_PLAYER }, enemy = new GameObject("Enemy") { layer = LayerDefine.INDEX_ENEMY };
+		player.AddComponent<CharacterController>();
+		enemy.AddComponent<CharacterController>().transform.position = new Vector3(0f, 0f, 0.5f);
+		GameObject attack = new GameObject("Attack") { layer = LayerDefine.INDEX_PLAYER_PROJECTILE }, shape = new GameObject("AttackEntityCollider") { layer = LayerDefine.INDEX_PLAYER_PROJECTILE };
+		Contacts contacts = attack.AddComponent<Contacts>();
+		shape.AddComponent<SphereCollider>().isTrigger = true;
+		shape.AddComponent<Rigidbody>().isKinematic = true;
+		shape.AddComponent<TriggerColliderMessageUpward>();
+		shape.transform.parent = attack.transform;
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		attack.transform.position = new Vector3(0f, 0f, 5f);
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		Assert.Equal(new[] { "enter Enemy", "stay Enemy", "exit Enemy" }, contacts.seen);
+		Assert.Equal(new Collider[] { enemy.GetComponent<CharacterController>() }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		Assert.Equal(0, EngineHost.errorCount);
 	}
 }
