@@ -71,6 +71,7 @@ public class BattleTests
 		Assert.Equal(0f, enemy.currentLife);
 		Assert.StartsWith("{\"result\":[1],", GameRun.Server.LastBody["battle/Result"]);
 		GameObject result = GameRun.Until("Panel_btl_result");
+		GameRun.RunUntil(() => false, 1);
 		Assert.Equal("300", result.GetComponent<PainBattleResult>().m_MoneyLabel.text);
 		Assert.Equal(PainSys.GetText("Battle", 140510).Replace("@MCR=1@", "2"), result.GetComponent<PainBattleResult>().m_ItemGetTitle.text);
 		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
