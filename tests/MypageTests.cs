@@ -14,12 +14,17 @@ public class MypageTests
 	[Fact]
 	public void ReturningPlayerReachesMypageShowingTheInitReply()
 	{
-		// a returning player: the start's transfer window takes the code of the run's user, who is carried over
+		// a first start carries the run's user over with a transfer code; the game saves the user's ID
 		GameRun.Boot("mypage");
+		string data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
 		GameRun.Until("objInput_data");
 		GameStart.TypeText("objInput_data", "CODE20001");
 		GameStart.Click("objButton_yes");
+		GameRun.Until("Mypage");
+		// the returning player's start: the start menu of a user with an ID
+		GameRun.Boot("mypage", dataPath: data);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box01").name, "OnClickStart"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("banner_half_right") != null));
 		Assert.Equal("20001", PainSys.GetUserID());
 		Assert.Equal("17", Label("Label_user_level"));
