@@ -38,4 +38,39 @@ public class MypageTests
 		Assert.NotNull(GameObject.Find("banner_half_right"));
 		Assert.Equal("Maintenance on Friday 10:00. New event from Monday.", Label("UIGlobalMenu/objLabel_scrollinfo"));
 	}
+
+	[Fact]
+	public void WrongTransferCodeIsRefusedTheRightOneCarriesOverAndTheMenuIssuesACode()
+	{
+		GameRun.Boot("transfer-wrong");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "WRONG99");
+		GameStart.Click("objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Label("Panel_cmn_system/objWindow/objLabel_message") != null));
+		Assert.Equal(PainSys.GetText("System", 100003), Label("Panel_cmn_system/objWindow/objLabel_message"));
+		Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_cmn_system") == null));
+		Assert.NotNull(GameObject.Find("Panel_transfer"));
+		Assert.Equal("", PainSys.GetUserID());
+
+		GameRun.Boot("transfer");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		// an empty code leaves OK off: nothing is sent
+		GameStart.TypeText("objInput_data", "");
+		GameStart.Click("objButton_yes");
+		GameRun.RunUntil(() => false, 0.5);
+		Assert.False(GameRun.Sent("login/Transfer"));
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Label("Label_user_name") == "Aoi"));
+		Assert.Equal("20001", PainSys.GetUserID());
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		GameRun.Until("Panel_cmn_menu");
+		GameRun.RunUntil(() => false, 1);  // the window's own requests first, as a player reads it
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickShift"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_transfer_code/objLabel_data") == "TX7Q-20001"));
+		Assert.Equal(PainSys.GetText("TransferCode", 260110), Label("Panel_transfer_code/objLabel_message"));
+	}
 }
