@@ -73,4 +73,39 @@ public class MypageTests
 		Assert.True(GameRun.RunUntil(() => Label("Panel_transfer_code/objLabel_data") == "TX7Q-20001"));
 		Assert.Equal(PainSys.GetText("TransferCode", 260110), Label("Panel_transfer_code/objLabel_message"));
 	}
+
+	/// <summary>A new user's start to the prologue, after the start menu and the transfer window's skip; the counts of
+	/// the download's progress window seen on the way.</summary>
+	static System.Collections.Generic.List<string> StartToThePrologue(Func<bool> done)
+	{
+		var seen = new System.Collections.Generic.List<string>();
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_transfer").name, "OnClickCancel"));
+		Assert.True(GameRun.RunUntil(() =>
+		{
+			if (Label("Panel_install/objLabel_file_present") != null) seen.Add(Label("Panel_install/objLabel_file_present") + "/" + Label("Panel_install/objLabel_file_max"));
+			return done();
+		}));
+		return seen;
+	}
+
+	[Fact]
+	public void UpdateDownloadKeepsTheCheckedFilesAndASecondStartLoadsNone()
+	{
+		GameRun.Boot("download");
+		string data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+		Assert.Contains("2/2", StartToThePrologue(() => GameObject.Find("ADV") != null));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "UnityCache", "ui_pack.unity3d.1")));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "Cache", "1", "se_pack.bytes")));
+
+		GameRun.Boot("download", dataPath: data);
+		Assert.Empty(StartToThePrologue(() => GameObject.Find("ADV") != null));
+
+		// a file whose MD5 is not the list's is loaded again, then the game gives up with its window
+		GameRun.Boot("download-bad");
+		data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+		StartToThePrologue(() => Label("Panel_cmn_system/objWindow/objLabel_message") != null);
+		Assert.Equal(PainSys.GetText("common", 110180), Label("Panel_cmn_system/objWindow/objLabel_message"));
+		Assert.False(System.IO.File.Exists(System.IO.Path.Combine(data, "Cache", "1", "se_pack.bytes")));
+	}
 }

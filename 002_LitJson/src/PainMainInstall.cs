@@ -296,11 +296,11 @@ public class PainMainInstall : PainSys
 
 			if(diskSize > 0)
 			{
-				long totalSize = cmnPlatform.GetInternalStorageSize() * 1024 + Caching.spaceOccupied + cmnSerializer.GetUseCacheSize();
+				long totalSize = cmnPlatform.GetInternalStorageSize() * 1024L + Caching.spaceOccupied + cmnSerializer.GetUseCacheSize();
 				Debug.Log("totalSize = " + totalSize);
 				if(totalSize < diskSize)
 				{
-					long totalSDSize = cmnPlatform.GetExternalUseableSize() * 1024 + Caching.spaceOccupied + cmnSerializer.GetUseCacheSize();
+					long totalSDSize = cmnPlatform.GetExternalUseableSize() * 1024L + Caching.spaceOccupied + cmnSerializer.GetUseCacheSize();
 					Debug.Log("totalSDSize = " + totalSDSize);
 					if(totalSDSize < diskSize)
 					{
@@ -314,7 +314,7 @@ public class PainMainInstall : PainSys
 		{
 			if(diskSize > 0)
 			{
-				long totalSize = cmnPlatform.GetInternalStorageSize() * 1024 + Caching.spaceOccupied;
+				long totalSize = cmnPlatform.GetInternalStorageSize() * 1024L + Caching.spaceOccupied;
 				Debug.Log("totalSize = " + totalSize);
 				if(totalSize < diskSize)
 				{

@@ -2,7 +2,7 @@
 // answers everything itself. POST .../pain/?controller=<api> gets a MessagePack reply of the class the
 // game unpacks for that api (rslt 1, empty arrays/strings, class fields filled, request fields echoed;
 // payment/VerifyReceipt always refuses the receipt);
-// any other request is answered from a folder, or 404.
+// any other request is answered from the run's input folder or the resource folder, or 404.
 // A run's input (--input DIR) answers an api's fields from DIR/<api>.json (e.g. DIR/mypage/Init.json).
 // Usage: dotnet run --project stubs/GameServer [port] [--filelist-ver X] [--rslt N] [--res-folder DIR] [--input DIR]   (port 8091)
 // The game reaches it with HTTP_PROXY=http://127.0.0.1:8091.
@@ -229,10 +229,16 @@ namespace GameServer
 			return null;
 		}
 
+		// A file of the run's input folder at that path, else of the resource folder.
 		byte[] ReadResource(string path)
 		{
-			string file = Path.GetFullPath(Path.Combine(ResFolder, path.TrimStart('/')));
-			return file.StartsWith(ResFolder + Path.DirectorySeparatorChar) && File.Exists(file) ? File.ReadAllBytes(file) : null;
+			foreach (string dir in new[] { opt.Input, ResFolder })
+			{
+				if (dir == null) continue;
+				string top = Path.GetFullPath(dir), file = Path.GetFullPath(Path.Combine(top, path.TrimStart('/')));
+				if (file.StartsWith(top + Path.DirectorySeparatorChar) && File.Exists(file)) return File.ReadAllBytes(file);
+			}
+			return null;
 		}
 
 		byte[] Api(string api, Dictionary<string, string> headers, byte[] body)

@@ -2,7 +2,7 @@
 // through .NET's HttpClient (which honours the standard proxy settings, HTTP_PROXY...) in the background, and
 // coroutines poll isDone; it POSTs when there is a body, and a file:// URL reads the file. LoadFromCacheOrDownload
 // keeps what it downloaded in Caching's folder (UnityCache under Application.persistentDataPath), by the URL's
-// file name and the version.
+// file name and the version; given a crc (not 0), a download whose CRC-32 differs is an error and is not kept.
 using System;
 using System.Collections;
 using System.IO;
@@ -28,10 +28,10 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, headers, null) { }
-		WWW(string url, byte[] postData, Hashtable headers, string cacheFile)
+		WWW(string url, byte[] postData, Hashtable headers, string cacheFile, uint crc = 0)
 		{
 			this.url = url;
-			Task.Run(() => Fetch(postData, headers, cacheFile));
+			Task.Run(() => Fetch(postData, headers, cacheFile, crc));
 		}
 
 		public string url { get; private set; }
@@ -69,9 +69,21 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return LoadFromCacheOrDownload(url, version, 0); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url, null, null, Caching.PathOf(url, version)); }
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url, null, null, Caching.PathOf(url, version), crc); }
 
-		async Task Fetch(byte[] postData, Hashtable headers, string cacheFile)
+		// CRC-32 (IEEE) of the data, as a download's crc is checked.
+		static uint Crc32(byte[] data)
+		{
+			uint c = 0xFFFFFFFF;
+			foreach (byte b in data)
+			{
+				c ^= b;
+				for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? (c >> 1) ^ 0xEDB88320 : c >> 1;
+			}
+			return ~c;
+		}
+
+		async Task Fetch(byte[] postData, Hashtable headers, string cacheFile, uint crc)
 		{
 			try
 			{
@@ -106,6 +118,7 @@ namespace UnityEngine
 						}
 						data = m.ToArray();
 						if (!res.IsSuccessStatusCode) m_error = (int)res.StatusCode + " " + (res.ReasonPhrase ?? res.StatusCode.ToString());
+						else if (crc != 0 && Crc32(data) != crc) m_error = "CRC Mismatch. Provided " + crc.ToString("x") + ", calculated " + Crc32(data).ToString("x") + " from data. Will not load AssetBundle";
 						else if (cacheFile != null) Caching.Store(cacheFile, data);
 					}
 				}
