@@ -74,7 +74,8 @@ public class BattleTests
 		GameRun.RunUntil(() => false, 1);
 		Assert.Equal("300", result.GetComponent<PainBattleResult>().m_MoneyLabel.text);
 		Assert.Equal(PainSys.GetText("Battle", 140510).Replace("@MCR=1@", "2"), result.GetComponent<PainBattleResult>().m_ItemGetTitle.text);
-		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		// OK (after SKIP, while the count-up runs)
+		if (Label("Panel_btl_result/Button_OK") == "SKIP") Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
 		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
 		GameRun.Until("Stageselect");
 	}
@@ -90,9 +91,11 @@ public class BattleTests
 		Assert.True(GameRun.RunUntil(() => window() != null, 30));
 		Assert.Equal("Use 1 Continue Gem to continue?\n(You have 0.)", window());
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
-		Assert.True(GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?"));
+		GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?");
+		Assert.Equal("You need Continue Gem to continue. Buy it?", window());
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
-		Assert.True(GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640)));
+		GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640));
+		Assert.Equal(PainSys.GetText("Battle", 140640), window());
 		Assert.False(GameRun.Sent("battle/Continue"));
 		// back to the continue offer; giving up returns to stage select
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
