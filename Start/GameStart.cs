@@ -63,6 +63,12 @@ public static class GameStart
 		GameObject root = new GameObject("Install");
 		root.SetActive(false);
 		root.AddComponent<CoreSystem>();
+		// The scene's device services: the purchase restore and push registration, with NoticeManager
+		// beside it (the device's push service answering it).
+		Child(root, "AndroidPurchaseInitialize").AddComponent<AndroidPurchaseInitialize>();
+		GameObject notice = Child(root, "NoticeManager");
+		notice.AddComponent<NoticeManager>();
+		notice.AddComponent<PushService>();
 		GameObject install = Child(root, "PainMainInstall");
 		GameObject ui = Child(install, "UI Root (2D)");
 		Child(Child(ui, "UICamera"), "Anchor");

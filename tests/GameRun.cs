@@ -34,6 +34,15 @@ static class GameRun
 		throw new DirectoryNotFoundException("Start/runs/" + name);
 	}
 
+	/// <summary>A fresh data folder holding a copy of the run's saved data (Start/runs/NAME/data).</summary>
+	public static string DataOf(string run)
+	{
+		string path = TestEnv.NewDataPath();
+		Directory.CreateDirectory(path);
+		foreach (string f in Directory.GetFiles(Path.Combine(RunFolder(run), "data"))) File.Copy(f, Path.Combine(path, Path.GetFileName(f)));
+		return path;
+	}
+
 	/// <summary>A new start: fresh save data (or the given folder's), the server answering the run's input.</summary>
 	public static void Boot(string input = null, string filelistVer = null, int rslt = 1, string dataPath = null)
 	{

@@ -52,16 +52,13 @@ public class GameStartTests
 	[Fact]
 	public void RestoredPurchaseStaysWhenTheServerRefusesItsReceipt()
 	{
-		Boot(null, 1);
-		Assert.True(RunUntil(() => GameObject.Find("Panel_startbutton_box02") != null));
-		SaveDataAccessor<SDPurchase>.Data.restore["stone_10"] = "1";
-		PurchaseManager.SetPendingForTest(new GooglePurchase { productId = "stone_10", originalJson = "{\"orderId\":\"GPA.1\"}", signature = "s" });
-		var restore = new GameObject("AndroidPurchaseInitialize").AddComponent<AndroidPurchaseInitialize>();
-		// the restore sends the receipt to the server, shows the refusal, then stops billing
+		// a purchase saved awaiting its receipt, still unconsumed at the store (the run's data)
+		GameRun.Boot(null, dataPath: GameRun.DataOf("purchase-restore"));
+		// the start's restore sends the receipt to the server, shows the refusal, then stops billing
 		Assert.True(RunUntil(() => WindowText() != null));
 		Assert.Contains("payment/VerifyReceipt", GameRun.Server.Requests);
 		Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
-		Assert.True(RunUntil(() => restore.GetComponent<PurchaseManager>() == null));
+		Assert.True(RunUntil(() => GameObject.Find("AndroidPurchaseInitialize").GetComponent<PurchaseManager>() == null));
 		Assert.Equal("1", SaveDataAccessor<SDPurchase>.Data.restore["stone_10"]);
 	}
 }

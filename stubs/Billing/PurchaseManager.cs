@@ -1,8 +1,9 @@
 // Stand-in for the Google Play billing plugin (a store service, not rebuilt). It answers unpaid: Buy never
-// completes (it raises StoreFailed) and the store holds no pending purchase, unless a test puts one there
-// with SetPendingForTest (the program itself never does).
+// completes (it raises StoreFailed), and the store's unconsumed purchases of this device are those listed in
+// BillingPending.json in the data folder (Application.persistentDataPath; a run's input), none without it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using UnityEngine;
 
@@ -35,14 +36,19 @@ public class PurchaseManager : MonoBehaviour
 	public static event Action<string, string> StoreFailed;
 
 	static readonly List<GooglePurchase> pending = new List<GooglePurchase>();
+	static readonly JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
+	static string PendingFile { get { return Path.Combine(Application.persistentDataPath, "BillingPending.json"); } }
 
-	public static void SetPendingForTest(GooglePurchase p)
-	{
-		pending.Add(p);
-	}
-
+	// Connects to the store: reads the device's unconsumed purchases.
 	public static void Initialize()
 	{
+		pending.Clear();
+		if (File.Exists(PendingFile)) pending.AddRange(JsonSerializer.Deserialize<List<GooglePurchase>>(File.ReadAllText(PendingFile), fields));
+	}
+
+	static void SavePending()
+	{
+		if (File.Exists(PendingFile)) File.WriteAllText(PendingFile, JsonSerializer.Serialize(pending, fields));
 	}
 
 	public static void Stop()
@@ -69,11 +75,13 @@ public class PurchaseManager : MonoBehaviour
 	public static void CallConsumeProduct(Action<bool> done, string[] productIds)
 	{
 		pending.RemoveAll(p => Array.IndexOf(productIds, p.productId) >= 0);
+		SavePending();
 		done(true);
 	}
 
 	public static void FinishPendingTransaction(string orderId)
 	{
 		pending.RemoveAll(p => PurchaseUtil.GetOrderId(p) == orderId);
+		SavePending();
 	}
 }
