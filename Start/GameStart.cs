@@ -6,6 +6,7 @@
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
 //   wait <seconds>       lets frames pass
+//   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
 // game server stand-in on 127.0.0.1:8091.
@@ -69,6 +70,8 @@ public static class GameStart
 		GameObject notice = Child(root, "NoticeManager");
 		notice.AddComponent<NoticeManager>();
 		notice.AddComponent<PushService>();
+		// A debug build's overlay.
+		if (Debug.isDebugBuild) Child(root, "DebugDisp").AddComponent<painDebugDisp>();
 		GameObject install = Child(root, "PainMainInstall");
 		GameObject ui = Child(install, "UI Root (2D)");
 		Child(Child(ui, "UICamera"), "Anchor");
@@ -140,7 +143,8 @@ public static class GameStart
 		int space = line.IndexOf(' '), last = line.LastIndexOf(' ');
 		string first = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return;
-		if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+		if (line == "gui") Debug.Log("GameStart: gui drew\n" + string.Join("\n", GUI.drawn));
+		else if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }

@@ -71,6 +71,7 @@ namespace UnityEngine
 				if (!c.done && c.Ready) c.Step();
 			coroutines.RemoveAll(c => c.done);
 			Send(list, "LateUpdate");
+			GUI.NewPass();
 			Send(list, "OnGUI");
 			if (quitRequested && !quitSent) { quitSent = true; Send(list, "OnApplicationQuit"); }
 			var due = destroyQueue.FindAll(p => p.Value <= Time.time);
