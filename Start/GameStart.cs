@@ -5,6 +5,7 @@
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
+//   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
@@ -129,6 +130,16 @@ public static class GameStart
 		return true;
 	}
 
+	/// <summary>The named object's UISlider dragged to a value: its thumb moves and it reports the change.</summary>
+	public static bool Slide(string objectName, float value)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		Debug.Log("GameStart: slide " + objectName + " = " + value);
+		target.GetComponent<UISlider>().sliderValue = value;
+		return true;
+	}
+
 	static GameObject Named(string objectName)
 	{
 		GameObject target = GameObject.Find(objectName);
@@ -146,6 +157,7 @@ public static class GameStart
 		if (line == "gui") Debug.Log("GameStart: gui drew\n" + string.Join("\n", GUI.drawn));
 		else if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
+		else if (first == "slide" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); Slide(rest.Substring(0, eq), float.Parse(rest.Substring(eq + 2), System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
 		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>' or 'wait <seconds>': " + line);
