@@ -49,6 +49,7 @@ static class GameRun
 		Options.FilelistVer = filelistVer;
 		Options.Rslt = rslt;
 		Options.Input = input == null ? null : Path.Combine(RunFolder(input), "server");
+		Server.LastBody.Clear();
 		if (dataPath == null) TestEnv.NewDataPath(); else Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
 		EngineHost.Reset();
 		GameStart.Boot();
@@ -71,6 +72,12 @@ static class GameRun
 	{
 		Assert.True(RunUntil(() => GameObject.Find(name) != null), "no " + name);
 		return GameObject.Find(name);
+	}
+
+	/// <summary>The body (JSON) of the api's last request since the start, null if none.</summary>
+	public static string Body(string api)
+	{
+		return Server.LastBody.TryGetValue(api, out string body) ? body : null;
 	}
 
 	/// <summary>Whether the server has taken a request for the api.</summary>

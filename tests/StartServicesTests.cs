@@ -3,9 +3,20 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The scene components that the start adds to Install: the debug overlay of a debug build.</summary>
+/// <summary>The scene components that the start adds to Install: NoticeManager with the push service, the debug overlay.</summary>
 public class StartServicesTests
 {
+	[Fact]
+	public void PushRegistrationIdReachesTheServerWithMypageInit()
+	{
+		GameRun.Boot("push-registration", dataPath: GameRun.DataOf("push-registration"));
+		GameRun.Until("Panel_startbutton_box01");
+		Assert.True(GameStart.Tap("Panel_startbutton_box01", "OnClickStart"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("mypage/Init") != null));
+		Assert.Contains("\"deviceToken\":\"" + PushService.RegistrationId + "\"", GameRun.Body("mypage/Init"));
+		Assert.Equal(PushService.RegistrationId, PlayerPrefs.GetString("NoticeRegisterId"));
+	}
+
 	[Fact]
 	public void DebugBuildDrawsTheOverlayWithVersionAndUserId()
 	{

@@ -99,6 +99,8 @@ namespace GameServer
 		public readonly string ResFolder;
 		/// <summary>The api of every pain/ request taken, in order.</summary>
 		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+		// The body of each api's last request, as JSON.
+		public readonly ConcurrentDictionary<string, string> LastBody = new ConcurrentDictionary<string, string>();
 
 		public GameServer(int port = 8091, GameServerOptions options = null)
 		{
@@ -237,7 +239,7 @@ namespace GameServer
 		{
 			Requests.Enqueue(api);
 			var log = new StringBuilder("POST " + api + "  User-Id=" + H(headers, "User-Id") + " platform=" + H(headers, "platform") + " verFolder=" + H(headers, "verFolder") + "\n  body: ");
-			try { log.Append(MessagePackSerializer.ConvertToJson(body)); }
+			try { log.Append(LastBody[api] = MessagePackSerializer.ConvertToJson(body)); }
 			catch (Exception) { log.Append("(not MessagePack) " + Convert.ToHexString(body)); }
 			Table.TryGetValue(api, out string name);
 			Type t = name == null ? null : Game.GetType(name);
