@@ -6,6 +6,7 @@
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
 //   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
+//   look <object>        logs the text of each label shown under the object (what the player reads)
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
@@ -115,7 +116,8 @@ public static class GameStart
 	{
 		GameObject target = Named(objectName);
 		if (target == null) return false;
-		Debug.Log("GameStart: click " + objectName);
+		UIButton[] button = target.GetComponentsInChildren<UIButton>(true);
+		Debug.Log("GameStart: click " + objectName + (button.Length > 0 && !button[0].isEnabled ? " (the button is off)" : ""));
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
@@ -140,6 +142,16 @@ public static class GameStart
 		return true;
 	}
 
+	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
+	public static bool Look(string objectName)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
+			Debug.Log("GameStart: look " + label.name + ": " + label.text);
+		return true;
+	}
+
 	static GameObject Named(string objectName)
 	{
 		GameObject target = GameObject.Find(objectName);
@@ -158,9 +170,10 @@ public static class GameStart
 		else if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
 		else if (first == "slide" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); Slide(rest.Substring(0, eq), float.Parse(rest.Substring(eq + 2), System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
+		else if (first == "look") Look(rest);
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
-		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>' or 'wait <seconds>': " + line);
+		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>', 'look <object>' or 'wait <seconds>': " + line);
 	}
 
 	static void Wait(float seconds)

@@ -99,7 +99,7 @@ namespace GameServer
 		public readonly string ResFolder;
 		/// <summary>The api of every pain/ request taken, in order.</summary>
 		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
-		// The body of each api's last request, as JSON.
+		/// <summary>The body of the last request of each api, as JSON.</summary>
 		public readonly ConcurrentDictionary<string, string> LastBody = new ConcurrentDictionary<string, string>();
 
 		public GameServer(int port = 8091, GameServerOptions options = null)

@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The menu window's jobs (options, serial code, web pages), from the start as a returning player.</summary>
+public class MenuWindowTests
+{
+	/// <summary>The run's start (its saved player and server input) through Mypage to the menu window.</summary>
+	static void ToMenu(string run, string data = null)
+	{
+		GameRun.Boot(run, dataPath: data ?? GameRun.DataOf(run));
+		GameRun.Until("Panel_startbutton_box01");
+		Assert.True(GameStart.Tap("Panel_startbutton_box01", "OnClickStart"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("friend/FriendInit") != null));
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		GameRun.Until("Panel_cmn_menu");
+	}
+
+	[Fact]
+	public void OptionsAreKeptOnCloseAndReadBackByALaterStart()
+	{
+		string data = GameRun.DataOf("options");
+		ToMenu("options", data);
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickOption"));
+		GameRun.Until("Panel_option");
+		Assert.True(GameStart.Slide("objSlider_BGM", 0.25f));
+		Assert.True(GameStart.Click("Panel_option/Button_switch_3/objImage Button_off"));
+		Assert.True(GameStart.Click("Panel_option/objPlaymode/objImage Button_manual"));
+		Assert.True(GameStart.Click("Panel_option/objCameramode/objImage Button_straight"));
+		Assert.True(GameStart.Click("Panel_option/Button_close"));
+		Assert.True(GameRun.RunUntil(() => PlayerPrefs.GetFloat("PainBGMVolume") == 0.25f));
+		GameRun.Boot("options", dataPath: data);
+		GameRun.Until("Panel_startbutton_box01");
+		PainSys.OPTION option = PainSys.GetOption();
+		Assert.Equal(0.25f, option.bgmVolume);
+		Assert.Equal(0, option.guide);
+		Assert.True(option.IsManual());
+		Assert.Equal(PainSys.CAMERA_TYPE.Straight, PainSys.GetCameraType());
+	}
+}
