@@ -67,7 +67,8 @@ static class GameRun
 		if (fresh == null)
 		{
 			fresh = new Dictionary<FieldInfo, object>();
-			foreach (Type t in typeof(PainSys).Assembly.GetTypes())
+			// the game's types, and the one closed generic type that holds statics (the purchase save data)
+			foreach (Type t in typeof(PainSys).Assembly.GetTypes().Append(typeof(SaveDataAccessor<SDPurchase>)))
 			{
 				if (t.ContainsGenericParameters) continue;
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
