@@ -237,10 +237,10 @@ namespace GameServer
 
 		byte[] Api(string api, Dictionary<string, string> headers, byte[] body)
 		{
-			Requests.Enqueue(api);
 			var log = new StringBuilder("POST " + api + "  User-Id=" + H(headers, "User-Id") + " platform=" + H(headers, "platform") + " verFolder=" + H(headers, "verFolder") + "\n  body: ");
 			try { log.Append(LastBody[api] = MessagePackSerializer.ConvertToJson(body)); }
 			catch (Exception) { log.Append("(not MessagePack) " + Convert.ToHexString(body)); }
+			Requests.Enqueue(api);
 			Table.TryGetValue(api, out string name);
 			Type t = name == null ? null : Game.GetType(name);
 			byte[] packed;
