@@ -37,4 +37,42 @@ public class MenuWindowTests
 		Assert.True(option.IsManual());
 		Assert.Equal(PainSys.CAMERA_TYPE.Straight, PainSys.GetCameraType());
 	}
+
+	static string Message(string window)
+	{
+		GameObject label = GameRun.Until(window + "/objWindow/objLabel_message");
+		return label.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>From the menu window through the options to the serial code window.</summary>
+	static void ToSerial(string run)
+	{
+		ToMenu(run);
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickOption"));
+		GameRun.Until("Panel_option");
+		Assert.True(GameStart.Tap("Panel_option", "OnClickSerial"));
+		GameRun.Until("Panel_Serial");
+	}
+
+	[Fact]
+	public void SerialCodeIsSentAndTheRepliesMessageShownButAnEmptyOneIsNot()
+	{
+		ToSerial("serial-code");
+		GameStart.TypeText("objInput_serial", "");
+		GameStart.Click("Panel_Serial/Button_type1/objButton");
+		Assert.False(GameRun.RunUntil(() => GameRun.Sent("serialCode/Input"), 1));
+		GameStart.TypeText("objInput_serial", "GIFT-2026-0001");
+		GameStart.Click("Panel_Serial/Button_type1/objButton");
+		Assert.Equal("Serial code accepted: 5 mana stones sent to your present box.", Message("Panel_cmn_dialogue"));
+		Assert.Contains("\"code\":\"GIFT-2026-0001\"", GameRun.Body("serialCode/Input"));
+	}
+
+	[Fact]
+	public void SerialCodeTheReplyRefusesShowsTheGamesMessageForThatError()
+	{
+		ToSerial("serial-code-refused");
+		GameStart.TypeText("objInput_serial", "GIFT-2026-0001");
+		GameStart.Click("Panel_Serial/Button_type1/objButton");
+		Assert.Equal(PainSys.GetText("System", (int)PAIN_ERR.RESULT.ERRCODE_SERIALCODE_USED), Message("Panel_cmn_system"));
+	}
 }
