@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -74,5 +75,20 @@ public class MenuWindowTests
 		GameStart.TypeText("objInput_serial", "GIFT-2026-0001");
 		GameStart.Click("Panel_Serial/Button_type1/objButton");
 		Assert.Equal(PainSys.GetText("System", (int)PAIN_ERR.RESULT.ERRCODE_SERIALCODE_USED), Message("Panel_cmn_system"));
+	}
+
+	[Fact]
+	public void WebPagesAreHandedToTheWebViewAndClosingReturnsToTheMenu()
+	{
+		ToMenu("web-pages");
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickNews"));
+		Assert.True(GameRun.RunUntil(() => cmnWebMediator.IsVisible()));
+		Assert.StartsWith(PainSys.GetInfoURL() + "?", cmnWebMediator.url);
+		Assert.True(GameStart.Click("Panel_cmn_dialogue_web/Button_close/objButton"));
+		Assert.True(GameRun.RunUntil(() => !cmnWebMediator.IsVisible() && GameObject.Find("Panel_cmn_dialogue_web") == null));
+		Assert.NotNull(GameObject.Find("Panel_cmn_menu"));
+		// support opens the device's browser with the player's friend code and name
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickSupport"));
+		Assert.StartsWith(PainSys.GetSupportURL() + "?UserID=F20001&Name=Aoi&OS=", Application.openedURLs.Last());
 	}
 }
