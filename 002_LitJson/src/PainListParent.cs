@@ -34,7 +34,8 @@ public class PainListParent : MonoBehaviour
 
 	// ------------------------------------------------------------------------------
 	private PainMsgpackSerializer m_Requester;
-	private PainFormationAndFriendSelect m_Base = null;
+	// The scene's system: the helper pick's, or PvP's opponent pick's.
+	private PainSys m_Base = null;
 
 	/// <summary>
 	/// Set once a battle start has begun, so a second tap on a formation or friend is ignored until
@@ -49,7 +50,7 @@ public class PainListParent : MonoBehaviour
 		// 既にフレンドボタンが押されていたら
 		if (m_OnClickFriendEnable) return;
 
-		m_Base = CommonSys.GetSystem() as PainFormationAndFriendSelect;
+		m_Base = CommonSys.GetSystem() as PainSys;
 
 		// The formation id comes from the parent object's name. A parent not named List_box_unit_
 		// followed by digits throws in int.Parse.
@@ -78,7 +79,7 @@ public class PainListParent : MonoBehaviour
 
 			// チュートリアルNoが350なら
 			if (PainSys.GetTutorialNo() == 350) {
-				m_Base.OnClickTutorial2();
+				if (m_Base is PainFormationAndOpponentSelect) ((PainFormationAndOpponentSelect)m_Base).OnClickTutorial2(); else ((PainFormationAndFriendSelect)m_Base).OnClickTutorial2();
 			}
 		}
 	}

@@ -45,10 +45,12 @@ public class PainParentsListForFriends : MonoBehaviour
 // ********** プレセレクションのサムネイル表示 **********
 			// Frameのラベルを見つける
 			PainFriendLiCreate friScript = obj.GetComponent<PainFriendLiCreate>();
-			var fsys = CommonSys.GetSystem() as PainFormationAndFriendSelect;
+			// The list serves the helper pick and PvP's opponent pick: the row's choice goes to the scene's system.
+			var osys = CommonSys.GetSystem() as PainFormationAndOpponentSelect;
+			System.Func<int, bool> select = osys != null ? osys.selectFriendNo : (CommonSys.GetSystem() as PainFormationAndFriendSelect).selectFriendNo;
 
 			if (friScript != null) {
-				friScript.SetFriendData(no, friendInfo[no], friendInfo[no].friendIconInfo, fsys.selectFriendNo);
+				friScript.SetFriendData(no, friendInfo[no], friendInfo[no].friendIconInfo, select);
 			}
 		}
 		return true;
