@@ -5,6 +5,7 @@
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
+//   show <object>        logs the texts of the labels under the object, as the screen shows them
 //   wait <seconds>       lets frames pass
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
@@ -120,6 +121,15 @@ public static class GameStart
 		return true;
 	}
 
+	/// <summary>Logs what the labels under the named object show (a look at the screen).</summary>
+	public static void Show(string objectName)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return;
+		foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
+			if (!string.IsNullOrEmpty(label.text)) Debug.Log("GameStart: show " + label.name + ": " + label.text);
+	}
+
 	static GameObject Named(string objectName)
 	{
 		GameObject target = GameObject.Find(objectName);
@@ -135,10 +145,11 @@ public static class GameStart
 		string first = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return;
 		if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+		else if (first == "show") Show(rest);
 		else if (first == "click") { Click(rest); Wait(0.1f); }
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
-		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>' or 'wait <seconds>': " + line);
+		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>', 'show <object>' or 'wait <seconds>': " + line);
 	}
 
 	static void Wait(float seconds)
