@@ -64,6 +64,12 @@ static class GameRun
 		return GameObject.Find(name);
 	}
 
+	/// <summary>The body (as JSON) of the last request for the api that the server took, or null.</summary>
+	public static string Body(string api)
+	{
+		return Server.Bodies.LastOrDefault(b => b.Key == api).Value;
+	}
+
 	/// <summary>Whether the server has taken a request for the api.</summary>
 	public static bool Sent(string api)
 	{

@@ -99,6 +99,8 @@ namespace GameServer
 		public readonly string ResFolder;
 		/// <summary>The api of every pain/ request taken, in order.</summary>
 		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+		/// <summary>Each api request's body as JSON, in the order taken: api, body.</summary>
+		public readonly ConcurrentQueue<KeyValuePair<string, string>> Bodies = new ConcurrentQueue<KeyValuePair<string, string>>();
 
 		public GameServer(int port = 8091, GameServerOptions options = null)
 		{
@@ -237,8 +239,11 @@ namespace GameServer
 		{
 			Requests.Enqueue(api);
 			var log = new StringBuilder("POST " + api + "  User-Id=" + H(headers, "User-Id") + " platform=" + H(headers, "platform") + " verFolder=" + H(headers, "verFolder") + "\n  body: ");
-			try { log.Append(MessagePackSerializer.ConvertToJson(body)); }
-			catch (Exception) { log.Append("(not MessagePack) " + Convert.ToHexString(body)); }
+			string json;
+			try { json = MessagePackSerializer.ConvertToJson(body); }
+			catch (Exception) { json = "(not MessagePack) " + Convert.ToHexString(body); }
+			log.Append(json);
+			Bodies.Enqueue(new KeyValuePair<string, string>(api, json));
 			Table.TryGetValue(api, out string name);
 			Type t = name == null ? null : Game.GetType(name);
 			byte[] packed;

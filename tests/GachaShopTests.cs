@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The gacha, the shop and the item list, each reached by a returning player from Mypage through the global menu.
+public class GachaShopTests
+{
+	// A returning player (a user ID in the save data) starts on the run's input, reaches Mypage and opens the menu
+	// window's entry (or the global menu's).
+	static void Open(string run, string entry, bool menuWindow = true)
+	{
+		string data = TestEnv.NewDataPath();
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"PainUserID\":\"u1\",\"PainFriendCode\":\"F1\"}");
+		GameRun.Boot(run, dataPath: data);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box01").name, "OnClickStart"));
+		GameRun.Until(PainSys.SCENE_MYPAGE);
+		if (menuWindow)
+		{
+			Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+			GameRun.Until("Panel_cmn_menu");
+		}
+		Assert.True(GameStart.Tap(menuWindow ? "Panel_cmn_menu" : "UIGlobalMenu", entry));
+	}
+
+	static string Label(string name) { return GameRun.Until(name).GetComponentInChildren<UILabel>().text; }
+
+	// Runs until the dialog (the common one, or the system one of a refusal) shows the text.
+	static void Shows(string text, string window = "Panel_cmn_dialogue")
+	{
+		Assert.True(GameRun.RunUntil(() => GameObject.Find(window) != null && GameObject.Find(window).GetComponent<CommonWindow>().m_uiText.text == text), text);
+	}
+
+	static void Yes() { Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes")); }
+
+	static void Ok(string window = "Panel_cmn_dialogue") { Assert.True(GameStart.Click(window + "/objWindow/Button_type1/objButton")); }
+
+	static string Text(string category, int id, params string[] values) { return CommonUtil.StrFormat(PainSys.GetText(category, id), values); }
+
+	// The stone window, after the age asked was answered by that button.
+	static void StoneWindow(string age)
+	{
+		Assert.True(GameStart.Tap(GameRun.Until("Button_magicstone").name, "OnClick"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_agecheck").name, age));
+		Yes();
+		GameRun.Until("Product_02");
+	}
+
+	[Fact]
+	public void ShopStonesGoToBillingWithinTheMonthlyCapAndAreRefusedPastIt()
+	{
+		Open("shop-stone", "OnClickShop");
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
+		Assert.True(GameStart.Tap("Panel_shop_top", "OnClickManastoneDetail"));
+		Shows(Text("Shop", 220190, "120", "35"));
+		Ok();
+		StoneWindow("On16To19");
+		Assert.Equal("60 stones", GameObject.Find("Product_02").GetComponent<PainShopStoneProductPanel>().m_NameLabel.text);
+		// 3,000 spent this month: 4,800 more stays within the 16-to-19 cap and goes to billing, which answers unpaid
+		Assert.True(GameStart.Tap("Product_02", "OnClick"));
+		Shows(Text("Shop", 220130, "60 stones", "4800"));
+		Yes();
+		Assert.True(GameRun.RunUntil(() => SaveDataAccessor<SDPurchase>.Data.restore.ContainsKey("stone_60")));
+		Assert.DoesNotContain("stone_60", GameRun.Body("payment/VerifyReceipt") ?? "");
+		// under 16, the same purchase is past the cap
+		Assert.True(GameStart.Tap("Shop", "OnClickBack"));
+		StoneWindow("OnUnder16");
+		Assert.True(GameStart.Tap("Product_02", "OnClick"));
+		Shows(Text("Shop", 220170, "3000"));
+	}
+
+	// The monthly cap with 3,000 spent: under 16 it is 5,000, from 16 to 19 20,000, from 20 none.
+	[Fact]
+	public void MonthlyCapDependsOnTheAgeAnswered()
+	{
+		Open("shop-stone", "OnClickShop");
+		foreach (var (age, product, within) in new[] { ("OnUnder16", 0, true), ("OnUnder16", 1, false), ("On16To19", 1, true), ("On16To19", 2, false), ("OnOver20", 2, true) })
+		{
+			StoneWindow(age);
+			Assert.True(GameStart.Tap("Product_0" + (product + 1), "OnClick"));
+			shopStoneProduct p = GameObject.Find("Panel_shop_magicstone").GetComponent<PainShopStoneWindow>().m_ProductList[product];
+			Shows(within ? Text("Shop", 220130, p.name, p.price.ToString()) : Text("Shop", 220170, "3000"));
+			Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/" + (within ? "Button_type2/objButton_no" : "Button_type1/objButton")));
+			Assert.True(GameStart.Tap("Shop", "OnClickBack"));
+		}
+	}
+
+	[Fact]
+	public void ItemShopBuysTheCountPickedAfterTheConfirmDialog()
+	{
+		Open("shop-item", "OnClickShop");
+		Assert.True(GameStart.Tap(GameRun.Until("Button_item").name, "OnClick"));
+		GameRun.Until("Product_02");
+		Assert.True(GameStart.Tap("Product_01", "OnClickIncrease"));
+		Assert.True(GameStart.Tap("Product_01", "OnClick"));
+		Shows(Text("Shop", 220110, "BP potion", "2", "6"));
+		Yes();
+		Shows(Text("Shop", 220120, "BP potion", "2", "30", "24"));
+		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Body("shop/BuyItem"));
+		Assert.Equal("24", Label("Stock_magicstone"));
+	}
+
+	[Fact]
+	public void ItemListRecoversBpWithAnItemAndReadsTheListAgain()
+	{
+		Open("item-list", "OnClickItemList");
+		Assert.Equal("Locker key", GameRun.Until("Item_02").GetComponent<PainItemListItem>().nameLabel.text);
+		Assert.True(GameStart.Tap("Item_01", "OnClickUse"));
+		Shows(Text("Itemlist", 190110, "BP potion"));
+		Yes();
+		Shows(Text("Itemlist", 190120, "BP potion"));
+		Assert.Contains("\"itemID\":21", GameRun.Body("item/RecoverBP"));
+		int lists = GameRun.Server.Requests.Count(api => api == "item/ItemList");
+		Ok();
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "item/ItemList") > lists));
+	}
+}
