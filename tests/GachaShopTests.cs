@@ -63,7 +63,7 @@ public class GachaShopTests
 		Shows(Text("Shop", 220130, "60 stones", "4800"));
 		Yes();
 		Assert.True(GameRun.RunUntil(() => SaveDataAccessor<SDPurchase>.Data.restore.ContainsKey("stone_60")));
-		Assert.DoesNotContain("stone_60", GameRun.Body("payment/VerifyReceipt") ?? "");
+		Assert.DoesNotContain("stone_60", GameRun.Server.LastBody.GetValueOrDefault("payment/VerifyReceipt") ?? "");
 		// under 16, the same purchase is past the cap
 		Assert.True(GameStart.Tap("Shop", "OnClickBack"));
 		StoneWindow("OnUnder16");
@@ -98,7 +98,7 @@ public class GachaShopTests
 		Shows(Text("Shop", 220110, "BP potion", "2", "6"));
 		Yes();
 		Shows(Text("Shop", 220120, "BP potion", "2", "30", "24"));
-		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Body("shop/BuyItem"));
+		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Server.LastBody.GetValueOrDefault("shop/BuyItem"));
 		Assert.Equal("24", Label("Stock_magicstone"));
 	}
 
@@ -111,7 +111,7 @@ public class GachaShopTests
 		Shows(Text("Itemlist", 190110, "BP potion"));
 		Yes();
 		Shows(Text("Itemlist", 190120, "BP potion"));
-		Assert.Contains("\"itemID\":21", GameRun.Body("item/RecoverBP"));
+		Assert.Contains("\"itemID\":21", GameRun.Server.LastBody.GetValueOrDefault("item/RecoverBP"));
 		int lists = GameRun.Server.Requests.Count(api => api == "item/ItemList");
 		Ok();
 		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "item/ItemList") > lists));
