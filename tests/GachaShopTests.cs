@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,16 +6,15 @@ using Xunit;
 // The gacha, the shop and the item list, each reached by a returning player from Mypage through the global menu.
 public class GachaShopTests
 {
-	// A returning player (a user ID in the save data) starts on the run's input, reaches Mypage and opens the menu
-	// window's entry (or the global menu's).
+	// A player carried over to Mypage by a transfer code at the start, on the run's input; then the menu window's
+	// entry (or the global menu's).
 	static void Open(string run, string entry, bool menuWindow = true)
 	{
-		string data = TestEnv.NewDataPath();
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"PainUserID\":\"u1\",\"PainFriendCode\":\"F1\"}");
-		GameRun.Boot(run, dataPath: data);
-		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box01").name, "OnClickStart"));
-		GameRun.Until(PainSys.SCENE_MYPAGE);
+		GameRun.Boot(run);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		Assert.True(GameStart.TypeText(GameRun.Until("objInput_data").name, "CODE20001"));
+		Assert.True(GameStart.Click("objButton_yes"));
+		GameRun.Until("ch_unit01");
 		if (menuWindow)
 		{
 			Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
@@ -42,6 +40,7 @@ public class GachaShopTests
 	// The stone window, after the age asked was answered by that button.
 	static void StoneWindow(string age)
 	{
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
 		Assert.True(GameStart.Tap(GameRun.Until("Button_magicstone").name, "OnClick"));
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_agecheck").name, age));
 		Yes();
@@ -63,7 +62,7 @@ public class GachaShopTests
 		Shows(Text("Shop", 220130, "60 stones", "4800"));
 		Yes();
 		Assert.True(GameRun.RunUntil(() => SaveDataAccessor<SDPurchase>.Data.restore.ContainsKey("stone_60")));
-		Assert.DoesNotContain("stone_60", GameRun.Server.LastBody.GetValueOrDefault("payment/VerifyReceipt") ?? "");
+		Assert.False(GameRun.Sent("payment/VerifyReceipt"));
 		// under 16, the same purchase is past the cap
 		Assert.True(GameStart.Tap("Shop", "OnClickBack"));
 		StoneWindow("OnUnder16");
@@ -91,14 +90,15 @@ public class GachaShopTests
 	public void ItemShopBuysTheCountPickedAfterTheConfirmDialog()
 	{
 		Open("shop-item", "OnClickShop");
-		Assert.True(GameStart.Tap(GameRun.Until("Button_item").name, "OnClick"));
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
+		Assert.True(GameStart.Tap("Button_item", "OnClick"));
 		GameRun.Until("Product_02");
 		Assert.True(GameStart.Tap("Product_01", "OnClickIncrease"));
 		Assert.True(GameStart.Tap("Product_01", "OnClick"));
 		Shows(Text("Shop", 220110, "BP potion", "2", "6"));
 		Yes();
 		Shows(Text("Shop", 220120, "BP potion", "2", "30", "24"));
-		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Server.LastBody.GetValueOrDefault("shop/BuyItem"));
+		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Server.LastBody["shop/BuyItem"]);
 		Assert.Equal("24", Label("Stock_magicstone"));
 	}
 
@@ -111,7 +111,7 @@ public class GachaShopTests
 		Shows(Text("Itemlist", 190110, "BP potion"));
 		Yes();
 		Shows(Text("Itemlist", 190120, "BP potion"));
-		Assert.Contains("\"itemID\":21", GameRun.Server.LastBody.GetValueOrDefault("item/RecoverBP"));
+		Assert.Contains("\"itemID\":21", GameRun.Server.LastBody["item/RecoverBP"]);
 		int lists = GameRun.Server.Requests.Count(api => api == "item/ItemList");
 		Ok();
 		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "item/ItemList") > lists));
