@@ -23,7 +23,7 @@ public class GachaShopTests
 		Assert.True(GameStart.Tap(menuWindow ? "Panel_cmn_menu" : "UIGlobalMenu", entry));
 	}
 
-	static string Label(string name) { return GameRun.Until(name).GetComponentInChildren<UILabel>().text; }
+	static string Label(string path) { return GameRun.Until(path).GetComponent<UILabel>().text; }
 
 	// Runs until the dialog (the common one, or the system one of a refusal) shows the text.
 	static void Shows(string text, string window = "Panel_cmn_dialogue")
@@ -40,7 +40,7 @@ public class GachaShopTests
 	// The stone window, after the age asked was answered by that button.
 	static void StoneWindow(string age)
 	{
-		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone/objLabel_stock") == "30"));
 		Assert.True(GameStart.Tap(GameRun.Until("Button_magicstone").name, "OnClick"));
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_agecheck").name, age));
 		Yes();
@@ -51,7 +51,7 @@ public class GachaShopTests
 	public void ShopStonesGoToBillingWithinTheMonthlyCapAndAreRefusedPastIt()
 	{
 		Open("shop-stone", "OnClickShop");
-		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone/objLabel_stock") == "30"));
 		Assert.True(GameStart.Tap("Panel_shop_top", "OnClickManastoneDetail"));
 		Shows(Text("Shop", 220190, "120", "35"));
 		Ok();
@@ -90,7 +90,7 @@ public class GachaShopTests
 	public void ItemShopBuysTheCountPickedAfterTheConfirmDialog()
 	{
 		Open("shop-item", "OnClickShop");
-		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone") == "30"));
+		Assert.True(GameRun.RunUntil(() => Label("Stock_magicstone/objLabel_stock") == "30"));
 		Assert.True(GameStart.Tap("Button_item", "OnClick"));
 		GameRun.Until("Product_02");
 		Assert.True(GameStart.Tap("Product_01", "OnClickIncrease"));
@@ -99,7 +99,7 @@ public class GachaShopTests
 		Yes();
 		Shows(Text("Shop", 220120, "BP potion", "2", "30", "24"));
 		Assert.Equal("{\"manastones\":30,\"productId\":11,\"buyNum\":2}", GameRun.Server.LastBody["shop/BuyItem"]);
-		Assert.Equal("24", Label("Stock_magicstone"));
+		Assert.Equal("24", Label("Stock_magicstone/objLabel_stock"));
 	}
 
 	[Fact]
@@ -115,5 +115,32 @@ public class GachaShopTests
 		int lists = GameRun.Server.Requests.Count(api => api == "item/ItemList");
 		Ok();
 		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "item/ItemList") > lists));
+	}
+
+	static void Gacha(int page, int row) { Assert.True(GameStart.Tap("Panel_gacha_choice_" + page + "/objScrollList/Grid/List_box_gacha_0" + row, "OnClickGacha")); }
+
+	[Fact]
+	public void GachaRefusesWhatThePlayerCannotPayAndDrawsTheUnitsInTurn()
+	{
+		Open("gacha", "OnClickGacha", false);
+		Assert.True(GameRun.RunUntil(() => Label("Stock_friend/objLabel_stock") == "20"));
+		// the friend point gacha and the premium one cost more than the player has
+		Gacha(3, 1);
+		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_yes").name));
+		Shows(Text("Gacha", 170120, "friend points"));
+		Ok();
+		Gacha(2, 2);
+		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_yes").name));
+		Shows(Text("Gacha", 170110, "mana stones"));
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_no"));
+		// the royal one drawn twice: two units revealed one after the other
+		Gacha(2, 1);
+		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_no").name));
+		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
+		Assert.Equal("{\"gachaID\":101,\"paymentID\":2,\"playNum\":2,\"retry\":0,\"UsrID\":\"\",\"TimeID\":0}", GameRun.Server.LastBody["gacha/Lot"]);
+		Assert.Equal(new[] { true, true, false }, new[] { 1, 2, 3 }.Select(i => GameObject.Find("Panel_result_plural/Thumbnail_box_0" + i + "/Thumbicon_no_level") != null));
+		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "gacha/Init") == 2 && GameObject.Find("Gacha_mv_pay") == null));
 	}
 }
