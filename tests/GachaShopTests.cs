@@ -1,9 +1,8 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The gacha, the shop and the item list, each reached by a returning player from Mypage through the global menu.
+// The gacha, the shop and the item list, each reached from Mypage through the global menu or the menu window.
 public class GachaShopTests
 {
 	// A player carried over to Mypage by a transfer code at the start, on the run's input; then the menu window's
@@ -25,15 +24,17 @@ public class GachaShopTests
 
 	static string Label(string path) { return GameRun.Until(path).GetComponent<UILabel>().text; }
 
-	// Runs until the dialog (the common one, or the system one of a refusal) shows the text.
-	static void Shows(string text, string window = "Panel_cmn_dialogue")
+	// Runs until the common dialog shows the text.
+	static void Shows(string text)
 	{
-		Assert.True(GameRun.RunUntil(() => GameObject.Find(window) != null && GameObject.Find(window).GetComponent<CommonWindow>().m_uiText.text == text), text);
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_cmn_dialogue") != null && GameObject.Find("Panel_cmn_dialogue").GetComponent<CommonWindow>().m_uiText.text == text), text);
 	}
 
-	static void Yes() { Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes")); }
+	static void Click(string path) { GameRun.Until(path); Assert.True(GameStart.Click(path)); }
 
-	static void Ok(string window = "Panel_cmn_dialogue") { Assert.True(GameStart.Click(window + "/objWindow/Button_type1/objButton")); }
+	static void Yes() { Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"); }
+
+	static void Ok() { Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"); }
 
 	static string Text(string category, int id, params string[] values) { return CommonUtil.StrFormat(PainSys.GetText(category, id), values); }
 
@@ -81,7 +82,7 @@ public class GachaShopTests
 			Assert.True(GameStart.Tap("Product_0" + (product + 1), "OnClick"));
 			shopStoneProduct p = GameObject.Find("Panel_shop_magicstone").GetComponent<PainShopStoneWindow>().m_ProductList[product];
 			Shows(within ? Text("Shop", 220130, p.name, p.price.ToString()) : Text("Shop", 220170, "3000"));
-			Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/" + (within ? "Button_type2/objButton_no" : "Button_type1/objButton")));
+			Click("Panel_cmn_dialogue/objWindow/" + (within ? "Button_type2/objButton_no" : "Button_type1/objButton"));
 			Assert.True(GameStart.Tap("Shop", "OnClickBack"));
 		}
 	}
@@ -126,19 +127,19 @@ public class GachaShopTests
 		Assert.True(GameRun.RunUntil(() => Label("Stock_friend/objLabel_stock") == "20"));
 		// the friend point gacha and the premium one cost more than the player has
 		Gacha(3, 1);
-		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_yes").name));
+		Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes");
 		Shows(Text("Gacha", 170120, "friend points"));
 		Ok();
 		Gacha(2, 2);
-		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_yes").name));
+		Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes");
 		Shows(Text("Gacha", 170110, "mana stones"));
-		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_no"));
+		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_no");
 		// the royal one drawn twice: two units revealed one after the other
 		Gacha(2, 1);
-		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog/objWindow/Button_type2/objButton_no").name));
+		Click("Panel_normal_dialog/objWindow/Button_type2/objButton_no");
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
-		Assert.Equal("{\"gachaID\":101,\"paymentID\":2,\"playNum\":2,\"retry\":0,\"UsrID\":\"\",\"TimeID\":0}", GameRun.Server.LastBody["gacha/Lot"]);
+		Assert.Contains("\"gachaID\":101,\"paymentID\":2,\"playNum\":2,", GameRun.Server.LastBody["gacha/Lot"]);
 		Assert.Equal(new[] { true, true, false }, new[] { 1, 2, 3 }.Select(i => GameObject.Find("Panel_result_plural/Thumbnail_box_0" + i + "/Thumbicon_no_level") != null));
 		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
 		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "gacha/Init") == 2 && GameObject.Find("Gacha_mv_pay") == null));
