@@ -65,7 +65,7 @@ public class GachaShopTests
 		Assert.True(GameRun.RunUntil(() => SaveDataAccessor<SDPurchase>.Data.restore.ContainsKey("stone_60")));
 		Assert.False(GameRun.Sent("payment/VerifyReceipt"));
 		// under 16, the same purchase is past the cap
-		Assert.True(GameStart.Tap("Shop", "OnClickBack"));
+		Click("Button_Back");
 		StoneWindow("OnUnder16");
 		Assert.True(GameStart.Tap("Product_02", "OnClick"));
 		Shows(Text("Shop", 220170, "3000"));
@@ -83,7 +83,7 @@ public class GachaShopTests
 			shopStoneProduct p = GameObject.Find("Panel_shop_magicstone").GetComponent<PainShopStoneWindow>().m_ProductList[product];
 			Shows(within ? Text("Shop", 220130, p.name, p.price.ToString()) : Text("Shop", 220170, "3000"));
 			Click("Panel_cmn_dialogue/objWindow/" + (within ? "Button_type2/objButton_no" : "Button_type1/objButton"));
-			Assert.True(GameStart.Tap("Shop", "OnClickBack"));
+			Click("Button_Back");
 		}
 	}
 
