@@ -94,7 +94,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component c = Find(type);
-			if (c == null && blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) c = Add(type, true);
+			// A link point (the project's CommonPrefabObject, which makes another prefab in its place) is not assumed.
+			if (c == null && blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Name != "CommonPrefabObject") c = Add(type, true);
 			return c;
 		}
 		public T GetComponent<T>() where T : Component { return GetComponent(typeof(T)) as T; }
