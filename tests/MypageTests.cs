@@ -38,4 +38,74 @@ public class MypageTests
 		Assert.NotNull(GameObject.Find("banner_half_right"));
 		Assert.Equal("Maintenance on Friday 10:00. New event from Monday.", Label("UIGlobalMenu/objLabel_scrollinfo"));
 	}
+
+	[Fact]
+	public void WrongTransferCodeIsRefusedTheRightOneCarriesOverAndTheMenuIssuesACode()
+	{
+		GameRun.Boot("transfer-wrong");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "WRONG99");
+		GameStart.Click("objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Label("Panel_cmn_system/objWindow/objLabel_message") != null));
+		Assert.Equal(PainSys.GetText("System", 100003), Label("Panel_cmn_system/objWindow/objLabel_message"));
+		Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_cmn_system") == null));
+		Assert.NotNull(GameObject.Find("Panel_transfer"));
+		Assert.Equal("", PainSys.GetUserID());
+
+		GameRun.Boot("transfer");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		// an empty code leaves OK off: nothing is sent
+		GameStart.TypeText("objInput_data", "");
+		GameStart.Click("objButton_yes");
+		GameRun.RunUntil(() => false, 0.5);
+		Assert.False(GameRun.Sent("login/Transfer"));
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Label("Label_user_name") == "Aoi"));
+		Assert.Equal("20001", PainSys.GetUserID());
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		GameRun.Until("Panel_cmn_menu");
+		GameRun.RunUntil(() => false, 1);  // the window's own requests first, as a player reads it
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickShift"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_transfer_code/objLabel_data") == "TX7Q-20001"));
+		Assert.Equal(PainSys.GetText("TransferCode", 260110), Label("Panel_transfer_code/objLabel_message"));
+	}
+
+	/// <summary>A new user's start to the prologue, after the start menu and the transfer window's skip; the counts of
+	/// the download's progress window seen on the way.</summary>
+	static System.Collections.Generic.List<string> StartToThePrologue(Func<bool> done)
+	{
+		var seen = new System.Collections.Generic.List<string>();
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_transfer").name, "OnClickCancel"));
+		Assert.True(GameRun.RunUntil(() =>
+		{
+			if (Label("Panel_install/objLabel_file_present") != null) seen.Add(Label("Panel_install/objLabel_file_present") + "/" + Label("Panel_install/objLabel_file_max"));
+			return done();
+		}));
+		return seen;
+	}
+
+	[Fact]
+	public void UpdateDownloadKeepsTheCheckedFilesAndASecondStartLoadsNone()
+	{
+		GameRun.Boot("download");
+		string data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+		Assert.Contains("2/2", StartToThePrologue(() => GameObject.Find("ADV") != null));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "UnityCache", "ui_pack.unity3d.1")));
+		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "Cache", "1", "se_pack.bytes")));
+
+		GameRun.Boot("download", dataPath: data);
+		Assert.Empty(StartToThePrologue(() => GameObject.Find("ADV") != null));
+
+		// a file whose MD5 is not the list's is loaded again, then the game gives up with its window
+		GameRun.Boot("download-bad");
+		data = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
+		StartToThePrologue(() => Label("Panel_cmn_system/objWindow/objLabel_message") != null);
+		Assert.Equal(PainSys.GetText("common", 110180), Label("Panel_cmn_system/objWindow/objLabel_message"));
+		Assert.False(System.IO.File.Exists(System.IO.Path.Combine(data, "Cache", "1", "se_pack.bytes")));
+	}
 }

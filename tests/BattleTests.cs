@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Stage select, the formation and helper pick, the battle and its result, and the physics its hits rest on.</summary>
+public class BattleTests
+{
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	// A returning player (carried over with a transfer code) goes from Mypage's global menu to stage select.
+	static void ToStageSelect(string run)
+	{
+		GameRun.Boot(run);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		GameRun.Until("banner_half_right");
+		Assert.True(GameStart.Tap(GameRun.Until("UIGlobalMenu").name, "OnClickBattleStart"));
+		GameRun.Until("List_box_area_01");
+	}
+
+	// The first area's first stage, the first formation and the second helper, confirmed.
+	static void ToBattle(string run)
+	{
+		ToStageSelect(run);
+		Assert.True(GameStart.Click("List_box_area_01/button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box_stage_01").name + "/button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box_unit_01").name + "/Button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box__02").name + "/Button"));
+		GameRun.Until("Panel_cmn_dialogue");
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		GameRun.Until("UIBattle/pauseButton");
+	}
+
+	[Fact]
+	public void StageSelectListsTheAreasAndTheStagesOfThePickedArea()
+	{
+		ToStageSelect("battle-win");
+		Assert.Equal("Area 1", Label("List_box_area_01/areaName"));
+		Assert.Equal("Area 2", Label("List_box_area_02/areaName"));
+		Assert.Equal("10", Label("Panel_bp/objLabel_bp_now"));
+		Assert.True(GameStart.Click("List_box_area_01/button"));
+		GameRun.Until("List_box_stage_02");
+		Assert.Equal("Stage 1-1", Label("List_box_stage_01/stageName"));
+		Assert.Equal("3", Label("List_box_stage_02/battlePoint"));
+		Assert.True(GameStart.Click("List_box_stage_02/button"));
+		GameRun.Until("FriendList");
+		Assert.Equal(102, PainSys.r_battleData.selectStageId);
+	}
+
+	[Fact]
+	public void HelperPickSendsBattleStartWithTheStageFormationAndHelper()
+	{
+		ToBattle("battle-win");
+		Assert.Equal("{\"selectStageId\":101,\"selectFormationId\":1,\"takeUserId\":502}", GameRun.Server.LastBody["battle/Start"]);
+		Assert.Equal(7001UL, PainSys.g_BattleID);
+	}
+
+	[Fact]
+	public void BattleWonInAutoModeSendsItsResultAndShowsTheReply()
+	{
+		ToBattle("battle-win");
+		// the pause menu's auto play: the player's automaton fights on its own
+		Assert.True(GameStart.Click("UIBattle/pauseButton"));
+		Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
+		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
+		BattleCharacterCore enemy = GameObject.Find("Enemy").GetComponent<BattleCharacterCore>();
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.Equal(0f, enemy.currentLife);
+		Assert.StartsWith("{\"result\":[1],", GameRun.Server.LastBody["battle/Result"]);
+		GameObject result = GameRun.Until("Panel_btl_result");
+		Assert.Equal("300", result.GetComponent<PainBattleResult>().m_MoneyLabel.text);
+		Assert.Equal(PainSys.GetText("Battle", 140510).Replace("@MCR=1@", "2"), result.GetComponent<PainBattleResult>().m_ItemGetTitle.text);
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		GameRun.Until("Stageselect");
+	}
+
+	[Fact]
+	public void BattleLostOffersAContinueThatThePurchaseRefuses()
+	{
+		ToBattle("battle-lose");
+		// no input from the player: the enemy wins
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.StartsWith("{\"result\":[2],", GameRun.Server.LastBody["battle/Result"]);
+		Func<string> window = () => GameObject.Find("Panel_cmn_dialogue")?.GetComponent<CommonWindow>().m_uiText.text;
+		Assert.True(GameRun.RunUntil(() => window() != null, 30));
+		Assert.Equal("Use 1 Continue Gem to continue?\n(You have 0.)", window());
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?"));
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640)));
+		Assert.False(GameRun.Sent("battle/Continue"));
+		// back to the continue offer; giving up returns to stage select
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_cmn_dialogue").name + "/objWindow/Button_type2/objButton_no"));
+		GameRun.Until("Stageselect");
+	}
+
+	// Trigger messages that reach an attack through its collider's TriggerColliderMessageUpward.
+	class Contacts : MonoBehaviour
+	{
+		public readonly System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
+		void OnTriggerEnter(Collider c) { seen.Add("enter " + c.name); }
+		void OnTriggerStay(Collider c) { if (!seen.Contains("stay " + c.name)) seen.Add("stay " + c.name); }
+		void OnTriggerExit(Collider c) { seen.Add("exit " + c.name); }
+	}
+
+	[Fact]
+	public void PlayersAttackEntersTheEnemyOnceAndPassesThroughThePlayer()
+	{
+		GameRun.Boot();
+		GameObject player = new GameObject("Player") { layer = LayerDefine.INDEX_PLAYER }, enemy = new GameObject("Enemy") { layer = LayerDefine.INDEX_ENEMY };
+		player.AddComponent<CharacterController>();
+		enemy.AddComponent<CharacterController>().transform.position = new Vector3(0f, 0f, 0.5f);
+		GameObject attack = new GameObject("Attack") { layer = LayerDefine.INDEX_PLAYER_PROJECTILE }, shape = new GameObject("AttackEntityCollider") { layer = LayerDefine.INDEX_PLAYER_PROJECTILE };
+		Contacts contacts = attack.AddComponent<Contacts>();
+		shape.AddComponent<SphereCollider>().isTrigger = true;
+		shape.AddComponent<Rigidbody>().isKinematic = true;
+		shape.AddComponent<TriggerColliderMessageUpward>();
+		shape.transform.parent = attack.transform;
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		attack.transform.position = new Vector3(0f, 0f, 5f);
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		Assert.Equal(new[] { "enter Enemy", "stay Enemy", "exit Enemy" }, contacts.seen);
+		Assert.Equal(new Collider[] { enemy.GetComponent<CharacterController>() }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		Assert.Equal(0, EngineHost.errorCount);
+	}
+}
