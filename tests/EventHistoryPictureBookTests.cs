@@ -1,0 +1,99 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The event (from Mypage's banner), the story history and the picture book (from the menu window).</summary>
+public class EventHistoryPictureBookTests
+{
+	static string Label(string path)
+	{
+		GameObject o = GameObject.Find(path);
+		return o == null ? null : o.GetComponent<UILabel>().text;
+	}
+
+	static string[] Labels(string parent, string name)
+	{
+		return GameObject.Find(parent).GetComponentsInChildren<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray();
+	}
+
+	// Frames of the given game time pass, as a run's "wait" lets them.
+	static void Wait(float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1f / 30f) GameStart.Frame(1f / 30f);
+		Assert.True(EngineHost.errorCount == 0, "logged: " + EngineHost.lastError);
+	}
+
+	// The run's player carried over at the start with a transfer code, to Mypage.
+	static void ToMypage(string run)
+	{
+		GameRun.Boot(run);
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		// Mypage is set up once its character is made
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Mypage") != null && GameObject.Find("Mypage").GetComponentsInChildren<PainCharacterCore>().Any(c => c.IsCharacter())));
+	}
+
+	[Fact]
+	public void EventFromTheBannerShowsItsTextsPointsAndRankings()
+	{
+		ToMypage("event");
+		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
+		Assert.True(GameRun.RunUntil(() => Label("objLabel_event_intro") == "Win the event's stages for points."));
+		Assert.Equal("{\"eventID\":1,\"UsrID\":\"\",\"TimeID\":0}", GameRun.Server.LastBody["event/Top"]);
+		Assert.Equal("The first event", Label("obj_Event_Title_Text"));
+		Assert.Equal("860", Label("obj_Event_total_point"));
+		Assert.True(GameStart.Tap("Panel_event", "OnClickRanking"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_event_rank/objLabel_data") == "トータルランキング"));
+		Assert.Equal(new[] { "Bob", "Alice" }, Labels("Panel_event_rank", "objLabel_name").Take(2));
+		Assert.True(GameStart.Tap("Panel_event_rank", "OnClickDaily"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_event_rank/objLabel_data") == "デイリーランキング"));
+		Assert.Equal(new[] { "Alice", "Bob" }, Labels("Panel_event_rank", "objLabel_name").Take(2));
+		Assert.Equal("300", Labels("Panel_event_rank", "objLabel_point")[0]);
+	}
+
+	[Fact]
+	public void StoryHistoryPlaysAStoryAgainAndReturns()
+	{
+		ToMypage("history");
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_cmn_menu").name, "OnClickOption"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_option").name, "OnClickADVHistory"));
+		Assert.True(GameRun.RunUntil(() => Label("ADVItem_02") == "Chapter 1"));
+		Assert.Equal("Prologue", Label("ADVItem_01"));
+		Assert.True(GameStart.Tap("ADVItem_02", "play_adv"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("ADV") != null && GameObject.Find("Label").GetComponent<LabelLayer>().m_State == LabelLayer.State.Wait));
+		Assert.Equal("ADV/script_ADV_1_1", GameObject.Find("Singleton").GetComponent<ADVModeSingleton>().Filename);
+		Assert.StartsWith("The story of the first event, told again.", Label("Label"));
+		GameRun.Server.Requests.Clear();
+		GameStart.Click("Label");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("history/ADVHistory") && Label("ADVItem_01") == "Prologue"));
+		Assert.NotNull(GameObject.Find("History"));
+	}
+
+	[Fact]
+	public void PictureBookListsEntriesAndOpensAnOwnedOnesDetail()
+	{
+		ToMypage("picturebook");
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_cmn_menu").name, "OnClickPictureBook"));
+		GameRun.Until("Stock_02");
+		Wait(1);
+		Assert.Equal("{\"unitCategory\":1,\"readList\":null}", GameRun.Server.LastBody["automaton/PictureBook"]);
+		// the entry not owned shows its question mark and opens no detail
+		Assert.True(GameObject.Find("Stock_02/Question").activeSelf);
+		Assert.False(GameObject.Find("Stock_01").transform.Find("Question").gameObject.activeSelf);
+		Assert.True(GameStart.Tap("Stock_02", "OnClickDetail"));
+		Wait(1);
+		Assert.Null(GameObject.Find("Panel_Detail_PictureBook"));
+		Assert.True(GameStart.Tap("Stock_01", "OnClickDetail"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_Detail_PictureBook/objLabel_name") == "Automaton A"));
+		Assert.Equal("No.001", Label("Panel_Detail_PictureBook/objLabel_no"));
+		Assert.Equal("Guard", Labels("Panel_Detail_PictureBook", "Title")[0]);
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("PictureBook").GetComponent<PainMainPictureBook>().CharacterModel.IsCharacter()));
+		// leaving the book reports the entry read
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMypage"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.LastBody["automaton/PictureBook"].Contains("\"readList\":[1]")));
+	}
+}
