@@ -36,7 +36,7 @@ public class EventHistoryPictureBookTests
 	}
 
 	[Fact]
-	public void EventFromTheBannerShowsItsTextsPointsAndRankings()
+	public void EventFromTheBannerShowsItsTextsPointsRankingsAndPrizes()
 	{
 		ToMypage("event");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
@@ -51,6 +51,11 @@ public class EventHistoryPictureBookTests
 		Assert.True(GameRun.RunUntil(() => Label("Panel_event_rank/objLabel_data") == "デイリーランキング"));
 		Assert.Equal(new[] { "Alice", "Bob" }, Labels("Panel_event_rank", "objLabel_name").Take(2));
 		Assert.Equal("300", Labels("Panel_event_rank", "objLabel_point")[0]);
+		Assert.True(GameStart.Tap("Panel_event_rank", "OnClickClose"));
+		Assert.True(GameStart.Tap("Panel_event", "OnClickReward"));
+		Assert.True(GameRun.RunUntil(() => Label("objLabel_prize_unit_name") == "Event automaton"));
+		Assert.Equal(new[] { "Mana stone", "Gold", "Ticket" }, Labels("Panel_event_prize", "objLabel_list_prizename").Take(3));
+		Assert.Equal("2 - 10 place", Labels("Panel_event_prize", "objLabel_list_rank")[1]);
 	}
 
 	[Fact]
