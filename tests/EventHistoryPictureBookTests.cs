@@ -59,6 +59,21 @@ public class EventHistoryPictureBookTests
 	}
 
 	[Fact]
+	public void EventTopShowsTheModeTheReplyGives()
+	{
+		// before the start: the before-start window, the top window hidden
+		ToMypage("event-before");
+		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_event_before/objLabel_event_intro") == "The first event opens tomorrow."));
+		Assert.Null(GameObject.Find("Panel_event"));
+		// after the end
+		ToMypage("event-after");
+		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_event/obj_Event_Title_Text") == "The first event (over)"));
+		Assert.Null(GameObject.Find("Panel_event_before"));
+	}
+
+	[Fact]
 	public void StoryHistoryPlaysAStoryAgainAndReturns()
 	{
 		ToMypage("history");
