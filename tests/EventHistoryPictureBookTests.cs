@@ -36,7 +36,7 @@ public class EventHistoryPictureBookTests
 	}
 
 	[Fact]
-	public void EventFromTheBannerShowsItsTextsPointsRankingsAndPrizes()
+	public void EventFromTheBannerShowsItsRankingsPrizesAndReachesAStage()
 	{
 		ToMypage("event");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
@@ -56,6 +56,16 @@ public class EventHistoryPictureBookTests
 		Assert.True(GameRun.RunUntil(() => Label("objLabel_prize_unit_name") == "Event automaton"));
 		Assert.Equal(new[] { "Mana stone", "Gold", "Ticket" }, Labels("Panel_event_prize", "objLabel_list_prizename").Take(3));
 		Assert.Equal("2 - 10 place", Labels("Panel_event_prize", "objLabel_list_rank")[1]);
+		Assert.True(GameStart.Tap("Panel_event_prize", "OnClickClose"));
+		// the event's stages: one needs more BP than the player can have, the other is reached
+		Assert.Equal(new[] { "Event stage 1", "Event stage 2" }, Labels("objScrollList", "stageName").Take(2));
+		Assert.True(GameStart.Tap("Stage_02", "OnClick"));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_cmn_dialogue/objWindow/objLabel_message") == "Not enough BP. BP potion cannot recover enough."));
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
+		Assert.True(GameStart.Tap("Stage_01", "OnClick"));
+		GameRun.Until("FriendList");
+		Assert.Equal(101, PainSys.r_battleData.selectStageId);
+		Assert.Equal((int)BattlePoint.TYPE.EVENT, PainSys.BattleAreaMode);
 	}
 
 	[Fact]
