@@ -122,8 +122,13 @@ public class EventHistoryPictureBookTests
 		Assert.Equal("No.001", Label("Panel_Detail_PictureBook/objLabel_no"));
 		Assert.Equal("Guard", Labels("Panel_Detail_PictureBook", "Title")[0]);
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("PictureBook").GetComponent<PainMainPictureBook>().CharacterModel.IsCharacter()));
+		// the other category (parts) asked for
+		Assert.True(GameStart.Tap("Panel_Detail_PictureBook", "OnClickClose"));
+		Assert.True(GameStart.Tap("PictureBook", "OnChangeCategory"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.LastBody["automaton/PictureBook"] == "{\"unitCategory\":2,\"readList\":null}"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Button_parts") != null && GameObject.Find("Button_unit") == null));
 		// leaving the book reports the entry read
 		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMypage"));
-		Assert.True(GameRun.RunUntil(() => GameRun.Server.LastBody["automaton/PictureBook"].Contains("\"readList\":[1]")));
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.LastBody["automaton/PictureBook"] == "{\"unitCategory\":2,\"readList\":[1]}"));
 	}
 }
