@@ -35,6 +35,7 @@ public static class GameStart
 		{ PainSys.SCENE_SHOP, typeof(PainShop) },
 		{ PainSys.SCENE_STAGE_SELECT, typeof(PainMainStageSelect) },
 		{ PainSys.SCENE_EVENT, typeof(PainMainEvent) },
+		{ PainSys.SCENE_EVENT_RANKING, typeof(PainMainEvent) },
 		{ PainSys.SCENE_CURRICULUM, typeof(PainMainCurriculum) },
 		{ "History", typeof(PainMainHistory) },
 		{ "PictureBook", typeof(PainMainPictureBook) },

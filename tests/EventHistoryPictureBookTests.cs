@@ -71,10 +71,13 @@ public class EventHistoryPictureBookTests
 	[Fact]
 	public void EventTopShowsTheModeTheReplyGives()
 	{
-		// before the start: the before-start window, the top window hidden
+		// a ranking event before the start: the before-start window (with its prize button outside the Event scene),
+		// the top window hidden
 		ToMypage("event-before");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
 		Assert.True(GameRun.RunUntil(() => Label("Panel_event_before/objLabel_event_intro") == "The first event opens tomorrow."));
+		Assert.NotNull(GameObject.Find("EventRanking"));
+		Assert.NotNull(GameObject.Find("Panel_event_before/objButton_prize"));
 		Assert.Null(GameObject.Find("Panel_event"));
 		// after the end
 		ToMypage("event-after");
