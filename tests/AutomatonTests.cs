@@ -1,0 +1,136 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Automaton scene's jobs, each from the start through the global menu's customize entry, as its run goes.</summary>
+public class AutomatonTests
+{
+	// A transfer code carries the run's player over to Mypage, whose global menu opens the Automaton scene.
+	static void ToAutomaton(string run)
+	{
+		GameRun.Boot(run);
+		GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart");
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		GameRun.Until("banner_half_right");
+		GameStart.Tap("UIGlobalMenu", "OnClickCustomize");
+		Assert.True(GameRun.RunUntil(() => (CommonSys.GetSystem() as PainMainAutomaton)?.m_AutomatonWindow.m_uiTitle.spriteName == "ui_automaton_tlbar_txt"));
+		Assert.Contains("automaton/Init", GameRun.Server.Requests);
+	}
+
+	static void Frames(double seconds) { GameRun.RunUntil(() => false, seconds); }
+
+	static void Tap(string path, string message) { Assert.True(GameStart.Tap(path, message)); Frames(0.3); }
+
+	static void Click(string path) { Assert.True(GameStart.Click(path)); Frames(0.3); }
+
+	static string[] Names(string list)
+	{
+		return GameObject.Find(list).GetComponent<PainStockListWindow>().GetUnitDataList().Select(u => u.name).ToArray();
+	}
+
+	static string Dialog()
+	{
+		GameObject window = GameObject.Find("Panel_cmn_dialogue");
+		return window == null ? null : window.GetComponent<CommonWindow>().m_uiText.text;
+	}
+
+	static void SortBy(string list, string key)
+	{
+		Tap(list, "OnClickSort");
+		Click("Panel_sort_type/objButton_" + key);
+		Click("Panel_sort_type/objButton_ascending");
+		Tap("Panel_sort_type", "OnClickOK");
+	}
+
+	[Fact]
+	public void LockerListsTheUnitsSortedAndOpensAUnitsDetail()
+	{
+		ToAutomaton("automaton-units");
+		Tap("Panel_automaton_top", "OnClickLocker");
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_locker/objScrollList/Grid/List_box_stock_05") != null));
+		SortBy("Panel_locker", "level");
+		Assert.Equal(new[] { "Ring", "Gamma", "Delta", "Alpha", "Beta" }, Names("Panel_locker"));
+		Tap("Panel_locker/objScrollList/Grid/List_box_stock_02", "OnClickDetail");
+		PainCharacterDetailWindow detail = GameRun.Until("Panel_detail_automaton").GetComponent<PainCharacterDetailWindow>();
+		Assert.Equal("Gamma", detail.m_uiName.text);
+		Assert.Equal("2", detail.m_uiCost.text);
+	}
+
+	[Fact]
+	public void FavouriteSetAndClearedFromAUnitsDetail()
+	{
+		ToAutomaton("automaton-favorite");
+		Tap("Panel_automaton_top", "OnClickLocker");
+		GameRun.Until("Panel_locker/objScrollList/Grid/List_box_stock_05");
+		SortBy("Panel_locker", "get");
+		Tap("Panel_locker/objScrollList/Grid/List_box_stock_04", "OnClickDetail");
+		Click("Panel_detail_automaton/Button_favorite");
+		Click("Panel_detail_automaton/Button_close");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/Favorite")));
+		Assert.Equal("{\"favoriteChangeList\":[{\"ID\":104,\"flag\":1}]}", GameRun.Server.LastBody["automaton/Favorite"]);
+		Tap("Panel_locker/objScrollList/Grid/List_box_stock_03", "OnClickDetail");
+		Click("Panel_detail_automaton/Button_favorite_remove");
+		Click("Panel_detail_automaton/Button_close");
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.LastBody["automaton/Favorite"].Contains("\"ID\":103,\"flag\":0")));
+		painUnitData[] units = GameObject.Find("Panel_locker").GetComponent<PainStockListWindow>().GetUnitDataList();
+		Assert.Equal(new[] { 0, 0, 0, 1, 0 }, units.Select(u => u.favoriteEnable).ToArray());
+	}
+
+	[Fact]
+	public void SaleRefusesAFavouriteAndWarnsOfARareUnitThenSellsThePickedOne()
+	{
+		ToAutomaton("automaton-sell");
+		Tap("Panel_automaton_top", "OnClickSell");
+		GameRun.Until("Panel_sell/objScrollList/Grid/List_box_stock_03");
+		SortBy("Panel_sell", "get");
+		// the units in a formation (Alpha, Beta) are not listed, and a favourite (Gamma) has no check box
+		Assert.Equal(new[] { "Gamma", "Delta", "Ring" }, Names("Panel_sell"));
+		Assert.Null(GameObject.Find("Panel_sell/objScrollList/Grid/List_box_stock_01/Checkbox"));
+		Click("Panel_sell/objScrollList/Grid/List_box_stock_02/Checkbox");
+		Tap("Panel_sell", "OnClickOK");
+		Assert.Equal(PainSys.GetText("Automaton", 130900), Dialog());
+		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_no");
+		Click("Panel_sell/objScrollList/Grid/List_box_stock_02/Checkbox");
+		Assert.False(GameRun.Sent("automaton/Sell"));
+		Click("Panel_sell/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Assert.Equal("10", GameObject.Find("Panel_sell").GetComponent<PainSellWindow>().m_TotalEther.text);
+		Tap("Panel_sell", "OnClickOK");
+		Click("Panel_check/objWindow/Button_type2/objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Dialog() == PainSys.GetText("Automaton", 130920)));
+		Assert.StartsWith("{\"IDs\":[201]", GameRun.Server.LastBody["automaton/Sell"]);
+		Assert.DoesNotContain("Ring", Names("Panel_sell"));
+	}
+
+	[Fact]
+	public void FusionRefusedWithoutBaseOrMaterialThenSentAndItsResultShown()
+	{
+		ToAutomaton("automaton-mix");
+		Tap("Panel_automaton_top", "OnClickMix");
+		GameRun.Until("Panel_composition");
+		Tap("Panel_composition", "OnClickMix");
+		Assert.Equal(PainSys.GetText("Automaton", 130630), Dialog());
+		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
+		Tap("Panel_composition/objButton_base", "OnClickItemSlot");
+		SortBy("Panel_composition_stocklist_base", "get");
+		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Tap("Panel_composition_stocklist_base", "OnClickOK");
+		Tap("Panel_composition", "OnClickMix");
+		Assert.Equal(PainSys.GetText("Automaton", 130650), Dialog());
+		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
+		Tap("Panel_composition/objmaterialslot_1", "OnClickItemSlot");
+		Click("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_02/Checkbox");
+		Tap("Panel_composition_stocklist", "OnClickOK");
+		Assert.False(GameRun.Sent("automaton/Mix"));
+		Tap("Panel_composition", "OnClickMix");
+		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/Mix")));
+		Assert.StartsWith("{\"targetID\":103,\"materialIDs\":[201]", GameRun.Server.LastBody["automaton/Mix"]);
+		PainMixResultWindow result = GameRun.Until("Panel_result").GetComponent<PainMixResultWindow>();
+		Assert.Equal("Gamma", result.m_uiName.text);
+		Assert.True(GameRun.RunUntil(() => result.m_uiHpNot.text == "210"));
+		Assert.Equal("22", result.m_uiAttackNot.text);
+	}
+}
