@@ -133,4 +133,21 @@ public class AutomatonTests
 		Assert.True(GameRun.RunUntil(() => result.m_uiHpNot.text == "210"));
 		Assert.Equal("22", result.m_uiAttackNot.text);
 	}
+
+	[Fact]
+	public void FullLockerExtendedWithAStone()
+	{
+		ToAutomaton("automaton-locker");
+		Tap("Panel_automaton_top", "OnClickLocker");
+		GameRun.Until("Panel_locker/objScrollList/Grid/List_box_stock_05");
+		Assert.Equal("5", GameObject.Find("Panel_locker/objLabel_present").GetComponent<UILabel>().text);
+		Assert.Equal("5", GameObject.Find("Panel_locker/objLabel_max").GetComponent<UILabel>().text);
+		Tap("Panel_locker", "OnClickLockerExpand");
+		Assert.StartsWith("Use 1 Stone to extend the locker?", Dialog());
+		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Dialog() == "The locker was extended from 5 to 10."));
+		Assert.Equal("{\"shopKey\":\"locker_1\",\"manastones\":3,\"productId\":0}", GameRun.Server.LastBody["shop/ExtendLockerNum"]);
+		Assert.Equal("10", GameObject.Find("Panel_locker/objLabel_max").GetComponent<UILabel>().text);
+		Assert.Equal(2, (CommonSys.GetSystem() as PainMainAutomaton).GetAutomatonData().lockerExpandItem.num);
+	}
 }
