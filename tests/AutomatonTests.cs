@@ -150,4 +150,35 @@ public class AutomatonTests
 		Assert.Equal("10", GameObject.Find("Panel_locker/objLabel_max").GetComponent<UILabel>().text);
 		Assert.Equal(2, (CommonSys.GetSystem() as PainMainAutomaton).GetAutomatonData().lockerExpandItem.num);
 	}
+
+	[Fact]
+	public void FormationSetRemovedResetAndTheMainOneChosen()
+	{
+		ToAutomaton("automaton-formation");
+		Tap("Panel_automaton_top", "OnClickFormation");
+		UILabel cost = GameRun.Until("Panel_frm/objLabel_unitcost_present").GetComponent<UILabel>();
+		Assert.Equal("5", cost.text);
+		Tap("Panel_frm/objSlot_automaton_1", "OnClickSubChara");
+		Tap(GameRun.Until("Panel_choice_right_automaton/objScrollList/Grid/List_box_right_automaton_01").name, "OnClickSubChara");
+		Tap("Panel_choice_right_automaton", "OnClickOK");
+		Assert.True(GameRun.RunUntil(() => cost.text == "7"));
+		Assert.StartsWith("{\"formationIndex\":1,\"slotNo\":2,\"unitID\":103", GameRun.Server.LastBody["automaton/SetFormation"]);
+		// the same slot opened again: its unit is taken out
+		Tap("Panel_frm/objSlot_automaton_1", "OnClickSubChara");
+		GameRun.Until("Panel_choice_right_automaton");
+		Tap("Panel_choice_right_automaton", "OnClickOK");
+		Assert.True(GameRun.RunUntil(() => cost.text == "5"));
+		Assert.StartsWith("{\"formationIndex\":1,\"slotNo\":2,\"unitID\":103", GameRun.Server.LastBody["automaton/RemoveFormation"]);
+		Tap("Panel_frm", "OnClickReset");
+		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/ResetFormation")));
+		Assert.StartsWith("{\"formationIndex\":1,", GameRun.Server.LastBody["automaton/ResetFormation"]);
+		Tap("Panel_frm", "OnClickNext");
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_frm/objLabel_leadername").GetComponent<UILabel>().text == "Beta"));
+		Assert.False(GameRun.Sent("automaton/MainSelect"));
+		GameStart.Tap("UIGlobalMenu", "OnClickMypage");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/MainSelect")));
+		Assert.StartsWith("{\"formationIndex\":2,", GameRun.Server.LastBody["automaton/MainSelect"]);
+		GameRun.Until("banner_half_right");
+	}
 }
