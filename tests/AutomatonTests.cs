@@ -181,4 +181,25 @@ public class AutomatonTests
 		Assert.StartsWith("{\"formationIndex\":2,", GameRun.Server.LastBody["automaton/MainSelect"]);
 		GameRun.Until("banner_half_right");
 	}
+
+	[Fact]
+	public void EquipmentSetAndRemoved()
+	{
+		ToAutomaton("automaton-equip");
+		Tap("Panel_automaton_top", "OnClickCustom");
+		UILabel hp = GameRun.Until("Panel_cstm/objLabel_total_hp").GetComponent<UILabel>();
+		Assert.Equal("500", hp.text);
+		Tap("Panel_cstm/objSlot_item_1", "OnClickItemSlot");
+		GameRun.Until("Panel_choice_right_item/objScrollList/Grid/List_box_right_item_02");
+		Tap("Panel_choice_right_item/objScrollList/Grid/List_box_right_item_01", "OnClickItemSlot");
+		Assert.Equal(new[] { "Chain", "Ring" }, GameObject.Find("Panel_choice_right_item").GetComponent<PainItemSelectWindow>().GetUnitDataList().Select(u => u.name).ToArray());
+		Tap("Panel_choice_right_item", "OnClickOK");
+		Assert.True(GameRun.RunUntil(() => hp.text == "550"));
+		Assert.StartsWith("{\"unitID\":101,\"itemID\":202,\"slotNo\":1", GameRun.Server.LastBody["automaton/SetItem"]);
+		Assert.Equal("2", GameObject.Find("Panel_cstm/objLabel_parts_cost_num").GetComponent<UILabel>().text);
+		// the filled slot tapped again: its item is taken out
+		Tap("Panel_cstm/objSlot_item_1", "OnClickItemSlot");
+		Assert.True(GameRun.RunUntil(() => hp.text == "500"));
+		Assert.StartsWith("{\"unitID\":202", GameRun.Server.LastBody["automaton/RemoveItem"]);
+	}
 }

@@ -18,7 +18,7 @@ public class ScratchAutomaton
 		GameRun.RunUntil(() => (CommonSys.GetSystem() as PainMainAutomaton)?.GetAutomatonData()?.formationInfo != null);
 		for (int i = 0; i < 60; i++) GameStart.Frame(1f/30f);
 		foreach (string line in File.ReadAllLines("/tmp/i12/taps.txt")) { GameStart.Line(line); if (EngineHost.errorCount > 0) break; }
-		foreach (string n in new[]{"Panel_sell","Panel_locker","Panel_composition","Panel_frm","Panel_cstm"}) { var o = GameObject.Find(n); if (o != null) Dump(o.transform, ""); }
+		foreach (string n in new[]{"Panel_choice_right_automaton"}) { var o = GameObject.Find(n); if (o != null) Dump(o.transform, ""); }
 		Assert.True(EngineHost.errorCount == 0, "logged: " + EngineHost.lastError);
 		} finally { w.Flush(); }
 	}
