@@ -202,4 +202,20 @@ public class AutomatonTests
 		Assert.True(GameRun.RunUntil(() => hp.text == "500"));
 		Assert.StartsWith("{\"unitID\":202", GameRun.Server.LastBody["automaton/RemoveItem"]);
 	}
+
+	[Fact]
+	public void VisualPartsListedAndSet()
+	{
+		ToAutomaton("automaton-visual");
+		Tap("Panel_automaton_top", "OnClickFormation");
+		Tap(GameRun.Until("Panel_frm").name, "OnClickVisual");
+		GameRun.Until("Panel_choice_left_item/objScrollList/Grid/List_box_left_item_02");
+		Assert.True(GameRun.Sent("automaton/VisualPartsList"));
+		Assert.Equal(new[] { "Bear suit", "Cat ears" }, GameObject.Find("Panel_choice_left_item").GetComponent<PainItemSelectWindow>().GetUnitDataList().Select(u => u.name).ToArray());
+		Tap("Panel_choice_left_item/objScrollList/Grid/List_box_left_item_01", "OnClickItemSlot");
+		Tap("Panel_choice_left_item", "OnClickOK");
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/SetVisualParts")));
+		Assert.StartsWith("{\"formationIndex\":1,\"itemID\":301", GameRun.Server.LastBody["automaton/SetVisualParts"]);
+		Assert.Equal("vp_bear", (CommonSys.GetSystem() as PainMainAutomaton).GetAutomatonData().formationDatas[0].visualPartID);
+	}
 }

@@ -271,6 +271,8 @@ public class PainItemSelectWindow : WindowBaseUI
 		
 		//HPの合計値
 		GameObject namelabelobj = GameObject.Find("Panel_cstm");
+		// The formation's visual parts picker has no customize window whose values it could show.
+		if (namelabelobj == null) return;
 		PainCustomWindow pccWindow = namelabelobj.GetComponent<PainCustomWindow>();
 		painUnitData initUnit = null;
 		if (SearchID2No(m_InitItemID) >= 0)
@@ -447,6 +449,8 @@ public class PainItemSelectWindow : WindowBaseUI
 		
 		//HPの合計値
 		GameObject namelabelobj = GameObject.Find("Panel_cstm");
+		// As in SetData: without the customize window there are no values to compare.
+		if (namelabelobj == null) return is_set_item || m_WindowType != EWindowType.Visual;
 		painUnitData initUnit = null;
 		if (SearchID2No(m_InitItemID) >= 0)
 		{
