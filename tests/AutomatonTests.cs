@@ -218,4 +218,34 @@ public class AutomatonTests
 		Assert.StartsWith("{\"formationIndex\":1,\"itemID\":301", GameRun.Server.LastBody["automaton/SetVisualParts"]);
 		Assert.Equal("vp_bear", (CommonSys.GetSystem() as PainMainAutomaton).GetAutomatonData().formationDatas[0].visualPartID);
 	}
+
+	// The sort that every list of the scene rests on (PainSortWindow's keys, ascending and descending); a unit-only
+	// sort puts the items last.
+	[Theory]
+	[InlineData(PainSys.SORT_1.LEVEL, "C D A B")]
+	[InlineData(PainSys.SORT_1.RARITY, "C B A D")]
+	[InlineData(PainSys.SORT_1.COST, "D C B A")]
+	[InlineData(PainSys.SORT_1.GET, "A B C D")]
+	[InlineData(PainSys.SORT_1.TYPE, "A B D C")]
+	[InlineData(PainSys.SORT_1.ATTRIBUTE, "B A C D")]
+	public void UnitsSortByEachKey(PainSys.SORT_1 key, string ascending)
+	{
+		TestEnv.NewDataPath();
+		painUnitData[] units = {
+			new painUnitData { name = "A", level = 10, rarity = 3, cost = 5, getNo = 1, type = 1, attribute = 2 },
+			new painUnitData { name = "B", level = 20, rarity = 2, cost = 3, getNo = 2, type = 2, attribute = 1 },
+			new painUnitData { name = "C", level = 5, rarity = 1, cost = 2, getNo = 3, type = 4, attribute = 3 },
+			new painUnitData { name = "D", level = 8, rarity = 4, cost = 1, getNo = 4, type = 3, attribute = 4 },
+		};
+		painUnitData.SetSortType(key, PainSys.SORT_2.UP, PainSys.SORT_3.ALL);
+		Array.Sort(units);
+		Assert.Equal(ascending, string.Join(" ", units.Select(u => u.name)));
+		painUnitData.SetSortType(key, PainSys.SORT_2.DOWN, PainSys.SORT_3.ALL);
+		Array.Sort(units);
+		Assert.Equal(string.Join(" ", ascending.Split(' ').Reverse()), string.Join(" ", units.Select(u => u.name)));
+		units.First(u => u.name == "D").category = (int)PainSys.CATEGORY.ACCESSORY;
+		painUnitData.SetSortType(key, PainSys.SORT_2.UP, PainSys.SORT_3.UNIT);
+		Array.Sort(units);
+		Assert.Equal(ascending.Replace("D", "").Replace("  ", " ").Trim() + " D", string.Join(" ", units.Select(u => u.name)));
+	}
 }
