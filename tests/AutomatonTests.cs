@@ -105,7 +105,7 @@ public class AutomatonTests
 	}
 
 	[Fact]
-	public void FusionRefusedWithoutBaseOrMaterialThenSentAndItsResultShown()
+	public void FusionRefusedWithoutBaseMaterialOrEtherThenSentAndItsResultShown()
 	{
 		ToAutomaton("automaton-mix");
 		Tap("Panel_automaton_top", "OnClickMix");
@@ -115,14 +115,23 @@ public class AutomatonTests
 		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
 		Tap("Panel_composition/objButton_base", "OnClickItemSlot");
 		SortBy("Panel_composition_stocklist_base", "get");
-		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_01/Checkbox");
 		Tap("Panel_composition_stocklist_base", "OnClickOK");
 		Tap("Panel_composition", "OnClickMix");
 		Assert.Equal(PainSys.GetText("Automaton", 130650), Dialog());
 		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
 		Tap("Panel_composition/objmaterialslot_1", "OnClickItemSlot");
-		Click("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_02/Checkbox");
+		Click("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_03/Checkbox");
 		Tap("Panel_composition_stocklist", "OnClickOK");
+		// Alpha (rarity 3, level 10) with one material needs 825 ether; 500 are held
+		Assert.Equal("825", GameObject.Find("Panel_composition/objLabel_etherguess").GetComponent<UILabel>().text);
+		Tap("Panel_composition", "OnClickMix");
+		Assert.Equal(PainSys.GetText("Automaton", 130660), Dialog());
+		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
+		Tap("Panel_composition/objButton_base", "OnClickItemSlot");
+		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Tap("Panel_composition_stocklist_base", "OnClickOK");
+		Assert.Equal("150", GameObject.Find("Panel_composition/objLabel_etherguess").GetComponent<UILabel>().text);
 		Assert.False(GameRun.Sent("automaton/Mix"));
 		Tap("Panel_composition", "OnClickMix");
 		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes");
