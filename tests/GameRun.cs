@@ -67,8 +67,9 @@ static class GameRun
 		if (fresh == null)
 		{
 			fresh = new Dictionary<FieldInfo, object>();
-			// the game's types, and the one closed generic type that holds statics (the purchase save data)
-			foreach (Type t in typeof(PainSys).Assembly.GetTypes().Append(typeof(SaveDataAccessor<SDPurchase>)))
+			// the game's types, the one closed generic type that holds statics (the purchase save data), and the
+			// billing plugin's events (the game's scenes subscribe to them)
+			foreach (Type t in typeof(PainSys).Assembly.GetTypes().Append(typeof(SaveDataAccessor<SDPurchase>)).Append(typeof(PurchaseManager)))
 			{
 				if (t.ContainsGenericParameters) continue;
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
