@@ -129,7 +129,18 @@ public class BattleTests
 		attack.transform.position = new Vector3(0f, 0f, 5f);
 		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
 		Assert.Equal(new[] { "enter Enemy", "stay Enemy", "exit Enemy" }, contacts.seen);
-		Assert.Equal(new Collider[] { enemy.GetComponent<CharacterController>() }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		// a pair set to ignore each other meets no more
+		CharacterController body = enemy.GetComponent<CharacterController>();
+		Physics.IgnoreCollision(shape.GetComponent<SphereCollider>(), body);
+		attack.transform.position = Vector3.zero;
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		Assert.Equal(3, contacts.seen.Count);
+		// queries find the colliders of the mask's layers only
+		Assert.Equal(new Collider[] { body }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		RaycastHit hit;
+		Assert.True(Physics.Raycast(new Ray(new Vector3(0f, 0f, -5f), Vector3.forward), out hit, 20f, 1 << LayerDefine.INDEX_ENEMY));
+		Assert.Equal(body, hit.collider);
+		Assert.Equal(body, Physics.SphereCastAll(new Vector3(5f, 0f, 0.5f), 0.2f, Vector3.left, 10f, 1 << LayerDefine.INDEX_ENEMY).Single().collider);
 		Assert.Equal(0, EngineHost.errorCount);
 	}
 }
