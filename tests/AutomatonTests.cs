@@ -239,7 +239,8 @@ public class AutomatonTests
 	[InlineData(PainSys.SORT_1.ATTRIBUTE, "B A C D")]
 	public void UnitsSortByEachKey(PainSys.SORT_1 key, string ascending)
 	{
-		TestEnv.NewDataPath();
+		// a start first, as every test has: the sort keys it saves are the game's statics, put back by the next start
+		GameRun.Boot();
 		painUnitData[] units = {
 			new painUnitData { name = "A", level = 10, rarity = 3, cost = 5, getNo = 1, type = 1, attribute = 2 },
 			new painUnitData { name = "B", level = 20, rarity = 2, cost = 3, getNo = 2, type = 2, attribute = 1 },
