@@ -64,6 +64,7 @@ public class GachaShopTests
 		Yes();
 		Assert.True(GameRun.RunUntil(() => SaveDataAccessor<SDPurchase>.Data.restore.ContainsKey("stone_60")));
 		Assert.False(GameRun.Sent("payment/VerifyReceipt"));
+		Assert.Equal("30", Label("Stock_magicstone/objLabel_stock"));
 		// under 16, the same purchase is past the cap
 		Click("Button_Back");
 		StoneWindow("OnUnder16");
