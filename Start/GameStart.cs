@@ -5,8 +5,10 @@
 //   <object> <message>   sends the message a button there would send (UIButtonMessage's functionName)
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
+//   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
 //   look <object>        logs the text of each label shown under the object (what the player reads)
 //   wait <seconds>       lets frames pass
+//   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
 // game server stand-in on 127.0.0.1:8091.
@@ -35,6 +37,7 @@ public static class GameStart
 		{ PainSys.SCENE_SHOP, typeof(PainShop) },
 		{ PainSys.SCENE_STAGE_SELECT, typeof(PainMainStageSelect) },
 		{ PainSys.SCENE_EVENT, typeof(PainMainEvent) },
+		{ PainSys.SCENE_EVENT_RANKING, typeof(PainMainEvent) },
 		{ PainSys.SCENE_CURRICULUM, typeof(PainMainCurriculum) },
 		{ "History", typeof(PainMainHistory) },
 		{ "PictureBook", typeof(PainMainPictureBook) },
@@ -47,13 +50,24 @@ public static class GameStart
 		{
 			Resources.prefabRoots[scene.Key] = scene.Value;
 		}
+		// The project's layer collision matrix: a side's attacks (LayerDefine's projectile layers) meet the other side's characters only.
+		for (int layer = 0; layer < 32; layer++)
+		{
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_PLAYER_PROJECTILE, layer, layer != LayerDefine.INDEX_ENEMY);
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_ENEMY_PROJECTILE, layer, layer != LayerDefine.INDEX_PLAYER);
+		}
 		LoadLevel(PainSys.SCENE_TOP);
 	}
 
-	/// <summary>Opens a level as the player would: Install is the only scene; other levels (a battle's map, added) are not written.</summary>
+	/// <summary>Opens a level as the player would: Install is the only scene written; a level added (a battle's map) is its blank root.</summary>
 	static void LoadLevel(string name, bool additive = false)
 	{
 		EngineHost.LoadLevel(name, additive);
+		if (additive)
+		{
+			new GameObject(name);
+			return;
+		}
 		if (name != PainSys.SCENE_INSTALL)
 		{
 			Debug.LogWarning("GameStart: no scene named " + name);
@@ -64,6 +78,14 @@ public static class GameStart
 		GameObject root = new GameObject("Install");
 		root.SetActive(false);
 		root.AddComponent<CoreSystem>();
+		// The scene's device services: the purchase restore and push registration, with NoticeManager
+		// beside it (the device's push service answering it).
+		Child(root, "AndroidPurchaseInitialize").AddComponent<AndroidPurchaseInitialize>();
+		GameObject notice = Child(root, "NoticeManager");
+		notice.AddComponent<NoticeManager>();
+		notice.AddComponent<PushService>();
+		// A debug build's overlay.
+		if (Debug.isDebugBuild) Child(root, "DebugDisp").AddComponent<painDebugDisp>();
 		GameObject install = Child(root, "PainMainInstall");
 		GameObject ui = Child(install, "UI Root (2D)");
 		Child(Child(ui, "UICamera"), "Anchor");
@@ -122,6 +144,16 @@ public static class GameStart
 		return true;
 	}
 
+	/// <summary>The named object's UISlider dragged to a value: its thumb moves and it reports the change.</summary>
+	public static bool Slide(string objectName, float value)
+	{
+		GameObject target = Named(objectName);
+		if (target == null) return false;
+		Debug.Log("GameStart: slide " + objectName + " = " + value);
+		target.GetComponent<UISlider>().sliderValue = value;
+		return true;
+	}
+
 	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
 	public static bool Look(string objectName)
 	{
@@ -146,8 +178,10 @@ public static class GameStart
 		int space = line.IndexOf(' '), last = line.LastIndexOf(' ');
 		string first = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return;
-		if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+		if (line == "gui") Debug.Log("GameStart: gui drew\n" + string.Join("\n", GUI.drawn));
+		else if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
+		else if (first == "slide" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); Slide(rest.Substring(0, eq), float.Parse(rest.Substring(eq + 2), System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
 		else if (first == "look") Look(rest);
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
