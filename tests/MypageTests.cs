@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -107,5 +108,57 @@ public class MypageTests
 		StartToThePrologue(() => Label("Panel_cmn_system/objWindow/objLabel_message") != null);
 		Assert.Equal(PainSys.GetText("common", 110180), Label("Panel_cmn_system/objWindow/objLabel_message"));
 		Assert.False(System.IO.File.Exists(System.IO.Path.Combine(data, "Cache", "1", "se_pack.bytes")));
+	}
+
+	/// <summary>Opens the menu window (after its own requests, as a player reads it) and taps one of its entries.</summary>
+	static void MenuWindow(string message)
+	{
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		GameRun.Until("Panel_cmn_menu");
+		GameRun.RunUntil(() => false, 1);
+		Assert.True(GameStart.Tap("Panel_cmn_menu", message));
+	}
+
+	[Fact]
+	public void GlobalMenuAndMenuWindowOpenEachSceneAndWindow()
+	{
+		GameRun.Boot("menu");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		GameRun.Until("objInput_data");
+		GameStart.TypeText("objInput_data", "CODE20001");
+		GameStart.Click("objButton_yes");
+		Assert.True(GameRun.RunUntil(() => Label("Label_user_name") == "Aoi"));
+		// each entry: the global menu's message, or the menu window's (+); the scene, its system, its first request
+		var entries = new (string tap, string scene, Type system, string request)[]
+		{
+			("OnClickBattleStart", "Stageselect", typeof(PainMainStageSelect), "stageSelect/GetStageList"),
+			("OnClickCurriclum", "Curriculum", typeof(PainMainCurriculum), "task/Init"),
+			("OnClickCustomize", "Automaton", typeof(PainMainAutomaton), "automaton/Init"),
+			("OnClickGacha", "Gacha", typeof(PainMainGacha), "gacha/Init"),
+			("OnClickMypage", "Mypage", typeof(PainMypage), "mypage/Init"),
+			("+OnClickShop", "Shop", typeof(PainShop), "shop/Init"),
+			("+OnClickItemList", "Itemlist", typeof(PainItemList), "item/ItemList"),
+			("+OnClickFriend", "Friend", typeof(PainFriend), "friend/FriendInit"),
+			("+OnClickCurriculum", "Curriculum", typeof(PainMainCurriculum), "task/Init"),
+			("+OnClickMail", "Presentbox", typeof(PainPresentbox), "presentBox/PresentList"),
+			("+OnClickPictureBook", "PictureBook", typeof(PainMainPictureBook), "automaton/PictureBook"),
+		};
+		foreach (var e in entries)
+		{
+			GameRun.Server.Requests.Clear();
+			if (e.tap[0] == '+') MenuWindow(e.tap.Substring(1)); else Assert.True(GameStart.Tap("UIGlobalMenu", e.tap));
+			Assert.True(GameRun.RunUntil(() => GameObject.Find(e.scene) != null && GameObject.Find(e.scene).GetComponent(e.system) != null
+				&& GameRun.Sent(e.request)), e.tap);
+			GameRun.RunUntil(() => false, 2);
+		}
+		// the windows: news and law in the web window, the options, the support page in the browser
+		MenuWindow("OnClickNews");
+		Assert.StartsWith(PainSys.GetInfoURL(), cmnWebMediator.url);
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickLaw"));
+		Assert.StartsWith(PainSys.GetLawURL(), cmnWebMediator.url);
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickOption"));
+		Assert.NotNull(GameRun.Until("Panel_option").GetComponent<PainOption>());
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickSupport"));
+		Assert.StartsWith(PainSys.GetSupportURL() + "?UserID=F20001&Name=Aoi", Application.openedURLs.Last());
 	}
 }
