@@ -28,6 +28,7 @@ public class MypageTests
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box01").name, "OnClickStart"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("banner_half_right") != null));
 		Assert.Equal("20001", PainSys.GetUserID());
+		Assert.Equal("Aoi", Label("Label_user_name"));
 		Assert.Equal("17", Label("Label_user_level"));
 		Assert.Equal("12500", Label("Label_money_ingame"));
 		Assert.Equal("340", Label("Label_money_real"));
