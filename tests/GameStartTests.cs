@@ -73,8 +73,9 @@ public class GameStartTests
 	[Fact]
 	public void RestoredPurchaseStaysWhenTheServerRefusesItsReceipt()
 	{
-		// a purchase saved awaiting its receipt, still unconsumed at the store (the run's data)
+		// a purchase saved awaiting its receipt (the run's data), still unconsumed at the store (only a test puts one there)
 		GameRun.Boot(null, dataPath: GameRun.DataOf("purchase-restore"));
+		PurchaseManager.SetPendingForTest(new GooglePurchase { productId = "stone_10", originalJson = "{\"orderId\":\"GPA.1\"}", signature = "s" });
 		// the start's restore sends the receipt to the server, shows the refusal, then stops billing
 		Assert.True(RunUntil(() => WindowText() != null));
 		Assert.Contains("payment/VerifyReceipt", GameRun.Server.Requests);

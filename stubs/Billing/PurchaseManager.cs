@@ -1,9 +1,8 @@
 // Stand-in for the Google Play billing plugin (a store service, not rebuilt). It answers unpaid: Buy never
-// completes (it raises StoreFailed), and the store's unconsumed purchases of this device are those listed in
-// BillingPending.json in the data folder (Application.persistentDataPath; a run's input), none without it.
+// completes (it raises StoreFailed) and the store holds no pending purchase, unless a test puts one there
+// with SetPendingForTest (the program itself never does).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 using UnityEngine;
 
@@ -36,19 +35,14 @@ public class PurchaseManager : MonoBehaviour
 	public static event Action<string, string> StoreFailed;
 
 	static readonly List<GooglePurchase> pending = new List<GooglePurchase>();
-	static readonly JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
-	static string PendingFile { get { return Path.Combine(Application.persistentDataPath, "BillingPending.json"); } }
 
-	// Connects to the store: reads the device's unconsumed purchases.
-	public static void Initialize()
+	public static void SetPendingForTest(GooglePurchase p)
 	{
-		pending.Clear();
-		if (File.Exists(PendingFile)) pending.AddRange(JsonSerializer.Deserialize<List<GooglePurchase>>(File.ReadAllText(PendingFile), fields));
+		pending.Add(p);
 	}
 
-	static void SavePending()
+	public static void Initialize()
 	{
-		if (File.Exists(PendingFile)) File.WriteAllText(PendingFile, JsonSerializer.Serialize(pending, fields));
 	}
 
 	public static void Stop()
@@ -75,13 +69,11 @@ public class PurchaseManager : MonoBehaviour
 	public static void CallConsumeProduct(Action<bool> done, string[] productIds)
 	{
 		pending.RemoveAll(p => Array.IndexOf(productIds, p.productId) >= 0);
-		SavePending();
 		done(true);
 	}
 
 	public static void FinishPendingTransaction(string orderId)
 	{
 		pending.RemoveAll(p => PurchaseUtil.GetOrderId(p) == orderId);
-		SavePending();
 	}
 }
