@@ -36,6 +36,15 @@ static class GameRun
 		throw new DirectoryNotFoundException("Start/runs/" + name);
 	}
 
+	/// <summary>A fresh data folder holding a copy of the run's saved data (Start/runs/NAME/data).</summary>
+	public static string DataOf(string run)
+	{
+		string path = TestEnv.NewDataPath();
+		Directory.CreateDirectory(path);
+		foreach (string f in Directory.GetFiles(Path.Combine(RunFolder(run), "data"))) File.Copy(f, Path.Combine(path, Path.GetFileName(f)));
+		return path;
+	}
+
 	/// <summary>A new start: fresh save data (or the given folder's), the server answering the run's input.</summary>
 	public static void Boot(string input = null, string filelistVer = null, int rslt = 1, string dataPath = null)
 	{
@@ -58,7 +67,8 @@ static class GameRun
 		if (fresh == null)
 		{
 			fresh = new Dictionary<FieldInfo, object>();
-			foreach (Type t in typeof(PainSys).Assembly.GetTypes())
+			// the game's types, and the one closed generic type that holds statics (the purchase save data)
+			foreach (Type t in typeof(PainSys).Assembly.GetTypes().Append(typeof(SaveDataAccessor<SDPurchase>)))
 			{
 				if (t.ContainsGenericParameters) continue;
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
@@ -86,6 +96,12 @@ static class GameRun
 	{
 		Assert.True(RunUntil(() => GameObject.Find(name) != null), "no " + name);
 		return GameObject.Find(name);
+	}
+
+	/// <summary>The body (JSON) of the api's last request since the start, null if none.</summary>
+	public static string Body(string api)
+	{
+		return Server.LastBody.TryGetValue(api, out string body) ? body : null;
 	}
 
 	/// <summary>Whether the server has taken a request for the api.</summary>
