@@ -56,6 +56,10 @@ public class EventHistoryPictureBookTests
 		Assert.True(GameRun.RunUntil(() => Label("objLabel_prize_unit_name") == "Event automaton"));
 		Assert.Equal(new[] { "Mana stone", "Gold", "Ticket" }, Labels("Panel_event_prize", "objLabel_list_prizename").Take(3));
 		Assert.Equal("2 - 10 place", Labels("Panel_event_prize", "objLabel_list_rank")[1]);
+		Assert.True(GameStart.Tap("Panel_event_prize", "OnClickDaily"));
+		Assert.True(GameRun.RunUntil(() => Label("objLabel_prize_item_name") == "Event key"));
+		Assert.Null(GameObject.Find("prize_unit"));
+		Assert.Equal("BP potion", Labels("Panel_event_prize", "objLabel_list_prizename")[0]);
 		Assert.True(GameStart.Tap("Panel_event_prize", "OnClickClose"));
 		// the event's stages: one needs more BP than the player can have, the other is reached
 		Assert.Equal(new[] { "Event stage 1", "Event stage 2" }, Labels("objScrollList", "stageName").Take(2));
