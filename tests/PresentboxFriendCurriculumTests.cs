@@ -39,8 +39,8 @@ public class PresentboxFriendCurriculumTests
 		Assert.Contains("\"no\":21,\"type\":3,\"flag\":true", Body("presentBox/ConfirmMail"));
 		Assert.Contains("\"no\":21,\"type\":3,\"flag\":true", Body("presentBox/ProtectMail"));
 		Assert.Contains("\"no\":22,\"type\":3", Body("presentBox/DeleteMail"));
-		Assert.NotNull(GameObject.Find("prefab_mail_01"));
-		Assert.Null(GameObject.Find("prefab_mail_02"));
+		Assert.NotNull(GameObject.Find("List_box_Mail_01"));
+		Assert.Null(GameObject.Find("List_box_Mail_02"));
 	}
 
 	[Fact]
