@@ -39,8 +39,8 @@ public class PresentboxFriendCurriculumTests
 		Assert.Contains("\"no\":21,\"type\":3,\"flag\":true", Body("presentBox/ConfirmMail"));
 		Assert.Contains("\"no\":21,\"type\":3,\"flag\":true", Body("presentBox/ProtectMail"));
 		Assert.Contains("\"no\":22,\"type\":3", Body("presentBox/DeleteMail"));
-		Assert.NotNull(GameObject.Find("prefab_mail_01"));
-		Assert.Null(GameObject.Find("prefab_mail_02"));
+		Assert.NotNull(GameObject.Find("List_box_Mail_01"));
+		Assert.Null(GameObject.Find("List_box_Mail_02"));
 	}
 
 	[Fact]
@@ -75,6 +75,18 @@ public class PresentboxFriendCurriculumTests
 		Assert.Contains("\"friendCode\":\"NOSUCH99\"", Body("friend/Search"));
 		Assert.Contains("GameStart: look objLabel_message: " + PainSys.GetText("Friend", 150250), log);
 		Assert.Contains("GameStart: look objLabel_message: " + PainSys.GetText("System", 106003), log);
+	}
+
+	[Fact]
+	public void HelpersSortedByLevelInTheSortWindow()
+	{
+		string log = Play("friend-sort");
+		// listed in the reply's order, then by level, highest first
+		int sorted = log.IndexOf("GameStart: tap Panel_sort_type_friend OnClickOK");
+		Assert.True(log.IndexOf("labelFriendName: Helper A") < log.IndexOf("labelFriendName: Helper B"));
+		Assert.True(log.IndexOf("labelFriendName: Helper B", sorted) < log.IndexOf("labelFriendName: Helper A", sorted));
+		Assert.True(log.IndexOf("labelFriendName: Helper A", sorted) < log.IndexOf("labelFriendName: Helper C", sorted));
+		Assert.Equal(new[] { 502, 501, 503 }, Array.ConvertAll(PainSys.r_battleData.friendInfo, f => f.userId));
 	}
 
 	[Fact]
