@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A new user's tutorial after the name entry, led by the tutorial number and tutorial/Forward.</summary>
+public class TutorialTests
+{
+	// Reads a story to its end: its label clicked whenever a page is shown whole.
+	static void ReadStory()
+	{
+		GameRun.Until("ADV");
+		Assert.True(GameRun.RunUntil(() =>
+		{
+			GameObject label = GameObject.Find("ADV") == null ? null : GameObject.Find("Label");
+			if (label != null && label.GetComponent<LabelLayer>().m_State == LabelLayer.State.Wait) GameStart.Click("Label");
+			return GameObject.Find("ADV") == null;
+		}));
+	}
+
+	// Reads the tutorial window's pages (the Tutorial texts of the ids), each shown in turn (a frame apiece), and closes it.
+	static void Read(params int[] ids)
+	{
+		PainSys.GetText(out string[] texts, out string[] textures, "Tutorial", ids);
+		UILabel label = null;
+		Assert.True(GameRun.RunUntil(() => (label = GameObject.Find("Panel_tutorial/objLabel_message")?.GetComponent<UILabel>()) != null && label.text == texts[0]));
+		for (int i = 1; i < texts.Length; i++)
+		{
+			GameStart.Frame(0.1f);
+			GameStart.Tap("Panel_tutorial", "OnClickScreen");
+			Assert.Equal(texts[i], label.text);
+		}
+		GameStart.Frame(0.1f);
+		GameStart.Tap("Panel_tutorial", "OnClickScreen");
+	}
+
+	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
+
+	[Fact]
+	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationToTheTutorialBattle()
+	{
+		GameRun.Boot("tutorial");
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
+		Assert.True(GameStart.Tap(GameRun.Until("Panel_transfer").name, "OnClickCancel"));
+		ReadStory();
+		GameRun.Until("Panel_inputname");
+		GameStart.TypeText("Input", "Taro");
+		GameStart.Click("Button_type1");
+		ReadStory();
+		// stage select (200): its tutorial points at the first area, then its first stage
+		Read(340610, 340620);
+		Assert.True(GameStart.Tap(GameRun.Until("List_box_area_01").name, "OnClick"));
+		Assert.True(GameStart.Tap(GameRun.Until("List_box_stage_01").name, "OnClick"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(300)) == true));
+		ReadStory();
+		// the automaton's placement (300): the formation, a sub in the first slot, then on to the helper pick
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/AutomatonInit")));
+		Read(340210, 340220);
+		Assert.True(GameStart.Tap("Panel_automaton_top", "OnClickFormation"));
+		Read(340230);
+		Assert.True(GameStart.Tap("Panel_frm/objSlot_automaton_1", "OnClickSubChara"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/AutomatonUnitList")));
+		Read(340240, 340250);
+		Assert.True(GameStart.Tap(GameRun.Until("List_box_right_automaton_01").name, "OnClickSubChara"));
+		Assert.True(GameStart.Tap("Panel_choice_right_automaton", "OnClickOK"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/AutomatonSetFormation")));
+		Assert.StartsWith(Forward(350), GameRun.Body("tutorial/Forward"));
+		Read(340260, 340270, 340271, 340280, 340281);
+		// the helper pick (350): the first formation, the first helper, the battle started
+		Read(340510);
+		Assert.True(GameStart.Click(GameRun.Until("List_box_unit_01").name + "/Button"));
+		Read(340520, 340530, 340540, 340550);
+		Assert.True(GameStart.Click(GameRun.Until("List_box__01").name + "/Button"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/BattleStart")));
+		Assert.Equal("{\"selectStageId\":0,\"selectFormationId\":1,\"takeUserId\":501}", GameRun.Body("tutorial/BattleStart"));
+		// the battle (400) opens with its first explanation
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(400)) == true));
+		Read(340310);
+	}
+}
