@@ -37,6 +37,7 @@ public static class GameStart
 		{ PainSys.SCENE_SHOP, typeof(PainShop) },
 		{ PainSys.SCENE_STAGE_SELECT, typeof(PainMainStageSelect) },
 		{ PainSys.SCENE_EVENT, typeof(PainMainEvent) },
+		{ PainSys.SCENE_EVENT_RANKING, typeof(PainMainEvent) },
 		{ PainSys.SCENE_CURRICULUM, typeof(PainMainCurriculum) },
 		{ "History", typeof(PainMainHistory) },
 		{ "PictureBook", typeof(PainMainPictureBook) },
@@ -49,13 +50,24 @@ public static class GameStart
 		{
 			Resources.prefabRoots[scene.Key] = scene.Value;
 		}
+		// The project's layer collision matrix: a side's attacks (LayerDefine's projectile layers) meet the other side's characters only.
+		for (int layer = 0; layer < 32; layer++)
+		{
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_PLAYER_PROJECTILE, layer, layer != LayerDefine.INDEX_ENEMY);
+			Physics.IgnoreLayerCollision(LayerDefine.INDEX_ENEMY_PROJECTILE, layer, layer != LayerDefine.INDEX_PLAYER);
+		}
 		LoadLevel(PainSys.SCENE_TOP);
 	}
 
-	/// <summary>Opens a level as the player would: Install is the only scene; other levels (a battle's map, added) are not written.</summary>
+	/// <summary>Opens a level as the player would: Install is the only scene written; a level added (a battle's map) is its blank root.</summary>
 	static void LoadLevel(string name, bool additive = false)
 	{
 		EngineHost.LoadLevel(name, additive);
+		if (additive)
+		{
+			new GameObject(name);
+			return;
+		}
 		if (name != PainSys.SCENE_INSTALL)
 		{
 			Debug.LogWarning("GameStart: no scene named " + name);
