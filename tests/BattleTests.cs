@@ -22,7 +22,7 @@ public class BattleTests
 	}
 
 	// The first area's first stage, the first formation and the second helper, confirmed.
-	static void ToBattle(string run)
+	internal static void ToBattle(string run)
 	{
 		ToStageSelect(run);
 		Assert.True(GameStart.Click("List_box_area_01/button"));

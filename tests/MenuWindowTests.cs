@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu window's jobs (options, serial code, web pages), from the start as a returning player.</summary>
+/// <summary>The menu window's jobs (options, serial code, web pages), from the start as a returning player; the battle's options.</summary>
 public class MenuWindowTests
 {
 	/// <summary>The run's start (its saved player and server input) through Mypage to the menu window.</summary>
@@ -90,5 +90,21 @@ public class MenuWindowTests
 		// support opens the device's browser with the player's friend code and name
 		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickSupport"));
 		Assert.StartsWith(PainSys.GetSupportURL() + "?UserID=F20001&Name=Aoi&OS=", Application.openedURLs.Last());
+	}
+
+	[Fact]
+	public void BattleOptionsAreKeptOnBackButNotWhenARetireIsCancelled()
+	{
+		BattleTests.ToBattle("battle-options");
+		Assert.True(GameStart.Click("UIBattle/pauseButton"));
+		GameRun.Until("Panel_btl_option");
+		Assert.True(GameStart.Slide("Panel_btl_option/objSlider_BGM", 0.3f));
+		Assert.True(GameStart.Click("Panel_btl_option/Button_switch_3/objImage Button_off"));
+		Assert.True(GameStart.Click("Panel_btl_option/objButton_retire"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_cmn_dialogue").name + "/objWindow/Button_type2/objButton_no"));
+		Assert.Equal(1, PlayerPrefs.GetInt("PainGuide"));
+		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("PainBGMVolume"));
+		Assert.Equal(0, PlayerPrefs.GetInt("PainGuide"));
 	}
 }
