@@ -95,7 +95,7 @@ public class MenuWindowTests
 	[Fact]
 	public void BattleOptionsAreKeptOnBackButNotWhenARetireIsCancelled()
 	{
-		BattleTests.ToBattle("battle-options");
+		BattleTests.ToBattle("battle-win");
 		Assert.True(GameStart.Click("UIBattle/pauseButton"));
 		GameRun.Until("Panel_btl_option");
 		Assert.True(GameStart.Slide("Panel_btl_option/objSlider_BGM", 0.3f));
