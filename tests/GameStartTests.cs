@@ -51,6 +51,8 @@ public class GameStartTests
 		GameStart.Click("Label");
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/StageSelectGetStageList")));
 		Assert.NotNull(GameObject.Find("Stageselect").GetComponent<PainMainStageSelect>());
+		// the stage select's tutorial begins
+		GameRun.Until("Panel_tutorial");
 	}
 
 	[Fact]
