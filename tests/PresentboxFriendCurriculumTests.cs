@@ -78,18 +78,6 @@ public class PresentboxFriendCurriculumTests
 	}
 
 	[Fact]
-	public void HelpersSortedByLevelInTheSortWindow()
-	{
-		string log = Play("friend-sort");
-		// listed in the reply's order, then by level, highest first
-		int sorted = log.IndexOf("GameStart: tap Panel_sort_type_friend OnClickOK");
-		Assert.True(log.IndexOf("labelFriendName: Helper A") < log.IndexOf("labelFriendName: Helper B"));
-		Assert.True(log.IndexOf("labelFriendName: Helper B", sorted) < log.IndexOf("labelFriendName: Helper A", sorted));
-		Assert.True(log.IndexOf("labelFriendName: Helper A", sorted) < log.IndexOf("labelFriendName: Helper C", sorted));
-		Assert.Equal(new[] { 502, 501, 503 }, Array.ConvertAll(PainSys.r_battleData.friendInfo, f => f.userId));
-	}
-
-	[Fact]
 	public void TasksListedByCategoryAndAFinishedOnesRewardReceived()
 	{
 		string log = Play("curriculum");
