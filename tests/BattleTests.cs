@@ -22,7 +22,7 @@ public class BattleTests
 	}
 
 	// The first area's first stage, the first formation and the second helper, confirmed.
-	static void ToBattle(string run)
+	internal static void ToBattle(string run)
 	{
 		ToStageSelect(run);
 		Assert.True(GameStart.Click("List_box_area_01/button"));
@@ -71,9 +71,11 @@ public class BattleTests
 		Assert.Equal(0f, enemy.currentLife);
 		Assert.StartsWith("{\"result\":[1],", GameRun.Server.LastBody["battle/Result"]);
 		GameObject result = GameRun.Until("Panel_btl_result");
+		GameRun.RunUntil(() => false, 1);
 		Assert.Equal("300", result.GetComponent<PainBattleResult>().m_MoneyLabel.text);
 		Assert.Equal(PainSys.GetText("Battle", 140510).Replace("@MCR=1@", "2"), result.GetComponent<PainBattleResult>().m_ItemGetTitle.text);
-		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		// OK (after SKIP, while the count-up runs)
+		if (Label("Panel_btl_result/Button_OK") == "SKIP") Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
 		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
 		GameRun.Until("Stageselect");
 	}
@@ -89,9 +91,11 @@ public class BattleTests
 		Assert.True(GameRun.RunUntil(() => window() != null, 30));
 		Assert.Equal("Use 1 Continue Gem to continue?\n(You have 0.)", window());
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
-		Assert.True(GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?"));
+		GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?");
+		Assert.Equal("You need Continue Gem to continue. Buy it?", window());
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
-		Assert.True(GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640)));
+		GameRun.RunUntil(() => window() == PainSys.GetText("Battle", 140640));
+		Assert.Equal(PainSys.GetText("Battle", 140640), window());
 		Assert.False(GameRun.Sent("battle/Continue"));
 		// back to the continue offer; giving up returns to stage select
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
@@ -125,7 +129,18 @@ public class BattleTests
 		attack.transform.position = new Vector3(0f, 0f, 5f);
 		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
 		Assert.Equal(new[] { "enter Enemy", "stay Enemy", "exit Enemy" }, contacts.seen);
-		Assert.Equal(new Collider[] { enemy.GetComponent<CharacterController>() }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		// a pair set to ignore each other meets no more
+		CharacterController body = enemy.GetComponent<CharacterController>();
+		Physics.IgnoreCollision(shape.GetComponent<SphereCollider>(), body);
+		attack.transform.position = Vector3.zero;
+		for (int i = 0; i < 10; i++) GameStart.Frame(0.02f);
+		Assert.Equal(3, contacts.seen.Count);
+		// queries find the colliders of the mask's layers only
+		Assert.Equal(new Collider[] { body }, Physics.OverlapSphere(Vector3.zero, 1f, 1 << LayerDefine.INDEX_ENEMY));
+		RaycastHit hit;
+		Assert.True(Physics.Raycast(new Ray(new Vector3(0f, 0f, -5f), Vector3.forward), out hit, 20f, 1 << LayerDefine.INDEX_ENEMY));
+		Assert.Equal(body, hit.collider);
+		Assert.Equal(body, Physics.SphereCastAll(new Vector3(5f, 0f, 0.5f), 0.2f, Vector3.left, 10f, 1 << LayerDefine.INDEX_ENEMY).Single().collider);
 		Assert.Equal(0, EngineHost.errorCount);
 	}
 }
