@@ -9,11 +9,7 @@ public class AutomatonTests
 	// A transfer code carries the run's player over to Mypage, whose global menu opens the Automaton scene.
 	static void ToAutomaton(string run)
 	{
-		GameRun.Boot(run);
-		GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart");
-		GameRun.Until("objInput_data");
-		GameStart.TypeText("objInput_data", "CODE20001");
-		GameStart.Click("objButton_yes");
+		GameRun.CarriedOver(run);
 		GameRun.Until("banner_half_right");
 		GameStart.Tap("UIGlobalMenu", "OnClickCustomize");
 		Assert.True(GameRun.RunUntil(() => (CommonSys.GetSystem() as PainMainAutomaton)?.m_AutomatonWindow.m_uiTitle.spriteName == "ui_automaton_tlbar_txt"));

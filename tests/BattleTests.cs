@@ -11,11 +11,7 @@ public class BattleTests
 	// A returning player (carried over with a transfer code) goes from Mypage's global menu to stage select.
 	static void ToStageSelect(string run)
 	{
-		GameRun.Boot(run);
-		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
-		GameRun.Until("objInput_data");
-		GameStart.TypeText("objInput_data", "CODE20001");
-		GameStart.Click("objButton_yes");
+		GameRun.CarriedOver(run);
 		GameRun.Until("banner_half_right");
 		Assert.True(GameStart.Tap(GameRun.Until("UIGlobalMenu").name, "OnClickBattleStart"));
 		GameRun.Until("List_box_area_01");

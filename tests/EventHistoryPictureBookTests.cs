@@ -23,22 +23,10 @@ public class EventHistoryPictureBookTests
 		Assert.True(EngineHost.errorCount == 0, "logged: " + EngineHost.lastError);
 	}
 
-	// The run's player carried over at the start with a transfer code, to Mypage.
-	static void ToMypage(string run)
-	{
-		GameRun.Boot(run);
-		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
-		GameRun.Until("objInput_data");
-		GameStart.TypeText("objInput_data", "CODE20001");
-		GameStart.Click("objButton_yes");
-		// Mypage is set up once its character is made
-		Assert.True(GameRun.RunUntil(() => GameObject.Find("Mypage") != null && GameObject.Find("Mypage").GetComponentsInChildren<PainCharacterCore>().Any(c => c.IsCharacter())));
-	}
-
 	[Fact]
 	public void EventFromTheBannerShowsItsRankingsPrizesAndReachesAStage()
 	{
-		ToMypage("event");
+		GameRun.CarriedOver("event");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
 		Assert.True(GameRun.RunUntil(() => Label("objLabel_event_intro") == "Win the event's stages for points."));
 		Assert.Equal("{\"eventID\":1,\"UsrID\":\"\",\"TimeID\":0}", GameRun.Server.LastBody["event/Top"]);
@@ -77,14 +65,14 @@ public class EventHistoryPictureBookTests
 	{
 		// a ranking event before the start: the before-start window (with its prize button outside the Event scene),
 		// the top window hidden
-		ToMypage("event-before");
+		GameRun.CarriedOver("event-before");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
 		Assert.True(GameRun.RunUntil(() => Label("Panel_event_before/objLabel_event_intro") == "The first event opens tomorrow."));
 		Assert.NotNull(GameObject.Find("EventRanking"));
 		Assert.NotNull(GameObject.Find("Panel_event_before/objButton_prize"));
 		Assert.Null(GameObject.Find("Panel_event"));
 		// after the end
-		ToMypage("event-after");
+		GameRun.CarriedOver("event-after");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
 		Assert.True(GameRun.RunUntil(() => Label("Panel_event/obj_Event_Title_Text") == "The first event (over)"));
 		Assert.Null(GameObject.Find("Panel_event_before"));
@@ -93,7 +81,7 @@ public class EventHistoryPictureBookTests
 	[Fact]
 	public void StoryHistoryPlaysAStoryAgainAndReturns()
 	{
-		ToMypage("history");
+		GameRun.CarriedOver("history");
 		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_cmn_menu").name, "OnClickOption"));
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_option").name, "OnClickADVHistory"));
@@ -112,7 +100,7 @@ public class EventHistoryPictureBookTests
 	[Fact]
 	public void PictureBookListsEntriesAndOpensAnOwnedOnesDetail()
 	{
-		ToMypage("picturebook");
+		GameRun.CarriedOver("picturebook");
 		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_cmn_menu").name, "OnClickPictureBook"));
 		GameRun.Until("Stock_02");

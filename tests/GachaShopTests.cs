@@ -9,10 +9,7 @@ public class GachaShopTests
 	// entry (or the global menu's).
 	static void Open(string run, string entry, bool menuWindow = true)
 	{
-		GameRun.Boot(run);
-		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
-		Assert.True(GameStart.TypeText(GameRun.Until("objInput_data").name, "CODE20001"));
-		Assert.True(GameStart.Click("objButton_yes"));
+		GameRun.CarriedOver(run);
 		GameRun.Until("ch_unit01");
 		if (menuWindow)
 		{

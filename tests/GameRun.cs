@@ -92,6 +92,17 @@ static class GameRun
 		return done();
 	}
 
+	/// <summary>A new start of the run whose player is carried over to Mypage by the run's transfer code at the start.</summary>
+	public static void CarriedOver(string run)
+	{
+		Boot(run);
+		Assert.True(GameStart.Tap(Until("Panel_startbutton_box02").name, "OnClickStart"));
+		Assert.True(GameStart.TypeText(Until("objInput_data").name, "CODE20001"));
+		Assert.True(GameStart.Click("objButton_yes"));
+		// Mypage is set up once its character is made
+		Assert.True(RunUntil(() => GameObject.Find("Mypage") != null && GameObject.Find("Mypage").GetComponentsInChildren<PainCharacterCore>().Any(c => c.IsCharacter())));
+	}
+
 	/// <summary>Runs frames until an object of that name is active, and returns it.</summary>
 	public static GameObject Until(string name)
 	{

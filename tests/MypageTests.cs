@@ -123,11 +123,7 @@ public class MypageTests
 	[Fact]
 	public void GlobalMenuAndMenuWindowOpenEachSceneAndWindow()
 	{
-		GameRun.Boot("menu");
-		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
-		GameRun.Until("objInput_data");
-		GameStart.TypeText("objInput_data", "CODE20001");
-		GameStart.Click("objButton_yes");
+		GameRun.CarriedOver("menu");
 		Assert.True(GameRun.RunUntil(() => Label("Label_user_name") == "Aoi"));
 		// each entry: the global menu's message, or the menu window's (+); the scene, its system, its first request
 		var entries = new (string tap, string scene, Type system, string request)[]
