@@ -6,6 +6,8 @@
 //   click <object>       a touch on the object: OnClick, as NGUI's camera sends it
 //   type <object> = <text>  text typed into the object's UIInput, then the keyboard's Done
 //   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
+//   touch <x> <y>        a tap on the screen at the point (pixels from the bottom left), where no button is
+//   flick <x1> <y1> <x2> <y2>  a finger put down at the first point, slid to the second and lifted
 //   look <object>        logs the text of each label shown under the object (what the player reads)
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
@@ -154,6 +156,20 @@ public static class GameStart
 		return true;
 	}
 
+	/// <summary>A finger on the screen: down at the first point, slid through the others, lifted, a frame (1/60 s) at each.</summary>
+	public static void Touch(params float[] points)
+	{
+		Debug.Log("GameStart: " + (points.Length > 2 ? "flick " : "touch ") + string.Join(" ", points));
+		Input.Press(new Vector3(points[0], points[1], 0f));
+		for (int i = 0; i < points.Length; i += 2)
+		{
+			Input.mousePosition = new Vector3(points[i], points[i + 1], 0f);
+			Frame(1f / 60f);
+		}
+		Input.Release();
+		Frame(1f / 60f);
+	}
+
 	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
 	public static bool Look(string objectName)
 	{
@@ -183,6 +199,7 @@ public static class GameStart
 		else if (first == "click") { Click(rest); Wait(0.1f); }
 		else if (first == "slide" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); Slide(rest.Substring(0, eq), float.Parse(rest.Substring(eq + 2), System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
 		else if (first == "look") Look(rest);
+		else if (first == "touch" || first == "flick") { Touch(Array.ConvertAll(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries), p => float.Parse(p, System.Globalization.CultureInfo.InvariantCulture))); Wait(0.1f); }
 		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
 		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>', 'look <object>' or 'wait <seconds>': " + line);
