@@ -33,10 +33,18 @@ public class TutorialTests
 		GameStart.Tap("Panel_tutorial", "OnClickScreen");
 	}
 
+	// A battle's explanation read, and closed once it has stood its time (the battle takes no earlier close).
+	static void Explained(params int[] ids)
+	{
+		Read(ids);
+		GameStart.Frame(1f);
+		GameStart.Tap("Panel_tutorial", "OnClickScreen");
+	}
+
 	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
 
 	[Fact]
-	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationToTheTutorialBattle()
+	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationAndTheBattlePlayedByHandToMypage()
 	{
 		GameRun.Boot("tutorial");
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
@@ -72,8 +80,25 @@ public class TutorialTests
 		Assert.True(GameStart.Click(GameRun.Until("List_box__01").name + "/Button"));
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/BattleStart")));
 		Assert.Equal("{\"selectStageId\":0,\"selectFormationId\":1,\"takeUserId\":501}", GameRun.Body("tutorial/BattleStart"));
-		// the battle (400) opens with its first explanation
+		// the battle (400): its trainings, 15 s each, played by hand (a flick, taps), each followed by the next explanation
 		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(400)) == true));
-		Read(340310);
+		Explained(340310);
+		GameStart.Touch(320, 480, 420, 480);
+		Explained(340320);
+		GameStart.Touch(320, 600);
+		Explained(340330);
+		Explained(340340, 340341);
+		Explained(340350);
+		Explained(340360);
+		// the enemy beaten by taps: the win sent, its closing explanation, the result, on to Mypage (500)
+		Assert.True(GameRun.RunUntil(() => { GameStart.Touch(320, 600); return GameRun.Sent("tutorial/BattleResult"); }));
+		Assert.StartsWith("{\"result\":[1],", GameRun.Body("tutorial/BattleResult"));
+		Explained(340370, 340371);
+		GameRun.Until("Panel_btl_result");
+		GameRun.RunUntil(() => false, 1);
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/MypageInit")));
+		Assert.StartsWith(Forward(500), GameRun.Body("tutorial/Forward"));
+		Read(340800);
 	}
 }
