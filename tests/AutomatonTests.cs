@@ -111,13 +111,13 @@ public class AutomatonTests
 		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
 		Tap("Panel_composition/objButton_base", "OnClickItemSlot");
 		SortBy("Panel_composition_stocklist_base", "get");
-		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_01/Checkbox");
+		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_check_02_01/Checkbox");
 		Tap("Panel_composition_stocklist_base", "OnClickOK");
 		Tap("Panel_composition", "OnClickMix");
 		Assert.Equal(PainSys.GetText("Automaton", 130650), Dialog());
 		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
 		Tap("Panel_composition/objmaterialslot_1", "OnClickItemSlot");
-		Click("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Click("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_check_02_03/Checkbox");
 		Tap("Panel_composition_stocklist", "OnClickOK");
 		// Alpha (rarity 3, level 10) with one material needs 825 ether; 500 are held
 		Assert.Equal("825", GameObject.Find("Panel_composition/objLabel_etherguess").GetComponent<UILabel>().text);
@@ -125,7 +125,7 @@ public class AutomatonTests
 		Assert.Equal(PainSys.GetText("Automaton", 130660), Dialog());
 		Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton");
 		Tap("Panel_composition/objButton_base", "OnClickItemSlot");
-		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_03/Checkbox");
+		Click("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_check_02_03/Checkbox");
 		Tap("Panel_composition_stocklist_base", "OnClickOK");
 		Assert.Equal("150", GameObject.Find("Panel_composition/objLabel_etherguess").GetComponent<UILabel>().text);
 		Assert.False(GameRun.Sent("automaton/Mix"));

@@ -44,7 +44,7 @@ public class TutorialTests
 	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
 
 	[Fact]
-	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationAndTheBattlePlayedByHandToMypage()
+	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationTheBattlePlayedByHandAndMypageToTheFusion()
 	{
 		GameRun.Boot("tutorial");
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
@@ -100,5 +100,22 @@ public class TutorialTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/MypageInit")));
 		Assert.StartsWith(Forward(500), GameRun.Body("tutorial/Forward"));
 		Read(340800);
+		// the automaton's fusion (700): power up, a base, a material, the fusion
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(700)) == true || GameObject.Find("Panel_automaton_top") != null));
+		Read(340810);
+		Assert.True(GameStart.Tap("Panel_automaton_top", "OnClickMix"));
+		Read(340820, 340830);
+		Assert.True(GameStart.Tap("Panel_composition/objButton_base", "OnClickItemSlot"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_composition_stocklist_base/objScrollList/Grid/List_box_stock_check_02_01").name + "/Checkbox"));
+		Assert.True(GameStart.Tap("Panel_composition_stocklist_base", "OnClickOK"));
+		Read(340840, 340850, 340860);
+		Assert.True(GameStart.Tap("Panel_composition/objmaterialslot_1", "OnClickItemSlot"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_composition_stocklist/objScrollList/Grid/List_box_stock_check_02_01").name + "/Checkbox"));
+		Assert.True(GameStart.Tap("Panel_composition_stocklist", "OnClickOK"));
+		Read(340870);
+		Assert.True(GameStart.Tap("Panel_composition", "OnClickMix"));
+		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(600)) == true));
+		Assert.StartsWith("{\"targetID\":103,\"materialIDs\":[104],", GameRun.Body("automaton/Mix"));
 	}
 }
