@@ -44,7 +44,7 @@ public class TutorialTests
 	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
 
 	[Fact]
-	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationTheBattlePlayedByHandAndMypageToTheFusion()
+	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationTheBattlePlayedByHandAndTheFusionBackToMypage()
 	{
 		GameRun.Boot("tutorial");
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
@@ -100,7 +100,7 @@ public class TutorialTests
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/MypageInit")));
 		Assert.StartsWith(Forward(500), GameRun.Body("tutorial/Forward"));
 		Read(340800);
-		// the automaton's fusion (700): power up, a base, a material, the fusion
+		// the automaton's fusion (700): power up, a base, a material, the fusion (automaton/Mix), its result
 		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(700)) == true || GameObject.Find("Panel_automaton_top") != null));
 		Read(340810);
 		Assert.True(GameStart.Tap("Panel_automaton_top", "OnClickMix"));
@@ -117,5 +117,11 @@ public class TutorialTests
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
 		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward")?.StartsWith(Forward(600)) == true));
 		Assert.StartsWith("{\"targetID\":103,\"materialIDs\":[104],", GameRun.Body("automaton/Mix"));
+		GameRun.Until("Panel_result");
+		GameRun.RunUntil(() => false, 1);
+		Assert.True(GameStart.Tap("Panel_result", "OnClickClose"));
+		// on to Mypage (600)
+		Read(340880);
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/MypageInit") && GameObject.Find("Mypage") != null));
 	}
 }
