@@ -123,5 +123,13 @@ public class TutorialTests
 		// on to Mypage (600)
 		Read(340880);
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/MypageInit") && GameObject.Find("Mypage") != null));
+		// the gacha (600) from the menu
+		Assert.True(GameStart.Tap(GameRun.Until("UIGlobalMenu").name, "OnClickGacha"));
+		Read(340640, 340650);
+		Assert.True(GameStart.Tap("Gacha", "OnClickFree"));
+		Assert.True(GameStart.Tap("Panel_gacha_choice_3/objScrollList/Grid/List_box_gacha_01", "OnClickGacha"));
+		GameRun.RunUntil(() => false, 1);
+		Assert.True(GameStart.Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes"));
+		GameRun.RunUntil(() => false, 3);
 	}
 }
