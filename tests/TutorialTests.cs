@@ -130,6 +130,23 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Panel_gacha_choice_3/objScrollList/Grid/List_box_gacha_01", "OnClickGacha"));
 		GameRun.RunUntil(() => false, 1);
 		Assert.True(GameStart.Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
+		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
+		// then the pay page's second gacha (650)
+		Read(340660);
+		Assert.True(GameStart.Tap("Gacha", "OnClickPay"));
+		Assert.True(GameStart.Tap("Panel_gacha_choice_2/objScrollList/Grid/List_box_gacha_02", "OnClickGacha"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog").name + "/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
+		Assert.StartsWith("{\"gachaID\":102,\"paymentID\":3,\"playNum\":1,", GameRun.Body("gacha/Lot"));
+		Assert.StartsWith(Forward(800), GameRun.Body("tutorial/Forward"));
+		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
+		// back to Mypage (800): the tutorial's closing pages, its finish (10000)
+		Read(340670, 340680);
+		Read(340110, 340120, 340130);
+		Assert.StartsWith(Forward(10000), GameRun.Body("tutorial/Forward"));
 		GameRun.RunUntil(() => false, 3);
 	}
 }

@@ -47,7 +47,7 @@ public class PainMainGacha : PainSys
 	private GameObject m_objTutorialLock;
 	private UIButtonMessage m_buttonMess;
 	private int m_tutorialStep;
-	public float[] m_TutorialArrowOffsetZ = new float[7]{10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f};
+	public float[] m_TutorialArrowOffsetZ = new float[8]{10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f, 10.0f};
 
 	// Use this for initialization
 	public	new virtual void Start()
@@ -384,8 +384,7 @@ public class PainMainGacha : PainSys
 		// behind the arrow by the per-step Z offset, so only the target stays clickable.
 		m_objArrow.transform.parent = obj.transform;
 		m_objArrow.transform.localPosition = new Vector3(0,60,-100);
-		// m_TutorialArrowOffsetZ is read at the step number, which here runs from 1 to 7. There
-		// are 7 entries, indexed 0 to 6, so step 7 is out of range.
+		// m_TutorialArrowOffsetZ is read at the step number, which here runs from 1 to 7.
 		m_objTutorialLock.transform.position = new Vector3(m_objArrow.transform.position.x
 		                                                  ,m_objArrow.transform.position.y
 		                                                  ,m_objArrow.transform.position.z + m_TutorialArrowOffsetZ[no]);
