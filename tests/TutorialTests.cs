@@ -44,7 +44,7 @@ public class TutorialTests
 	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
 
 	[Fact]
-	public void NewUsersTutorialLeadsFromStageSelectThroughTheFormationTheBattlePlayedByHandAndTheFusionBackToMypage()
+	public void NewUsersTutorialLeadsFromStageSelectThroughFormationBattleByHandFusionAndGachaToItsFinish()
 	{
 		GameRun.Boot("tutorial");
 		Assert.True(GameStart.Tap(GameRun.Until("Panel_startbutton_box02").name, "OnClickStart"));
@@ -145,8 +145,9 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
 		// back to Mypage (800): the tutorial's closing pages, its finish (10000)
 		Read(340670, 340680);
+		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward").StartsWith(Forward(10000)) && PainSys.GetTutorialNo() == 0));
 		Read(340110, 340120, 340130);
-		Assert.StartsWith(Forward(10000), GameRun.Body("tutorial/Forward"));
-		GameRun.RunUntil(() => false, 3);
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("mypage/Init")));
+		GameRun.RunUntil(() => false, 2);
 	}
 }
