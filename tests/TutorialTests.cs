@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -138,13 +139,15 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Gacha", "OnClickPay"));
 		Assert.True(GameStart.Tap("Panel_gacha_choice_2/objScrollList/Grid/List_box_gacha_02", "OnClickGacha"));
 		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog").name + "/objWindow/Button_type2/objButton_yes"));
+		System.Threading.Thread.Sleep(500); // the draw's first frames come as late as a device's: after tutorial/Forward's reply
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
 		Assert.StartsWith("{\"gachaID\":102,\"paymentID\":3,\"playNum\":1,", GameRun.Body("gacha/Lot"));
 		Assert.StartsWith(Forward(800), GameRun.Body("tutorial/Forward"));
 		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
-		// back to Mypage (800): the tutorial's closing pages, its finish (10000)
-		Read(340670, 340680);
+		// Mypage (800) from the menu: the tutorial's closing pages, its finish (10000)
+		Assert.True(GameRun.RunUntil(() => GameRun.Server.Requests.Count(api => api == "gacha/Init") == 3));
+		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMypage"));
 		Assert.True(GameRun.RunUntil(() => GameRun.Body("tutorial/Forward").StartsWith(Forward(10000)) && PainSys.GetTutorialNo() == 0));
 		Read(340110, 340120, 340130);
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("mypage/Init")));
