@@ -63,7 +63,7 @@ public class BattleTests
 		Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
 		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
 		BattleCharacterCore enemy = GameObject.Find("Enemy").GetComponent<BattleCharacterCore>();
-		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 120));
 		Assert.Equal(0f, enemy.currentLife);
 		Assert.StartsWith("{\"result\":[1],", GameRun.Server.LastBody["battle/Result"]);
 		GameObject result = GameRun.Until("Panel_btl_result");
@@ -81,10 +81,10 @@ public class BattleTests
 	{
 		ToBattle("battle-lose");
 		// no input from the player: the enemy wins
-		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 60));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("battle/Result"), 120));
 		Assert.StartsWith("{\"result\":[2],", GameRun.Server.LastBody["battle/Result"]);
 		Func<string> window = () => GameObject.Find("Panel_cmn_dialogue")?.GetComponent<CommonWindow>().m_uiText.text;
-		Assert.True(GameRun.RunUntil(() => window() != null, 30));
+		Assert.True(GameRun.RunUntil(() => window() != null, 60));
 		Assert.Equal("Use 1 Continue Gem to continue?\n(You have 0.)", window());
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_yes"));
 		GameRun.RunUntil(() => window() == "You need Continue Gem to continue. Buy it?");

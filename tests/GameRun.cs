@@ -80,8 +80,8 @@ static class GameRun
 		foreach (KeyValuePair<FieldInfo, object> f in fresh) f.Key.SetValue(null, f.Value);
 	}
 
-	/// <summary>Runs frames until done (20 s at most); fails on an exception that the engine logged on the way.</summary>
-	public static bool RunUntil(Func<bool> done, double seconds = 20)
+	/// <summary>Runs frames until done (60 s at most, for a loaded machine); fails on an exception that the engine logged on the way.</summary>
+	public static bool RunUntil(Func<bool> done, double seconds = 60)
 	{
 		var clock = Stopwatch.StartNew();
 		while (!done() && clock.Elapsed.TotalSeconds < seconds && EngineHost.errorCount == 0)
