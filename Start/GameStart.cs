@@ -193,14 +193,17 @@ public static class GameStart
 		line = line.Trim();
 		int space = line.IndexOf(' '), last = line.LastIndexOf(' ');
 		string first = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		// "<object> = <value>" of the type and slide lines
+		int eq = rest.IndexOf(" =");
+		string target = eq < 0 ? rest : rest.Substring(0, eq), value = eq < 0 ? null : rest.Substring(eq + 2).Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return;
 		if (line == "gui") Debug.Log("GameStart: gui drew\n" + string.Join("\n", GUI.drawn));
 		else if (first == "wait") Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
 		else if (first == "click") { Click(rest); Wait(0.1f); }
-		else if (first == "slide" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); Slide(rest.Substring(0, eq), float.Parse(rest.Substring(eq + 2), System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
+		else if (first == "slide" && value != null) { Slide(target, float.Parse(value, System.Globalization.CultureInfo.InvariantCulture)); Wait(0.1f); }
 		else if (first == "look") Look(rest);
 		else if (first == "touch" || first == "flick") { Touch(Array.ConvertAll(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries), p => float.Parse(p, System.Globalization.CultureInfo.InvariantCulture))); Wait(0.1f); }
-		else if (first == "type" && rest.Contains(" =")) { int eq = rest.IndexOf(" ="); TypeText(rest.Substring(0, eq), rest.Substring(eq + 2).Trim()); Wait(0.1f); }
+		else if (first == "type" && value != null) { TypeText(target, value); Wait(0.1f); }
 		else if (last > 0) { Tap(line.Substring(0, last), line.Substring(last + 1)); Wait(0.1f); }
 		else Debug.LogWarning("GameStart: expected '<object> <message>', 'click <object>', 'type <object> = <text>', 'look <object>' or 'wait <seconds>': " + line);
 	}
