@@ -14,7 +14,7 @@
 //   quit
 // The game's fixed hosts are reached through the HTTP proxy setting (HTTP_PROXY), by default the
 // game server stand-in on 127.0.0.1:8091.
-// Usage: dotnet run --project Start < Start/new-user.txt
+// Usage: dotnet run --project Start < Start/runs/new-user/taps.txt
 using System;
 using System.Collections.Generic;
 using System.Threading;

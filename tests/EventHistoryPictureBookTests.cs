@@ -93,6 +93,8 @@ public class EventHistoryPictureBookTests
 		Assert.StartsWith("The story of the first event, told again.", Label("Label"));
 		GameRun.Server.Requests.Clear();
 		GameStart.Click("Label");
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Label").GetComponent<LabelLayer>().m_State == LabelLayer.State.Wait && Label("Label").StartsWith("Its last page.")));
+		GameStart.Click("Label");
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("history/ADVHistory") && Label("ADVItem_01") == "Prologue"));
 		Assert.NotNull(GameObject.Find("History"));
 	}

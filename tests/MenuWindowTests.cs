@@ -13,7 +13,7 @@ public class MenuWindowTests
 		GameRun.Until("Panel_startbutton_box01");
 		Assert.True(GameStart.Tap("Panel_startbutton_box01", "OnClickStart"));
 		Assert.True(GameRun.RunUntil(() => GameRun.Body("friend/FriendInit") != null));
-		Assert.True(GameStart.Tap("UIGlobalMenu", "OnClickMenu"));
+		Assert.True(GameStart.Tap(GameRun.Until("UIGlobalMenu").name, "OnClickMenu"));
 		GameRun.Until("Panel_cmn_menu");
 	}
 
