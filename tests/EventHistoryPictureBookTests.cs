@@ -24,7 +24,7 @@ public class EventHistoryPictureBookTests
 	}
 
 	[Fact]
-	public void EventFromTheBannerShowsItsRankingsPrizesAndReachesAStage()
+	public void EventFromTheBannerShowsItsRankingsPrizesAndBattlesAStage()
 	{
 		GameRun.CarriedOver("event");
 		Assert.True(GameStart.Tap(GameRun.Until("banner_full").name, "OnClickEvent"));
@@ -55,8 +55,12 @@ public class EventHistoryPictureBookTests
 		Assert.True(GameRun.RunUntil(() => Label("Panel_cmn_dialogue/objWindow/objLabel_message") == "Not enough BP. BP potion cannot recover enough."));
 		Assert.True(GameStart.Click("Panel_cmn_dialogue/objWindow/Button_type1/objButton"));
 		Assert.True(GameStart.Tap("Stage_01", "OnClick"));
-		GameRun.Until("FriendList");
-		Assert.Equal(101, PainSys.r_battleData.selectStageId);
+		// event/Top's formations and helpers: the second of each picked, the battle begun with the event's stage
+		Assert.True(GameStart.Click(GameRun.Until("List_box_unit_02").name + "/Button"));
+		Assert.True(GameStart.Click(GameRun.Until("List_box__02").name + "/Button"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_cmn_dialogue").name + "/objWindow/Button_type2/objButton_yes"));
+		GameRun.Until("UIBattle/pauseButton");
+		Assert.Equal("{\"selectStageId\":101,\"selectFormationId\":2,\"takeUserId\":602}", GameRun.Server.LastBody["battle/Start"]);
 		Assert.Equal((int)BattlePoint.TYPE.EVENT, PainSys.BattleAreaMode);
 	}
 
