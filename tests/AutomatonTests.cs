@@ -94,10 +94,14 @@ public class AutomatonTests
 		Click("Panel_sell/objScrollList/Grid/List_box_stock_03/Checkbox");
 		Assert.Equal("10", GameObject.Find("Panel_sell").GetComponent<PainSellWindow>().m_TotalEther.text);
 		Tap("Panel_sell", "OnClickOK");
+		// the check window asks with the price, and lists the item picked
+		Assert.StartsWith("10", GameObject.Find("Panel_check/objWindow/objLabel_message").GetComponent<UILabel>().text);
+		Assert.Equal("Ring", GameObject.Find("Panel_check/objScrollList/Grid/List_box_check_01/objCheckItem/objLabel_name").GetComponent<UILabel>().text);
 		Click("Panel_check/objWindow/Button_type2/objButton_yes");
 		Assert.True(GameRun.RunUntil(() => Dialog() == PainSys.GetText("Automaton", 130920)));
 		Assert.StartsWith("{\"IDs\":[201]", GameRun.Server.LastBody["automaton/Sell"]);
-		Assert.DoesNotContain("Ring", Names("Panel_sell"));
+		// the list read again leaves out the units in a formation, as when it opened
+		Assert.Equal(new[] { "Gamma", "Delta" }, Names("Panel_sell"));
 	}
 
 	[Fact]

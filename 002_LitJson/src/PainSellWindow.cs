@@ -263,7 +263,7 @@ public class PainSellWindow : WindowBaseUI
 
 		// The list is reloaded whatever the result, so sold units drop out of it even before the
 		// result is checked.
-		SetData(m_Base.GetAllUnitData(), m_Base.GetAutomatonData().maxUnitNum);
+		SetData(m_Base.GetAllUnitData(true, 0), m_Base.GetAutomatonData().maxUnitNum);
 
 		m_Base.CloseConnecting();
 		m_Base.UnlockButton();
