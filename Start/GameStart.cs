@@ -8,7 +8,8 @@
 //   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
 //   touch <x> <y>        a tap on the screen at the point (pixels from the bottom left), where no button is
 //   flick <x1> <y1> <x2> <y2>  a finger put down at the first point, slid to the second and lifted
-//   look <object>        logs the text of each label shown under the object (what the player reads)
+//   look <object>        logs the text of each label shown under the object (what the player reads); on an
+//                        object with no label (a mark), whether it is shown and the sprite it draws
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
@@ -170,13 +171,28 @@ public static class GameStart
 		Frame(1f / 60f);
 	}
 
-	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
+	/// <summary>What the player reads on the named object: the text of each label shown under it, logged; on an object
+	/// with no label (a mark), whether it is shown and the sprite it draws.</summary>
 	public static bool Look(string objectName)
 	{
-		GameObject target = Named(objectName);
-		if (target == null) return false;
-		foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
+		GameObject target = GameObject.Find(objectName);
+		if (target == null)
+		{
+			// a hidden object under a shown one: the player sees nothing there
+			int slash = objectName.LastIndexOf('/');
+			GameObject parent = slash > 0 ? GameObject.Find(objectName.Substring(0, slash)) : null;
+			if (parent == null || parent.transform.Find(objectName.Substring(slash + 1)) == null) return Named(objectName) != null;
+			Debug.Log("GameStart: look " + objectName.Substring(slash + 1) + ": not shown");
+			return true;
+		}
+		UILabel[] labels = target.GetComponentsInChildren<UILabel>();
+		foreach (UILabel label in labels)
 			Debug.Log("GameStart: look " + label.name + ": " + label.text);
+		if (labels.Length == 0)
+		{
+			UISprite sprite = Array.Find(target.GetComponentsInChildren<UISprite>(), s => s.gameObject == target);
+			Debug.Log("GameStart: look " + target.name + ": shown" + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? ", sprite " + sprite.spriteName : ""));
+		}
 		return true;
 	}
 
