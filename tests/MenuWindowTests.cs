@@ -100,11 +100,14 @@ public class MenuWindowTests
 		GameRun.Until("Panel_btl_option");
 		Assert.True(GameStart.Slide("Panel_btl_option/objSlider_BGM", 0.3f));
 		Assert.True(GameStart.Click("Panel_btl_option/Button_switch_3/objImage Button_off"));
+		Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
 		Assert.True(GameStart.Click("Panel_btl_option/objButton_retire"));
 		Assert.True(GameStart.Click(GameRun.Until("Panel_cmn_dialogue").name + "/objWindow/Button_type2/objButton_no"));
 		Assert.Equal(1, PlayerPrefs.GetInt("PainGuide"));
+		Assert.Equal((int)PainSys.PlayStyle.Manual, PlayerPrefs.GetInt("PainBattlePlayStyle"));
 		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("PainBGMVolume"));
 		Assert.Equal(0, PlayerPrefs.GetInt("PainGuide"));
+		Assert.Equal((int)PainSys.PlayStyle.Auto, PlayerPrefs.GetInt("PainBattlePlayStyle"));
 	}
 }
