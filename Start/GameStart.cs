@@ -8,7 +8,8 @@
 //   slide <object> = <value>  the object's UISlider dragged to the value (0 to 1)
 //   touch <x> <y>        a tap on the screen at the point (pixels from the bottom left), where no button is
 //   flick <x1> <y1> <x2> <y2>  a finger put down at the first point, slid to the second and lifted
-//   look <object>        logs the text of each label shown under the object (what the player reads)
+//   look <object>        logs the text of each label shown under the object (what the player reads), and each gauge
+//                        (a sprite shown part filled) with how full it is
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
@@ -170,13 +171,15 @@ public static class GameStart
 		Frame(1f / 60f);
 	}
 
-	/// <summary>What the player reads on the named object: the text of each label shown under it, logged.</summary>
+	/// <summary>What the player reads on the named object: the text of each label shown under it, and how full each part filled gauge is, logged.</summary>
 	public static bool Look(string objectName)
 	{
 		GameObject target = Named(objectName);
 		if (target == null) return false;
 		foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
 			Debug.Log("GameStart: look " + label.name + ": " + label.text);
+		foreach (UISprite gauge in target.GetComponentsInChildren<UISprite>())
+			if (gauge.fillAmount < 1f) Debug.Log("GameStart: look " + gauge.name + ": filled " + gauge.fillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 		return true;
 	}
 

@@ -99,6 +99,29 @@ public class BattleTests
 		GameRun.Until("Stageselect");
 	}
 
+	[Fact]
+	public void SkillButtonInvokesTheSkillWhoseHitLowersTheEnemysLifeAndNothingDuringItsCoolTime()
+	{
+		ToBattle("battle-skill");
+		Assert.True(GameRun.RunUntil(() => ((BattleScene)CommonSys.GetSystem()).GetBattleMode() == BattleScene.BATTLE_MODE.RUN));
+		BattleCharacterCore enemy = GameObject.Find("Enemy").GetComponent<BattleCharacterCore>();
+		// the first skill asks for a target: its button selects it, a touch on the field aims and invokes it
+		Assert.True(GameStart.Click("UIBattle/skillButton1"));
+		GameStart.Touch(320, 600);
+		Assert.True(GameRun.RunUntil(() => enemy.currentLife < 1000f));
+		// its hit: (rawDamage 5000 * 0.01 + damageAddition 0 - damageReduction 0) * (attack 100 / defense 100)^2
+		// * element rate 100% * a spread of 0.9 to 1.1
+		Assert.InRange(1000f - enemy.currentLife, 44.99f, 55.01f);
+		// a second tap and touch during its cool time (5 s) invoke nothing; the button shows the cool time
+		float life = enemy.currentLife;
+		Assert.True(GameStart.Click("UIBattle/skillButton1"));
+		GameStart.Touch(320, 600);
+		for (int i = 0; i < 60; i++) GameStart.Frame(1f / 30f);
+		Assert.Equal(life, enemy.currentLife);
+		Assert.InRange(GameObject.Find("UIBattle/skillButton1").GetComponent<SkillStateChecker>().coolTimeGauge.fillAmount, 0.3f, 0.6f);
+		Assert.Equal(0, EngineHost.errorCount);
+	}
+
 	// Trigger messages that reach an attack through its collider's TriggerColliderMessageUpward.
 	class Contacts : MonoBehaviour
 	{
