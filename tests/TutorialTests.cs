@@ -88,8 +88,16 @@ public class TutorialTests
 		Explained(340320);
 		GameStart.Touch(320, 600);
 		Explained(340330);
+		// a skill used on its page: its button, a touch that aims it; the skill fires and its cool time runs
+		Assert.True(GameStart.Click("UIBattle/skillButton1"));
+		GameStart.Touch(320, 600);
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("UIBattle/skillButton1").GetComponent<SkillStateChecker>().watchWweapon.coolTimeRatio < 1f));
 		Explained(340340, 340341);
 		Explained(340350);
+		// the special skill used on its page once the tutorial has filled its gauge: its staging
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("UIBattle/superSkillButton").GetComponent<UIImageButton>().isEnabled));
+		Assert.True(GameStart.Click("UIBattle/superSkillButton"));
+		Assert.True(GameRun.RunUntil(() => GameObject.Find("Player").GetComponent<BattleCharacterControllerPlayer>().superSkillStagingState == SUPERSKILL_STAGING_STATE.INVOKER));
 		Explained(340360);
 		// the enemy beaten by taps: the win sent, its closing explanation, the result, on to Mypage (500)
 		Assert.True(GameRun.RunUntil(() => { GameStart.Touch(320, 600); return GameRun.Sent("tutorial/BattleResult"); }));
