@@ -9,7 +9,8 @@
 //   touch <x> <y>        a tap on the screen at the point (pixels from the bottom left), where no button is
 //   flick <x1> <y1> <x2> <y2>  a finger put down at the first point, slid to the second and lifted
 //   look <object>        logs the text of each label shown under the object (what the player reads); on an
-//                        object with no label (a mark), whether it is shown and the sprite it draws
+//                        object with no label (a mark), whether it is shown and the sprite it draws; and each
+//                        gauge (a sprite shown part filled) with how full it is
 //   wait <seconds>       lets frames pass
 //   gui                  logs the texts the last frame's OnGUI drew (a debug build's overlay)
 //   quit
@@ -172,7 +173,7 @@ public static class GameStart
 	}
 
 	/// <summary>What the player reads on the named object: the text of each label shown under it, logged; on an object
-	/// with no label (a mark), whether it is shown and the sprite it draws.</summary>
+	/// with no label (a mark), whether it is shown and the sprite it draws; and how full each part filled gauge is.</summary>
 	public static bool Look(string objectName)
 	{
 		GameObject target = GameObject.Find(objectName);
@@ -193,6 +194,8 @@ public static class GameStart
 			UISprite sprite = Array.Find(target.GetComponentsInChildren<UISprite>(), s => s.gameObject == target);
 			Debug.Log("GameStart: look " + target.name + ": shown" + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? ", sprite " + sprite.spriteName : ""));
 		}
+		foreach (UISprite gauge in target.GetComponentsInChildren<UISprite>())
+			if (gauge.fillAmount < 1f) Debug.Log("GameStart: look " + gauge.name + ": filled " + gauge.fillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 		return true;
 	}
 
