@@ -125,11 +125,14 @@ public class GachaShopTests
 		Assert.True(GameRun.RunUntil(() => Label("Stock_friend/objLabel_stock") == "20"));
 		// the friend point gacha and the premium one cost more than the player has
 		Gacha(3, 1);
-		Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes");
+		// its one payment: the points the player has, one button
+		Assert.Equal("20pt", Label("Panel_normal_dialog/objWindow/objLabel_point"));
+		Assert.Null(GameObject.Find("Panel_normal_dialog/objWindow/Button_type2"));
+		Click("Panel_normal_dialog/objWindow/objButton_play");
 		Shows(Text("Gacha", 170120, "friend points"));
 		Ok();
 		Gacha(2, 2);
-		Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes");
+		Click("Panel_normal_dialog/objWindow/objButton_play");
 		Shows(Text("Gacha", 170110, "mana stones"));
 		Click("Panel_cmn_dialogue/objWindow/Button_type2/objButton_no");
 		// the royal one drawn twice: two units revealed one after the other

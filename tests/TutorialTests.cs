@@ -130,7 +130,7 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Gacha", "OnClickFree"));
 		Assert.True(GameStart.Tap("Panel_gacha_choice_3/objScrollList/Grid/List_box_gacha_01", "OnClickGacha"));
 		GameRun.RunUntil(() => false, 1);
-		Assert.True(GameStart.Click("Panel_normal_dialog/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameStart.Click("Panel_normal_dialog/objWindow/objButton_play"));
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
 		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
@@ -138,7 +138,7 @@ public class TutorialTests
 		Read(340660);
 		Assert.True(GameStart.Tap("Gacha", "OnClickPay"));
 		Assert.True(GameStart.Tap("Panel_gacha_choice_2/objScrollList/Grid/List_box_gacha_02", "OnClickGacha"));
-		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog").name + "/objWindow/Button_type2/objButton_yes"));
+		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog").name + "/objWindow/objButton_play"));
 		System.Threading.Thread.Sleep(500); // the draw's first frames come as late as a device's: after tutorial/Forward's reply
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));

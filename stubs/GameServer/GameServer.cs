@@ -281,8 +281,9 @@ namespace GameServer
 		}
 
 		// The null fields of o filled: strings "", arrays empty, the game's classes filled the same way (a class
-		// already being filled further up stays null), generic collections empty; the game's objects already in
-		// its fields and arrays (a run's input) filled in turn.
+		// already being filled further up stays null), generic collections empty. What a field already holds (the
+		// request's echo, a run's input) is left as given: a field that the input leaves out of an object it gives
+		// stays out (null), as the server leaves it out.
 		static object Fill(object o, HashSet<Type> open)
 		{
 			Type t = o.GetType();
@@ -290,14 +291,8 @@ namespace GameServer
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
 			{
 				Type ft = f.FieldType;
-				object v = f.GetValue(o);
-				if (f.IsInitOnly || ft.IsValueType) continue;
-				if (v is Array && ft.GetElementType().Assembly == Game && !ft.GetElementType().IsValueType)
-				{
-					foreach (object e in (Array)v) if (e != null) Fill(e, open);
-				}
-				else if (v != null) { if (ft.Assembly == Game) Fill(v, open); }
-				else if (ft == typeof(string)) f.SetValue(o, "");
+				if (f.IsInitOnly || ft.IsValueType || f.GetValue(o) != null) continue;
+				if (ft == typeof(string)) f.SetValue(o, "");
 				else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), new int[ft.GetArrayRank()]));
 				else if (ft.IsAbstract || ft.IsInterface || ft.ContainsGenericParameters) continue;
 				else if (ft.Assembly == Game && !open.Contains(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Fill(ft, open));
