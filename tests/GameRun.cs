@@ -54,6 +54,7 @@ static class GameRun
 		if (dataPath == null) TestEnv.NewDataPath(); else Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
 		Server.Requests.Clear();
 		Server.LastBody.Clear();
+		Server.LastUserId.Clear();
 		FreshStatics();
 		EngineHost.Reset();
 		GameStart.Boot();

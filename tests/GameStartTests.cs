@@ -50,6 +50,8 @@ public class GameStartTests
 		StoryPage();
 		GameStart.Click("Label");
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("tutorial/StageSelectGetStageList")));
+		// the later requests carry the user ID that login/Entry answered
+		Assert.Equal("30001", GameRun.Server.LastUserId["tutorial/StageSelectGetStageList"]);
 		Assert.NotNull(GameObject.Find("Stageselect").GetComponent<PainMainStageSelect>());
 		// the stage select's tutorial begins
 		GameRun.Until("Panel_tutorial");

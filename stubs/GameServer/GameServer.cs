@@ -101,6 +101,8 @@ namespace GameServer
 		public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 		/// <summary>The body of the last request of each api, as JSON.</summary>
 		public readonly ConcurrentDictionary<string, string> LastBody = new ConcurrentDictionary<string, string>();
+		/// <summary>The User-Id header of the last request of each api.</summary>
+		public readonly ConcurrentDictionary<string, string> LastUserId = new ConcurrentDictionary<string, string>();
 
 		public GameServer(int port = 8091, GameServerOptions options = null)
 		{
@@ -243,7 +245,7 @@ namespace GameServer
 
 		byte[] Api(string api, Dictionary<string, string> headers, byte[] body)
 		{
-			var log = new StringBuilder("POST " + api + "  User-Id=" + H(headers, "User-Id") + " platform=" + H(headers, "platform") + " verFolder=" + H(headers, "verFolder") + "\n  body: ");
+			var log = new StringBuilder("POST " + api + "  User-Id=" + (LastUserId[api] = H(headers, "User-Id")) + " platform=" + H(headers, "platform") + " verFolder=" + H(headers, "verFolder") + "\n  body: ");
 			try { log.Append(LastBody[api] = MessagePackSerializer.ConvertToJson(body)); }
 			catch (Exception) { log.Append("(not MessagePack) " + Convert.ToHexString(body)); }
 			Requests.Enqueue(api);
