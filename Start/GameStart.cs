@@ -187,14 +187,15 @@ public static class GameStart
 			return true;
 		}
 		UILabel[] labels = target.GetComponentsInChildren<UILabel>();
+		UISprite[] sprites = target.GetComponentsInChildren<UISprite>();
 		foreach (UILabel label in labels)
 			Debug.Log("GameStart: look " + label.name + ": " + label.text);
 		if (labels.Length == 0)
 		{
-			UISprite sprite = Array.Find(target.GetComponentsInChildren<UISprite>(), s => s.gameObject == target);
+			UISprite sprite = Array.Find(sprites, s => s.gameObject == target);
 			Debug.Log("GameStart: look " + target.name + ": shown" + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? ", sprite " + sprite.spriteName : ""));
 		}
-		foreach (UISprite gauge in target.GetComponentsInChildren<UISprite>())
+		foreach (UISprite gauge in sprites)
 			if (gauge.fillAmount < 1f) Debug.Log("GameStart: look " + gauge.name + ": filled " + gauge.fillAmount.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 		return true;
 	}
