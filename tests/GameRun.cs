@@ -23,6 +23,8 @@ static class GameRun
 		Server = new GameServer.GameServer(0, Options);
 		Environment.SetEnvironmentVariable("HTTP_PROXY", Server.Url);
 		Environment.SetEnvironmentVariable("NO_PROXY", "127.0.0.1");
+		// the game's statics as a new process has them, before any test sets one
+		FreshStatics();
 	}
 
 	/// <summary>The folder of a run beside the start (Start/runs/NAME), found above the test's folder.</summary>

@@ -80,11 +80,19 @@ public class GameStartTests
 		// a purchase saved awaiting its receipt (the run's data), still unconsumed at the store (only a test puts one there)
 		GameRun.Boot(null, dataPath: GameRun.DataOf("purchase-restore"));
 		PurchaseManager.SetPendingForTest(new GooglePurchase { productId = "stone_10", originalJson = "{\"orderId\":\"GPA.1\"}", signature = "s" });
-		// the start's restore sends the receipt to the server, shows the refusal, then stops billing
-		Assert.True(RunUntil(() => WindowText() != null));
-		Assert.Contains("payment/VerifyReceipt", GameRun.Server.Requests);
-		Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
-		Assert.True(RunUntil(() => GameObject.Find("AndroidPurchaseInitialize").GetComponent<PurchaseManager>() == null));
-		Assert.Equal("1", SaveDataAccessor<SDPurchase>.Data.restore["stone_10"]);
+		try
+		{
+			// the start's restore sends the receipt to the server, shows the refusal, then stops billing
+			Assert.True(RunUntil(() => WindowText() != null));
+			Assert.Contains("payment/VerifyReceipt", GameRun.Server.Requests);
+			Assert.True(GameStart.Click("Panel_cmn_system/objWindow/Button_type1/objButton"));
+			Assert.True(RunUntil(() => GameObject.Find("AndroidPurchaseInitialize").GetComponent<PurchaseManager>() == null));
+			Assert.Equal("1", SaveDataAccessor<SDPurchase>.Data.restore["stone_10"]);
+		}
+		finally
+		{
+			// the store's purchase is this test's alone: the next test's start (another player) has none
+			PurchaseManager.FinishPendingTransaction("GPA.1");
+		}
 	}
 }

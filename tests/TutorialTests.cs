@@ -44,6 +44,17 @@ public class TutorialTests
 
 	static string Forward(int no) { return "{\"tutorialNo\":" + no + ","; }
 
+	// A draw's first frames come as late as a device's: after the reply to its tutorial/Forward, which a coroutine
+	// of the gacha screen awaits (the draw hides that screen once its own reply and first fade are done, and a
+	// hidden object's coroutine stops). The test waits, running no frame, until the server has taken it and
+	// its reply is back.
+	static void Answered(int no)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (GameRun.Body("tutorial/Forward")?.StartsWith(Forward(no)) != true && clock.Elapsed.TotalSeconds < 10) System.Threading.Thread.Sleep(5);
+		System.Threading.Thread.Sleep(200);
+	}
+
 	[Fact]
 	public void NewUsersTutorialLeadsFromStageSelectThroughFormationBattleByHandFusionAndGachaToItsFinish()
 	{
@@ -139,6 +150,7 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Panel_gacha_choice_3/objScrollList/Grid/List_box_gacha_01", "OnClickGacha"));
 		GameRun.RunUntil(() => false, 1);
 		Assert.True(GameStart.Click("Panel_normal_dialog/objWindow/objButton_play"));
+		Answered(650);
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
 		Assert.True(GameStart.Tap("Panel_result_plural", "OnClickButton"));
@@ -147,7 +159,7 @@ public class TutorialTests
 		Assert.True(GameStart.Tap("Gacha", "OnClickPay"));
 		Assert.True(GameStart.Tap("Panel_gacha_choice_2/objScrollList/Grid/List_box_gacha_02", "OnClickGacha"));
 		Assert.True(GameStart.Click(GameRun.Until("Panel_normal_dialog").name + "/objWindow/objButton_play"));
-		System.Threading.Thread.Sleep(500); // the draw's first frames come as late as a device's: after tutorial/Forward's reply
+		Answered(800);
 		Assert.True(GameStart.Tap(GameRun.Until("Gacha_mv_pay").name, "OnClickOK"));
 		Assert.True(GameRun.RunUntil(() => GameObject.Find("Panel_result_plural/Button_type1/objLabel") != null));
 		Assert.StartsWith("{\"gachaID\":102,\"paymentID\":3,\"playNum\":1,", GameRun.Body("gacha/Lot"));
