@@ -46,8 +46,8 @@ public class TutorialTests
 
 	// A draw's first frames come as late as a device's: after the reply to its tutorial/Forward, which a coroutine
 	// of the gacha screen awaits (the draw hides that screen once its own reply and first fade are done, and a
-	// hidden object's coroutine stops). The test waits, running no frame, until the server has taken it and
-	// its reply is back.
+	// hidden object's coroutine stops). The test waits, running no frame, until the server has taken it (10 s at
+	// most), then 200 ms for its reply to come back.
 	static void Answered(int no)
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
