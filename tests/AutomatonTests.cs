@@ -225,7 +225,9 @@ public class AutomatonTests
 		Tap("Panel_choice_left_item", "OnClickOK");
 		Assert.True(GameRun.RunUntil(() => GameRun.Sent("automaton/SetVisualParts")));
 		Assert.StartsWith("{\"formationIndex\":1,\"itemID\":301", GameRun.Server.LastBody["automaton/SetVisualParts"]);
-		Assert.Equal("vp_bear", (CommonSys.GetSystem() as PainMainAutomaton).GetAutomatonData().formationDatas[0].visualPartID);
+		PainMainAutomaton automaton = CommonSys.GetSystem() as PainMainAutomaton;
+		Assert.Equal("vp_bear", automaton.GetAutomatonData().formationDatas[0].visualPartID);
+		Assert.Equal("vp_bear", automaton.m_Characters[0].m_Model.name);
 	}
 
 	// The sort that every list of the scene rests on (PainSortWindow's keys, ascending and descending); a unit-only

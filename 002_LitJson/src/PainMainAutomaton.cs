@@ -937,6 +937,9 @@ public class PainMainAutomaton : PainSys {
 	//! ビジュアルパーツを変更する
 	public void ChangeVisualParts(string modelID)
 	{
+		// The shown unit is made again with the part's model in place of its own; none gives its own back.
+		string	charaName = string.IsNullOrEmpty(modelID) ? m_CharacterData.modelID : modelID;
+		StartCoroutine(m_Character.CreateCharacter(charaName, true, m_AutomatonData.GetVisualAccessories(m_CharacterData.getNo), m_CharacterData.voiceID, (int)PainSys.PART.HEAD));
 	}
 
 	//! お気に入りをセットする
