@@ -241,6 +241,7 @@ namespace jp.co.art.sdk {
 		/// <summary>自動cv済み保存</summary>
 		/// <param name="msg"></param>
 		public void setWebConversionCompleted(String msg) {
+			this.webConversionCompleted = true;
 			try
 			{
 				PlayerPrefs.SetInt(UtilConst.WEB_CONVERSION_COMPLETED, 1);
@@ -265,6 +266,7 @@ namespace jp.co.art.sdk {
 		/// <summary>initライト済み保存</summary>
 		/// <param name="msg"></param>
 		public void setAppConversionCompleted(String msg) {
+			this.appConversionCompleted = true;
 			try
 			{
 				PlayerPrefs.SetInt(UtilConst.APP_CONVERSION_COMPLETED, 1);
