@@ -230,9 +230,9 @@ public class BattleCharacterControllerPlayer : BaseBattleCharacterController
 						stepVector = Quaternion.AngleAxis(mouseRotateAngle, Vector3.forward) * deltaPosition;
 						if(canMove && !stepped)
 						{
-							// Unlike the mouse path, the unrotated delta is sent, so
-							// mouseRotateAngle has no effect on touch steps.
-							SendMessage("InputStep", new Vector3(deltaPosition.x, deltaPosition.z, deltaPosition.y));
+							// As on the mouse path, the rotated delta is sent, so
+							// mouseRotateAngle applies to touch steps too.
+							SendMessage("InputStep", new Vector3(stepVector.x, stepVector.z, stepVector.y));
 							stepped = true;
 						}
 					}
