@@ -584,7 +584,7 @@ public class BattleCharacterCore : MonoBehaviour
                             {
                                 visualFollow.SetData(objCenter.transform, model.transform.localScale, 1.0f);
                             }
-                            visualModel.transform.parent = objCenter.transform;
+                            visualModel.transform.parent = (objCenter != null) ? objCenter.transform : model.transform;
                             visualModel.transform.localPosition = Vector3.zero;
                             visualModel.transform.localRotation = Quaternion.identity;
                             visualModel.transform.localScale = Vector3.one;
@@ -1947,7 +1947,7 @@ public class BattleCharacterCore : MonoBehaviour
         // line.
         if (aDistance < 2f) // Approximation Value of Weapon tag
         {
-            Vector3 aVal = Vector3.MoveTowards(aSource, aTarget, 1f).normalized;
+            Vector3 aVal = (aTarget - aSource).normalized;
             aVal *= 2f;
             transform.position = aTarget - aVal;
         }
