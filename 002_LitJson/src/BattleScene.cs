@@ -2437,7 +2437,7 @@ public class BattleScene : PainSys
             battleCutinObj = CommonUtil.InstantiatePrefub("Prefabs/Battle/Player_Cutin", "Player_Cutin", this.transform);
             GameObject gmo = CommonUtil.SearchGroupChild("cutinObj", battleCutinObj.transform, 0);
             Cutin cutin = gmo.GetComponent<Cutin>();
-            cutin.charaName = m_EnemyDatas[m_BattleCount].useModelPath;
+            cutin.charaName = (m_EnemyDatas != null ? m_EnemyDatas : m_EnemyDataTemp)[m_BattleCount].useModelPath;
             cutin.ChangeTexture(false);
             Debug.Log(cutin.charaName);
         }
