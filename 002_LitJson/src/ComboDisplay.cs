@@ -44,6 +44,7 @@ public class ComboDisplay : MonoBehaviour
             {
                 isDisplaying = false;
                 comboCount = 0;
+                lastVictim = null;
                 label.text = string.Empty;
             }
             else
