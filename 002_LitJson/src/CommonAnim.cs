@@ -20,9 +20,9 @@ public class CommonAnim : MonoBehaviour
 	public void Play(string name, Func<CommonAnim, bool> func)
 	{
 		m_EndAnimFunc = func;
-		animation.Play(name);
-		m_Enable = true;
 		GetAnimation();
+		m_Anim.Play(name);
+		m_Enable = true;
 	}
 
 	public void SetEndFunc(Func<CommonAnim, bool> func)
