@@ -175,6 +175,7 @@ public class CommonResources
 		public  byte[]				bytes;
 		public  FILE_LIST			fileData;
 		public	bool				readEnable;		// 読み込み中かどうか
+		public	MonoBehaviour		readOwner;		// 読み込みを実行しているオブジェクト
 		public	bool				deleteEnable;	// 削除できるかどうか
 		public	ResourcesData.TYPE 	type;			// データの種類
 	}
@@ -450,11 +451,12 @@ public class CommonResources
 		if (resData != null)
 		{
 			// 読み込み許可が解除されるまで待つ
-			while (resData.readEnable == true) { yield return 1; }
+			while (resData.readEnable == true && resData.readOwner != null) { yield return 1; }
 			
 			if (resData.bundle == null && resData.fileData != null)
 			{
 				resData.readEnable = true;
+				resData.readOwner = beh;
 				if (resData.type == ResourcesData.TYPE.ASSET)
 				{
 					msgpackSerializer server = new msgpackSerializer();
@@ -519,11 +521,12 @@ public class CommonResources
 		if (resData != null)
 		{
 			// 読み込み許可が解除されるまで待つ
-			while (resData.readEnable == true) { yield return 1; }
+			while (resData.readEnable == true && resData.readOwner != null) { yield return 1; }
 			
 			if (resData.bundle == null && resData.fileData != null)
 			{
 				resData.readEnable = true;
+				resData.readOwner = beh;
 					
 				msgpackSerializer server = new msgpackSerializer();
 					
