@@ -156,7 +156,7 @@ public class CommonWindow : WindowBaseUI
     }
 
     if( m_uiObjWindow != null ){
-      m_WindowPos = m_uiObjWindow.transform.position;
+      m_WindowPos = m_uiObjWindow.transform.localPosition;
     }
 
   }
@@ -179,7 +179,7 @@ public class CommonWindow : WindowBaseUI
       m_BGObj.transform.localScale = new Vector3( m_BGScale.x, m_BGScale.y + sizeY, m_BGScale.z );
 
       // 位置補正
-      m_uiObjWindow.transform.position = new Vector3( m_WindowPos.x, m_WindowPos.y-sizeY/2f, m_WindowPos.z );
+      m_uiObjWindow.transform.localPosition = new Vector3( m_WindowPos.x, m_WindowPos.y-sizeY/2f, m_WindowPos.z );
     }
 
     m_Type = type;
@@ -293,7 +293,7 @@ public class CommonWindow : WindowBaseUI
       m_BGObj.transform.localScale = new Vector3( m_BGScale.x, m_BGScale.y + sizeY, m_BGScale.z );
 
       // 位置補正
-      m_uiObjWindow.transform.position = new Vector3( m_WindowPos.x, m_WindowPos.y-sizeY/2f, m_WindowPos.z );
+      m_uiObjWindow.transform.localPosition = new Vector3( m_WindowPos.x, m_WindowPos.y-sizeY/2f, m_WindowPos.z );
     }
   }
 }
