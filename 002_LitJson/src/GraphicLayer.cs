@@ -122,6 +122,9 @@ public class GraphicLayer : MonoBehaviour
 		UITexture texture = GetComponent( "UITexture" ) as UITexture;
 
 		// Instantiate gives this layer its own copy of the loaded texture.
+		if( m_Texture != null ){
+			Destroy( m_Texture );
+		}
 		m_Texture =  Instantiate( CommonResources.Load( anParam[0], typeof( Texture ) ) ) as Texture;
 
 		m_Lightness = 1;
