@@ -295,8 +295,7 @@ public class PainBattleResult : WindowBaseUI
 	/// has been added.
 	/// </summary>
 	void AddEtherBonusProcess( bool iForce = false ){
-		// This is 0 when no rate bonus was set up, and also when the bonus is under 120 (see
-		// SetData).
+		// This is 0 when no rate bonus was set up (see SetData).
 		if (m_ClipAddEther == 0) {
 			return;
 		}
@@ -584,10 +583,10 @@ public class PainBattleResult : WindowBaseUI
 				m_AddMoneyRateLabel.text = "ルード" + data.moneyUpRate.ToString () + "%UP!";
 
 				// The bonus is ether times the rate percent, rounded up. The per-frame step is a
-				// 120th of that, truncated. For example, 10000 at 20% gives 2000, with steps of
-				// 16.
+				// 120th of that, truncated, and at least 1. For example, 10000 at 20% gives 2000,
+				// with steps of 16.
 				m_AddMoneyValue = (int)Math.Ceiling ((double)((float)data.ether * (float)data.moneyUpRate * 0.01f));
-				m_ClipAddEther = (int)( m_AddMoneyValue / 120.0f );
+				m_ClipAddEther = Math.Max (1, (int)( m_AddMoneyValue / 120.0f ));
 
 				m_AddMoneyValueLabel.text = "+" + m_AddMoneyValue.ToString ();
 
@@ -722,6 +721,10 @@ public class PainBattleResult : WindowBaseUI
 						component.SetData(AfterFriendAsk, aPainIconData, nfriendId, friendName, level);
 					}
 				}
+			}
+			else
+			{
+				AfterFriendAsk();
 			}
 		}
 		else
