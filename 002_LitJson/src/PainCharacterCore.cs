@@ -54,6 +54,7 @@ public class PainCharacterCore : MonoBehaviour
     /// </summary>
     public IEnumerator CreateCharacter(string charaName, bool centerEnable = true, string[] visualName = null, string voiceName = null, int screenNo = 0, bool iIsMypageIdle = false )
     {
+        m_Enable = false;
         if (_Model == null)
 		{
 			m_localScale = transform.localScale;
@@ -336,6 +337,8 @@ public class PainCharacterCore : MonoBehaviour
                         continue;
 
                     GameObject objCenter = CommonUtil.SearchGroupChild(locator[locIdx], _Model.transform);
+                    if (objCenter == null)
+                        continue;
                     bool newEnable = false;
 
                     if (_VisualModels == null)
