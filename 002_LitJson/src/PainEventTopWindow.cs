@@ -120,9 +120,10 @@ public class PainEventTopWindow : WindowBaseUI
 		else
 		{
 			Debug.Log("バナー(ヘッダ)テクスチャが読み込めませんでした。");
+			return;
 		}
 
-		// eventData.mode is read even when eventData is null; the null branch above only logs.
+		// eventData is not null here; the null branch above logs and returns.
 		switch (eventData.mode)
 		{
 		case (int)painEvent_GetData.EVENT_MODE.BEFORE:
@@ -268,13 +269,13 @@ public class PainEventTopWindow : WindowBaseUI
         {
             // アイテムを使用する場合　⇨使用確認を表示する
             m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, 
-				CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230110), m_EventData.battlePointItem.name), CommonWindow.BTN_TYPE.TWO, OnClickUseItem);
+				CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230110), m_EventData.battlePointItem != null ? m_EventData.battlePointItem.name : ""), CommonWindow.BTN_TYPE.TWO, OnClickUseItem);
         }
         else
         {
             // エラーを表示する　⇨OKのみ(処理なし)
             m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, 
-				CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230130), m_EventData.battlePointItem.name), CommonWindow.BTN_TYPE.ONE, null);
+				CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230130), m_EventData.battlePointItem != null ? m_EventData.battlePointItem.name : ""), CommonWindow.BTN_TYPE.ONE, null);
         }
 
 		return true;
