@@ -109,24 +109,24 @@ public class PainFormationLabelGetter : MonoBehaviour
 		}
 		if( m_Sub1 != null && unitCount > 0 && System.Array.IndexOf(formData.slotNos, 2) >= 0) {
 			m_Sub1.SetData(new painIconData(formData.units[System.Array.IndexOf(formData.slotNos, 2)]));
-		} else {
-			// Hiding uses m_Sub1.name, so a null sub icon throws here instead of being skipped.
+		} else if( m_Sub1 != null ) {
+			// Hiding uses m_Sub1.name, so a null sub icon is skipped here.
 			obj.transform.FindChild("Button").FindChild(m_Sub1.name).gameObject.SetActive(false);
 		}
 		if( m_Sub2 != null && unitCount > 0 && System.Array.IndexOf(formData.slotNos, 3) >= 0) {
 			m_Sub2.SetData(new painIconData(formData.units[System.Array.IndexOf(formData.slotNos, 3)]));
-		} else {
+		} else if( m_Sub2 != null ) {
 			obj.transform.FindChild("Button").FindChild(m_Sub2.name).gameObject.SetActive(false);
 		}
 		if( m_Sub3 != null && unitCount > 0 && System.Array.IndexOf(formData.slotNos, 4) >= 0) {
 			m_Sub3.SetData(new painIconData(formData.units[System.Array.IndexOf(formData.slotNos, 4)]));
-		} else {
+		} else if( m_Sub3 != null ) {
 			obj.transform.FindChild("Button").FindChild(m_Sub3.name).gameObject.SetActive(false);
 		}
 		
 		if( m_Sub4 != null && unitCount > 0 && System.Array.IndexOf(formData.slotNos, 5) >= 0) {
 			m_Sub4.SetData(new painIconData(formData.units[System.Array.IndexOf(formData.slotNos, 5)]));
-		} else {
+		} else if( m_Sub4 != null ) {
 			obj.transform.FindChild("Button").FindChild(m_Sub4.name).gameObject.SetActive(false);
 		}
 	}
