@@ -155,7 +155,7 @@ public class PainFriendItem : WindowBaseUI
 			
 
 			//友達
-			if(info.status == 1)
+			if(info != null && info.status == 1)
 			{
 				if(this.rigthButtonLabel != null)
 				{
@@ -165,7 +165,7 @@ public class PainFriendItem : WindowBaseUI
 				if(this.m_RightButton != null){
 					this.m_RightButton.functionName = "OnClickDelete";
 				}
-			}else if(info.status == 2)
+			}else if(info != null && info.status == 2)
 			{
 				if(this.rigthButtonLabel != null)
 				{
@@ -202,9 +202,11 @@ public class PainFriendItem : WindowBaseUI
 
 		}
 
-		// Pooled rows are reused, so the background must be set on every call to replace the
-		// previous row's state.
-		this.SwitchDisplay(info.status);
+		// Pooled rows are reused, so the background must be set on every call with friend info to
+		// replace the previous row's state.
+		if(info != null){
+			this.SwitchDisplay(info.status);
+		}
 
 		this.m_ActionFunc = action;
 	}
