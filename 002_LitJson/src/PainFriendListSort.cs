@@ -152,7 +152,9 @@ public class PainFriendListSort : WindowBaseUI
 		// is saved right away.
 		PainSys.mRecFlag = (no == 1) ? 1 : 0;
 		PainSys.Save();
-		m_CommonWindow.Close();
+		if (m_CommonWindow != null) {
+			m_CommonWindow.Close();
+		}
 
 		return true;
 	}
@@ -162,7 +164,9 @@ public class PainFriendListSort : WindowBaseUI
 	{
 		PainSys.mRecFlag = 0;
 		PainSys.Save();
-		m_CommonWindow.Close();
+		if (m_CommonWindow != null) {
+			m_CommonWindow.Close();
+		}
 
 		return true;
 	}
