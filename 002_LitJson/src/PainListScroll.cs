@@ -613,7 +613,7 @@ public class PainListScroll : ScrollPrepare
 			// to the items left. Example: 25 items, 10 per page, page 2 gives 5 rows from index
 			// 20.
 			page_no = createListNum * page;
-			if(dataMaxNum < page)
+			if(dataMaxNum < page_no)
 			{
 				page_no = 0;
 			}
