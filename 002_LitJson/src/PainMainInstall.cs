@@ -372,6 +372,7 @@ public class PainMainInstall : PainSys
 			CloseConnecting();
 			CreateMenuWindow();
 			// アップデート開始を待つ。
+			m_Mode	= MODE.UPDATE_CHECK_WAIT;
 			break;
 
 		case MODE.UPDATE_CHECK_WAIT:
@@ -573,8 +574,8 @@ public class PainMainInstall : PainSys
 	{
 		m_Requester.SetServerName(PainSys.GetRequestURL());
 		yield return StartCoroutine(m_Requester.GetRequest("login/TransferCode"));
-		painTransferPublish_GetData getData = m_Requester.GetData<painTransferPublish_GetData>();
-		if(getData.rslt == 1)
+		painTransferPublish_GetData getData = (m_Requester.GetErrorNo() == cmnSerializer.ERR_CODE.ERR_NON) ? m_Requester.GetData<painTransferPublish_GetData>() : null;
+		if(getData != null && getData.rslt == 1)
 		{
 			if(m_TransferCodeWindow == null)
 			{
@@ -592,6 +593,11 @@ public class PainMainInstall : PainSys
 			m_TransferCodeWindow.m_PopupEnable	= true;
 			m_TransferCodeWindow.SetData(getData.code, OnCloseTransferCode);
 			m_TransferCodeWindow.Open();
+		}
+		else
+		{
+			m_ClickCheck = false;
+			m_Mode = MODE.MENU;
 		}
 		m_Requester.Clear();
 	}
