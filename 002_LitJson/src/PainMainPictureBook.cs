@@ -302,8 +302,8 @@ public class PainMainPictureBook : PainSys
         }
         if (MaxPageAmount != null)
         {
-            // Page count by integer division, plus one: 50 items gives 2 pages and 49 gives 1.
-            MaxPageAmount.text = ((count / PAGE_MAX_AMOUNT) + 1).ToString();
+            // Page count rounded up from the total item count: 50 items gives 1 page and 51 gives 2.
+            MaxPageAmount.text = (((max - 1) / PAGE_MAX_AMOUNT) + 1).ToString();
         }
         if (EmptyLabel != null)
         {
