@@ -774,6 +774,7 @@ public class PainMixWindow : WindowBaseUI
         yield return StartCoroutine(m_Base.ReadServerData_UnitList());
 
         painFormationData[] formationData = m_Base.GetAutomatonData().formationDatas;
+        if (m_Base.GetAutomatonData().mixResult.unitAfter != null)
         for (int i = 0; i < formationData.Length; i++)
         {
             for (int j = 0; j < formationData[i].units.Length; j++)
