@@ -15,6 +15,7 @@ public class PainMsgpackSerializer : msgpackSerializer
     {
         public string apiName;
         public byte[] postData;
+        public bool isJson;
 
         public RetryData(string name, byte[] data)
         {
@@ -96,7 +97,7 @@ public class PainMsgpackSerializer : msgpackSerializer
             yield return CommonSys.GetSystem().StartCoroutine(CreateErrorWindow(m_error_no , null));
             // A retry calls request again recursively, so each failure opens a new window and the
             // stack grows with repeated retries.
-            yield return CommonSys.GetSystem().StartCoroutine(SetRetry(new RetryData(apiName,postData)));
+            yield return CommonSys.GetSystem().StartCoroutine(SetRetry(new RetryData(apiName,postData) { isJson = iJson }));
         }
         else
         {
@@ -232,7 +233,7 @@ public class PainMsgpackSerializer : msgpackSerializer
         switch (m_RetryType)
         {
             case PainSystemWindow.RETRY.RETRY:
-                yield return CommonSys.GetSystem().StartCoroutine(request(retry.apiName, retry.postData ,false));
+                yield return CommonSys.GetSystem().StartCoroutine(request(retry.apiName, retry.postData ,retry.isJson));
                 break;
             case PainSystemWindow.RETRY.TOP:
                 sys.SetChangeSceneFunc(null);
@@ -301,19 +302,23 @@ public class PainMsgpackSerializer : msgpackSerializer
         // The device may go back to auto sleep while the game waits for the player to press a
         // button.
         cmnPlatform.SetAutoSleepOn();
-        while (g_ErrorSystemWindow.GetClickButtonNo() == 0)
+        PainSystemWindow window = g_ErrorSystemWindow;
+        while (window.GetClickButtonNo() == 0)
         {
             yield return true;
         }
 
         // Read before the window closes; SetRetry uses this value to pick retry, title or scene
         // reload.
-        m_RetryType = g_ErrorSystemWindow.GetRetryType();
+        m_RetryType = window.GetRetryType();
         
         yield return true;
 
-        g_ErrorSystemWindow.Close(true);
-        g_ErrorSystemWindow = null;
+        if (g_ErrorSystemWindow == window)
+        {
+            g_ErrorSystemWindow.Close(true);
+            g_ErrorSystemWindow = null;
+        }
     }
 
     public void SetFuncResultCheck(Func<painGetCoreData, IEnumerator> func)
