@@ -661,7 +661,10 @@ public class PainMypage : PainSys
 			{
 				// One non-empty entry is enough, so the loop stops there and keeps the button on.
 				if ( m_MyPageData.splitModelIDs[ aIndex ] != string.Empty )
+				{
+					aChangeButtonActive = true;
 					break;
+				}
 
 				aChangeButtonActive = false;
 			}
@@ -784,11 +787,22 @@ public class PainMypage : PainSys
 		}
 		if (m_MyPageData.splitModelIDs != null)
 		{
-			// Index 1 maps to splitModelIDs[0]. Empty entries still count in array order, so a gap
-			// in the list can shift which model a given index picks.
-			oModelID = m_MyPageData.splitModelIDs[iIndex - 1];
+			// Index 1 maps to the first non-empty splitModelIDs entry; empty entries are skipped.
+			int aRawIndex = 0;
+			for (int i = 0, aCount = 0; i < m_MyPageData.splitModelIDs.Length; ++i)
+			{
+				if (m_MyPageData.splitModelIDs[i] == string.Empty)
+					continue;
+				aCount++;
+				if (aCount == iIndex)
+				{
+					aRawIndex = i;
+					break;
+				}
+			}
+			oModelID = m_MyPageData.splitModelIDs[aRawIndex];
 			if (m_MyPageData.splitVoices != null)
-				oVoice = m_MyPageData.splitVoices[iIndex - 1];
+				oVoice = m_MyPageData.splitVoices[aRawIndex];
 		}
 
 	}
