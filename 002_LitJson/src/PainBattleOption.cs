@@ -346,10 +346,9 @@ public class PainBattleOption : WindowBaseUI
 		{
 			m_CameraTypeStraight.isEnabled = false;
 		}
-		// Choosing the straight camera also switches play style to manual in the local options.
-		// The stored options are not refreshed here; SetOptionData picks this up on the next
-		// change or on close.
-		m_Option.Manual();
+		// Choosing the straight camera also switches play style to manual, and the play-style
+		// buttons are updated to match.
+		OnManual();
 		PainSys.SetCameraType(PainSys.CAMERA_TYPE.Straight);
 	}
 

@@ -349,8 +349,8 @@ public class PainOption : WindowBaseUI
         }
 
         // Choosing the straight camera also forces the play style to manual in the option data,
-        // though the play-style buttons are not updated here.
-        m_Option.Manual();
+        // and the play-style buttons are updated to match.
+        OnManual();
 
         PainSys.SetCameraType(PainSys.CAMERA_TYPE.Straight);
     }
