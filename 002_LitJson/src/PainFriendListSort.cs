@@ -85,7 +85,8 @@ public class PainFriendListSort : WindowBaseUI
 	{
 		var fsys = CommonSys.GetSystem() as PainFormationAndFriendSelect;
 
-		obj.GetComponent<PainFriendLiCreate>().SetFriendData(no, PainSys.r_battleData.friendInfo[no], PainSys.r_battleData.friendInfo[no].friendIconInfo, fsys.selectFriendNo);
+		if (PainSys.r_battleData.friendInfo[no] != null)
+			obj.GetComponent<PainFriendLiCreate>().SetFriendData(no, PainSys.r_battleData.friendInfo[no], PainSys.r_battleData.friendInfo[no].friendIconInfo, fsys.selectFriendNo);
 
 		return true; 
 	}

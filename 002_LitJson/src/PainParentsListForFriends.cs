@@ -22,7 +22,7 @@ public class PainParentsListForFriends : MonoBehaviour
 			for (int i = 0; i < num; ++i) {
 				// The suffix is added in place on the shared data, and the check stops it being
 				// added twice when this runs again.
-				if (friendInfo[i].friendIconInfo !=null && !friendInfo[i].friendIconInfo.iconID.Contains("_icon")) {
+				if (friendInfo[i] != null && friendInfo[i].friendIconInfo !=null && !friendInfo[i].friendIconInfo.iconID.Contains("_icon")) {
 					friendInfo[i].friendIconInfo.iconID += "_icon";
 				}
 			}			
