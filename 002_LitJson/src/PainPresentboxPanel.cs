@@ -267,7 +267,7 @@ public class PainPresentboxPanel : WindowBaseUI {
 						no_tmp = i.ToString();
 					}
 					GameObject no_list = CommonUtil.SearchGroupChild("List_box_Present_"+no_tmp, transform, 0);
-					if(no_list==null)
+					if(no_list==null || i-1 + scroll_list.page*10 >= mailList.Length)
 					{
 						break;
 					}
