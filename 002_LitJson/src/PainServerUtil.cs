@@ -1047,12 +1047,12 @@ public class painUnitData : painItemData, System.IComparable
 		//カテゴリ別
 		if (m_SortType3 == PainSys.SORT_3.UNIT)
 		{ // ユニット
-			if(category != 1)				return	1;
+			if(category != 1)				return	pu.category != 1 ? 0 : 1;
 			else if(pu.category != 1)		return -1;
 		}
 		else if (m_SortType3 == PainSys.SORT_3.ACCESSORY)
 		{ // アイテム
-			if(category != 2)				return	1;
+			if(category != 2)				return	pu.category != 2 ? 0 : 1;
 			else if(pu.category != 2)		return -1;
 		}
 
