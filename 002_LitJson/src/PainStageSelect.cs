@@ -129,7 +129,8 @@ public class PainStageSelect : WindowBaseUI {
             }
             else
             {
-                string message = CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230110), m_Base.GetStageInfo().battlePointItem.name);
+                painItemData bpItem = m_Base.GetStageInfo().battlePointItem;
+                string message = CommonUtil.StrFormat(PainSys.GetText("Stageselect", 230110), bpItem != null ? bpItem.name : "");
                 m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow, transform.parent, message,
                     CommonWindow.BTN_TYPE.TWO, OnClickUseItem);
             }
