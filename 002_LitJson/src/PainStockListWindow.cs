@@ -592,7 +592,10 @@ public class PainStockListWindow : WindowBaseUI
 	{
 		m_List.ResetPosition();
 		//チェックボックスのタイプによって、ラベルのオンオフを切り替える.
-		SetData(m_UnitDatas, m_MaxUnitNum, GetUnitDataNum(), m_ClickOKFunc, m_ClickCancelFunc, m_ClickSelectFunc, false);
+		// The back snapshot stays the one taken when the window was opened.
+		List<int> backNoList = m_BackNoList;
+		SetData(m_UnitDatas, m_MaxUnitNum, GetUnitDataNum(), m_ClickOKFunc, m_ClickCancelFunc, m_ClickSelectFunc, false, m_CheckBoxFavoriteEnable);
+		m_BackNoList = backNoList;
 		m_ReViewEnable = false;
 	}
 
