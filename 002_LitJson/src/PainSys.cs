@@ -883,6 +883,7 @@ public class PainSys : CommonSys {
 
 		if ( m_ChangeSceneFunc != null ) {
 			if ( !m_ChangeSceneFunc(sceneName, param) ) {
+				UnlockButton();
 				return;
 			} else {
 				m_ChangeSceneFunc	= null;
