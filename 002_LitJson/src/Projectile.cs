@@ -124,7 +124,7 @@ public class Projectile : AttackEntity {
         base.Update();
         
         // Past its range the projectile bursts where it is, as though it had hit something.
-        if(moveDistance > range) {
+        if(moveDistance > range && destroyTime <= 0.0f) {
             CreateHitEffect(transform.position);
             PrepareDestroy();
         }
@@ -134,7 +134,7 @@ public class Projectile : AttackEntity {
             DestroyProjectile();
         }
         Advance();
-        if(!penetration) {
+        if(!penetration && destroyTime <= 0.0f) {
             // エフェクトコライダーを使って衝突チェック
             Vector3 moveVector = bulletCollider.transform.position - prevPosition;
             RaycastHit hit = new RaycastHit();
