@@ -1420,6 +1420,7 @@ public class PvPScene : PainSys
         else if( mLastResult == 1 )
         {
             yield return StartCoroutine( CreatePlayer() );
+            ApplyOptionSetting();
         }
 
 		// SetEnemy runs before SetPlayer here, while Create uses the opposite order. Both must
