@@ -16,13 +16,13 @@ public class ScriptSelector : PainSys {
         // i numbers the buttons from 1 to 9, while strno walks m_Strings from m_Offset.
         for (i = 1; i < 10; i++)
         {
-            string s = m_Strings[strno];
+            string s = strno < m_Strings.Length ? m_Strings[strno] : string.Empty;
             s = s.Trim();
             // Split() with no arguments splits on any whitespace, so blank entries appear between
             // line breaks; the first blank one clears the remaining buttons.
             if (s.Length == 0)
             {
-                if (m_Strings.Length > strno)
+                if (m_Strings.Length >= strno)
                 {
                     for (; i < 10; i++)
                     {
