@@ -11,7 +11,10 @@ public class AdSdkTests
 		TestEnv.NewDataPath();
 		using (var server = new AdServer.AdServer(TestEnv.FreePort()))
 		{
-			new ArtAdManager(server.Url, 36).sendConversion();
+			var ad = new ArtAdManager(server.Url, 36);
+			ad.sendConversion();
+			// again in the same session: marked done
+			ad.sendConversion();
 			// a later start reads the flag that the first one saved
 			new ArtAdManager(server.Url, 36).sendConversion();
 			string[] cv = server.Requests.Where(r => r.StartsWith("/p/cv")).ToArray();
@@ -44,6 +47,8 @@ public class AdSdkTests
 		Application.openedURLs.Clear();
 		var ad = new ArtAdManager("http://127.0.0.1:1", 36);
 		ad.sendConversion("http://127.0.0.1/start?a=1&b=2");
+		// again in the same session: marked done
+		ad.sendConversion("http://127.0.0.1/start");
 		Assert.Single(Application.openedURLs);
 		Assert.StartsWith("http://127.0.0.1:1/p/cv?_app=36", Application.openedURLs[0]);
 		Assert.EndsWith("&_xevent=1&_sdkver=v2.0&_unity=1&_rurl=http%3A%2F%2F127.0.0.1%2Fstart%3Fa%3D1%26b%3D2", Application.openedURLs[0]);

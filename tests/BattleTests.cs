@@ -77,6 +77,23 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ResultWithASmallMoneyBonusAndAHelperAlreadyAFriendEndsAtStageSelect()
+	{
+		// a 10% bonus on 300 ether (30, a step under one 120th) and the helper 502 a friend already
+		ToBattle(GameRun.InputOf("battle-win", ("battle/Result", "{\"moneyUpRate\":10,\"friend\":\"502\"}"),
+			("friend/GetUserData", "{\"isFrined\":1,\"userId\":502}")));
+		Assert.True(GameStart.Click("UIBattle/pauseButton"));
+		Assert.True(GameStart.Click("Panel_btl_option/objPlaymode/objImage Button_auto"));
+		Assert.True(GameStart.Click("Panel_btl_option/objButton_back"));
+		PainBattleResult result = GameRun.Until("Panel_btl_result").GetComponent<PainBattleResult>();
+		Assert.True(GameRun.RunUntil(() => result.m_MoneyLabel.text == "330", 10));
+		Assert.True(GameRun.RunUntil(() => Label("Panel_btl_result/Button_OK") != "SKIP", 10));
+		Assert.True(GameStart.Click("Panel_btl_result/Button_OK"));
+		Assert.True(GameRun.RunUntil(() => GameRun.Sent("friend/GetUserData")));
+		GameRun.Until("Stageselect");
+	}
+
+	[Fact]
 	public void BattleLostOffersAContinueThatThePurchaseRefuses()
 	{
 		ToBattle("battle-lose");

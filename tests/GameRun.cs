@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -52,7 +53,7 @@ static class GameRun
 	{
 		Options.FilelistVer = filelistVer;
 		Options.Rslt = rslt;
-		Options.Input = input == null ? null : Path.Combine(RunFolder(input), "server");
+		Options.Input = input == null ? null : Path.IsPathRooted(input) ? input : Path.Combine(RunFolder(input), "server");
 		if (dataPath == null) TestEnv.NewDataPath(); else Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
 		Server.Requests.Clear();
 		Server.LastBody.Clear();
@@ -60,6 +61,27 @@ static class GameRun
 		FreshStatics();
 		EngineHost.Reset();
 		GameStart.Boot();
+	}
+
+	/// <summary>A copy of the run's server input in which fields of some apis' replies are set anew (a test's own input), for Boot.</summary>
+	public static string InputOf(string run, params (string api, string fields)[] replies)
+	{
+		string from = Path.Combine(RunFolder(run), "server");
+		string path = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		foreach (string f in Directory.GetFiles(from, "*.json", SearchOption.AllDirectories))
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(path, Path.GetRelativePath(from, f))));
+			File.Copy(f, Path.Combine(path, Path.GetRelativePath(from, f)));
+		}
+		foreach ((string api, string fields) in replies)
+		{
+			string file = Path.Combine(path, api + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			JsonObject reply = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject();
+			foreach (KeyValuePair<string, JsonNode> f in JsonNode.Parse(fields).AsObject().ToList()) reply[f.Key] = f.Value?.DeepClone();
+			File.WriteAllText(file, reply.ToJsonString());
+		}
+		return path;
 	}
 
 	static Dictionary<FieldInfo, object> fresh;

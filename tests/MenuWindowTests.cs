@@ -39,6 +39,17 @@ public class MenuWindowTests
 		Assert.Equal(PainSys.CAMERA_TYPE.Straight, PainSys.GetCameraType());
 	}
 
+	[Fact]
+	public void StraightCameraTurnsTheSavedAutoPlayStyleManualOnItsButtonsToo()
+	{
+		ToMenu("options");
+		Assert.True(GameStart.Tap("Panel_cmn_menu", "OnClickOption"));
+		GameRun.Until("Panel_option");
+		Assert.True(GameStart.Click("Panel_option/objCameramode/objImage Button_straight"));
+		Assert.False(GameObject.Find("Panel_option/objPlaymode/objImage Button_manual").GetComponent<UIImageButton>().isEnabled);
+		Assert.True(GameObject.Find("Panel_option/objPlaymode/objImage Button_auto").GetComponent<UIImageButton>().isEnabled);
+	}
+
 	static string Message(string window)
 	{
 		GameObject label = GameRun.Until(window + "/objWindow/objLabel_message");
