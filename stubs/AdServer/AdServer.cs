@@ -1,4 +1,4 @@
-// Stand-in for the ad-conversion server that 001_jpcoartsdk talks to (not rebuilt): listens on
+// Stand-in for the ad-conversion server that the ad SDK (Game/jp.co.art.sdk) talks to (not rebuilt): listens on
 // 127.0.0.1, prints each request's path and parameters, and answers /p/cv, /p/ls and /p/apck as
 // the SDK's code expects. Usage: dotnet run --project stubs/AdServer [port]   (default 8090)
 using System;

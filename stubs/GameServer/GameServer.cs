@@ -107,7 +107,7 @@ namespace GameServer
 		public GameServer(int port = 8091, GameServerOptions options = null)
 		{
 			opt = options ?? new GameServerOptions();
-			ResFolder = Path.GetFullPath(opt.ResFolder ?? FindUp("002_LitJson/Resources/Server"));
+			ResFolder = Path.GetFullPath(opt.ResFolder ?? FindUp("Game/Resources/Server"));
 			listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
