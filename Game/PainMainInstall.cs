@@ -596,8 +596,7 @@ public class PainMainInstall : PainSys
 		}
 		else
 		{
-			m_ClickCheck = false;
-			m_Mode = MODE.MENU;
+			OnCloseTransferCode();
 		}
 		m_Requester.Clear();
 	}
