@@ -70,8 +70,9 @@ static class GameRun
 		string path = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		foreach (string f in Directory.GetFiles(from, "*.json", SearchOption.AllDirectories))
 		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(path, Path.GetRelativePath(from, f))));
-			File.Copy(f, Path.Combine(path, Path.GetRelativePath(from, f)));
+			string to = Path.Combine(path, Path.GetRelativePath(from, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
 		}
 		foreach ((string api, string fields) in replies)
 		{
