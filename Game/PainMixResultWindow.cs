@@ -652,10 +652,10 @@ public class PainMixResultWindow : WindowBaseUI
 			    unitDataBef.subLevel != unitDataAft.subLevel &&
 				0 < unitDataBef.subLevel )
 			{
-				SkillLevelUpAnimationPlay();
-				// If the unit level-up effects are still playing, the call just before this one
+				// If the unit level-up effects are still playing, the call just after this one
 				// does nothing. This state makes Update retry every frame until they finish.
 				m_LevelUpState = LevelUpState.SKILL_LEVEL_UP;
+				SkillLevelUpAnimationPlay();
 			}
 			if( null != m_uiPassiveSkillLevelAft )
 			{

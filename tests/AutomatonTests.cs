@@ -141,6 +141,10 @@ public class AutomatonTests
 		Assert.Equal("Gamma", result.m_uiName.text);
 		Assert.True(GameRun.RunUntil(() => result.m_uiHpNot.text == "210"));
 		Assert.Equal("22", result.m_uiAttackNot.text);
+		// the support skill went from level 1 to 2: its level-up notice is shown once
+		Frames(0.5);
+		Assert.Equal("2", result.m_uiSubSkillLevelNotAft.text);
+		Assert.Single(result.transform.parent.Cast<Transform>(), t => t.name == "Panel_skillup");
 	}
 
 	[Fact]
