@@ -372,7 +372,7 @@ public class PainMainGacha : PainSys
 	IEnumerator NextScene()
 	{
 		// The tutorial must be moved to PREFINISH before the scene changes to my page.
-		yield return NextTutorialPrefinish();
+		yield return StartCoroutine(NextTutorialPrefinish());
 		CommonSys.GetSystem().ChangeScene(SCENE_MYPAGE);
 	}
 
