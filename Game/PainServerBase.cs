@@ -7,7 +7,7 @@ using UnityEngine;
 [System.Serializable]
 public class painAgeCheck_GetData : painGetCoreData
 {
-	private int	ageZone = 0;
+	public int	ageZone = 0;
 }
 
 /// <summary>
