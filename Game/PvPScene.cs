@@ -407,6 +407,7 @@ public class PvPScene : PainSys
 		sendData.evaluationData = BattleEvaluation.CreateEvaluationSendData();
 
         m_Requester.SetServerName( PainSys.GetRequestURL() );
+        yield return StartCoroutine( m_Requester.PostRequest( "battle/Result", sendData, false ) );
         m_BattleResultData = m_Requester.GetData<painBattleResult_GetData>();
 
         //サーバーから値が取れない場合はダミーデータ
@@ -427,6 +428,8 @@ public class PvPScene : PainSys
         {
             m_ContinueItem = m_BattleResultData.continueItem;
         }
+        m_Requester.Clear();
+        CloseConnecting();
 
         //次へ進む場合はタイマーをスタート
         if( isNext )
