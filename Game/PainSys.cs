@@ -630,7 +630,7 @@ public class PainSys : CommonSys {
 		return m_FriendCode;
 	}
 
-	protected static void SetUserID(string userID)
+	public static void SetUserID(string userID)
 	{
 		m_UserID = userID;
 	}

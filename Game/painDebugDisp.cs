@@ -165,6 +165,7 @@ public class painDebugDisp : cmnDebugDisp {
 
 		GUILayout.FlexibleSpace();
 		if(GUILayout.Button("O K")) {
+			PainSys.SetUserID(m_UserID);
 			PainSys.Save();
 
 			// The scene changes only when debug window mode is off. Both flags are cleared after
