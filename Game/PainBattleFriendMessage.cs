@@ -136,14 +136,15 @@ public class PainBattleFriendMessage : WindowBaseUI
 		yield return StartCoroutine(
 		m_Requester.PostRequest("message/Apply", sendData, false)
 		);
-		// The result is never read, so the completion dialog appears whether or not the post
-		// succeeded.
+		// Anything other than a result of 1, including no parsed data, shows the generic system
+		// message instead of the completion text.
+		painGetCoreData getData = m_Requester.GetData<painGetCoreData>();
 		m_Requester.Clear();
 		// The dialog is parented to this window, unlike the friend request window, so closing this
 		// window in OkNext can also affect it.
 		m_CommonWindow = CommonUtil.CreateCommonWindow(m_CommonWindow,
 			this.transform,
-				 PainSys.GetText("Battle", 140310),
+				 (getData != null && getData.rslt == 1) ? PainSys.GetText("Battle", 140310) : PainSys.GetText("System", 106003),
 				CommonWindow.BTN_TYPE.ONE,
 				OkNext
 				);
