@@ -125,9 +125,9 @@ public class PlayerToEnemyCamera : MonoBehaviour
 			
 			RaycastHit tRaycastHit = new RaycastHit();	
 			Vector3 tPositionCamera = transform.position;
-			// The value 10 is passed as the layer mask, so only the layers its bits select are
-			// tested. On a hit the camera moves toward the hit point but keeps its own height.
-			if ( Physics.Raycast(_player.position, tOffsetTo1FromLookationPoint, out tRaycastHit, tOffsetTo1FromLookationPoint.magnitude, 10)) {
+			// Only layer 10 (the background) is tested. On a hit the camera moves toward the hit
+			// point but keeps its own height.
+			if ( Physics.Raycast(_player.position, tOffsetTo1FromLookationPoint, out tRaycastHit, tOffsetTo1FromLookationPoint.magnitude, 1 << 10)) {
 	            tPositionCamera = Vector3.Lerp(tPositionCamera, new Vector3(tRaycastHit.point.x, tPositionCamera.y, tRaycastHit.point.z), cameraMovility);
 	        } else {
 	            // Lerping by cameraMovility each frame eases the camera toward the target instead
